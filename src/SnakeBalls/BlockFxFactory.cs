@@ -1,0 +1,57 @@
+using UnityEngine;
+using UniPool;
+
+namespace SnakeBalls
+{
+    [AddComponentMenu("SnakeBalls/BlockFxFactory")]
+    public class BlockFxFactory : Pool<BlockFxHitting>
+    {
+        public BlockFxHitting blockFxModel;
+        /// <summary>
+        /// Effects are parented with worldPositionStays false, so their local transform values are
+        /// kept.
+        /// </summary>
+        public Transform blockFxsRoot;
+
+        private static BlockFxFactory instance;
+
+        public static BlockFxFactory Instance
+        {
+            get { return instance; }
+        }
+
+        public BlockFxHitting CreateBlockFx()
+        {
+            // Returned instance is attached under blockFxsRoot before the caller positions it.
+            BlockFxHitting blockFx = CreatePoolInstance();
+            
+            blockFx.transform.SetParent(blockFxsRoot, false);
+
+            return blockFx;
+        }
+
+        protected override void Awake()
+        {
+            // Only the first factory becomes the instance; a duplicate is destroyed before
+            // base.Awake runs.
+            if (instance == null)
+            {
+                instance = this;
+                base.Awake();
+            }
+            else
+            {
+                Debug.LogWarning("A singleton can only be instantiated once!");
+                Destroy(gameObject);
+            }
+        }
+
+        void OnDestroy()
+        {
+            if (instance == this)
+            {
+                instance = null;
+            }
+        }
+    }
+}
