@@ -203,6 +203,11 @@ public class ChallengeManager
     /// </summary>
 	public void SaveChallengeSystemStateInfo()
     {
+        // Without a current challenge (released, or its config missing) the last saved state is kept.
+        if (currentChallenge == null)
+        {
+            return;
+        }
         ChallengeSystemPersistentInfo challengeSystemPersistentInfo = CollectChallengeSystemStateInfo();
         string challengeSystemStateInfoString = ChallengeHelper.SerializeChallengeSystemPersistentInfo(challengeSystemPersistentInfo);
         ChallengeHelper.SaveChallengeSystemStateInfoString(challengeSystemStateInfoString);

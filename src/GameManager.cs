@@ -749,7 +749,7 @@ public class GameManager : MonoBehaviour
         GetInstance().Token = PlayerPrefs.GetString("Token", string.Empty);
         Debug.LogWarning("user id:" + GetInstance().UserID);
         Debug.LogWarning("Token set:" + !string.IsNullOrEmpty(GetInstance().Token));
-        string languageName = LocalizationManager.Instance.Language == Language.ZH ? "游客" : "Tourist";//初始化的时候没法获取到多语言的句子 就只能这样写个假的
+        string languageName = LocalizationManager.Instance.Language == LocalizationManager.SystemLanguage.Chinese ? "游客" : "Tourist";//初始化的时候没法获取到多语言的句子 就只能这样写个假的
         NickName = PlayerPrefs.GetString("NickName", languageName);
         PlayerPrefs.SetString("NickName", NickName);
 

@@ -77,7 +77,7 @@ public class PurchaseManager : MonoBehaviour {
         Instance.CurrentOrderId = string.Empty;
 
         #region 支付统计 order event 上报
-        Network.Instance.ReportOrderEvent(Network.OrderEvent.PAY_SUCCESS);
+        Network.Instance.ReportOrderEvent(CurrentPrice);
         #endregion
     }
 

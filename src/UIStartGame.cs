@@ -156,7 +156,7 @@ public class UIStartGame : MonoBehaviour {
 
 		//MultiMode
         string defaultNickName = string.Empty;
-        if (LocalizationManager.Instance.Language == SystemLanguage.Afrikaans) {
+        if (LocalizationManager.Instance.Language == LocalizationManager.SystemLanguage.Chinese) {
             defaultNickName = "游客";
         } else {
             defaultNickName = "Tourist";
@@ -173,7 +173,7 @@ public class UIStartGame : MonoBehaviour {
         _txtMultiScore.text = multiBestScore.ToString();
 
         // 根据语言显示不同按钮
-        if (LocalizationManager.Instance.Language == SystemLanguage.Afrikaans) {
+        if (LocalizationManager.Instance.Language == LocalizationManager.SystemLanguage.Chinese) {
             _btnRemoveAd.gameObject.SetActive(false);
         } else {
             // All other languages get the English button images.
@@ -350,7 +350,7 @@ public class UIStartGame : MonoBehaviour {
         {
             WindowManager.Instance.HideLoadingProgress();
             // 提示玩家已经购买，无法购买
-            if (LocalizationManager.Instance.Language == SystemLanguage.Afrikaans)
+            if (LocalizationManager.Instance.Language == LocalizationManager.SystemLanguage.Chinese)
                 WindowManager.Instance.ShowMessageBox("你已经购买过此项目");
             else
                 WindowManager.Instance.ShowMessageBox("You have purchased this product!");
@@ -378,7 +378,7 @@ public class UIStartGame : MonoBehaviour {
 	}
 
     public void BtnSettingClicked(GameObject obj) {
-        if (LocalizationManager.Instance.Language == SystemLanguage.Afrikaans)
+        if (LocalizationManager.Instance.Language == LocalizationManager.SystemLanguage.Chinese)
             WindowManager.Instance.ShowSettingsCHUI();
         else
             WindowManager.Instance.ShowSettingsUI();

@@ -4,8 +4,6 @@ using Scripts.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Network;
-using Network.Tcp;
 using Scripts.Core.Message;
 using Scripts.Core.Resource;
 using com.talnotia;

@@ -48,7 +48,7 @@ namespace Scripts.UI
             EventTriggerListener.Get(_btnTips.gameObject).onClick += new EventTriggerListener.VoidDelegate(this.TipsBtnClicked);
 
             this.InitUI();
-            if (LocalizationManager.Instance.Language == Language.Chinese)
+            if (LocalizationManager.Instance.Language == LocalizationManager.SystemLanguage.Chinese)
             {
                 _btnTips.gameObject.SetActive(true);
             }

@@ -1,0 +1,17 @@
+/// <summary>
+/// 挑战类型
+/// </summary>
+/// <remarks>The values are the type column of challenge.txt and the server's achievement type.</remarks>
+public enum ChallengeType
+{
+    CompleteGame = 1,
+    BreakCube,
+    ReachSnakeLength,
+    EatFood,
+    LiveTime,
+    GetScore,
+    GetScoreInInvincible,
+    DieInStarCube,
+    GetScoreNoStarCubeBroken,
+    GetInvincible,
+}

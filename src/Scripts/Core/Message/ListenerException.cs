@@ -1,0 +1,11 @@
+using System;
+
+namespace Scripts.Core.Message
+{
+    public class ListenerException : Exception
+    {
+        public ListenerException(string msg) : base(msg)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace UniButton
+{
+    /// <summary>
+    /// Starting shapes for a Polygon2DWithTransform.
+    /// </summary>
+    public enum EPolygonPrimitive
+    {
+        Square,
+    }
+}

@@ -1,0 +1,9 @@
+namespace UniUtilities
+{
+  public enum E3DSpaceAxis
+  {
+    X = 0,
+    Y = 1,
+    Z = 2
+  }
+}

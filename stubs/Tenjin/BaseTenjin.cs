@@ -1,0 +1,17 @@
+// Stand-in for the Tenjin SDK's component base class (BaseTenjin); the static Tenjin factory is the
+// game's own (src/Tenjin.cs).
+using UnityEngine;
+
+public abstract class BaseTenjin : MonoBehaviour
+{
+    protected string apiKey;
+    protected string sharedSecret;
+
+    public abstract void Init(string apiKey);
+
+    public abstract void Init(string apiKey, string sharedSecret);
+
+    public abstract void Connect();
+
+    public abstract void SendEvent(string eventName, string eventValue);
+}

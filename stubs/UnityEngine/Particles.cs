@@ -1,0 +1,193 @@
+// Stand-in for UnityEngine.ParticleSystem (play state and the main module's settings, no
+// particles) and ParticleSystemRenderer.
+using System;
+
+namespace UnityEngine
+{
+    public enum ParticleSystemCurveMode
+    {
+        Constant = 0,
+        Curve = 1,
+        TwoCurves = 2,
+        TwoConstants = 3
+    }
+
+    public enum ParticleSystemGradientMode
+    {
+        Color = 0,
+        Gradient = 1,
+        TwoColors = 2,
+        TwoGradients = 3,
+        RandomColor = 4
+    }
+
+    public sealed partial class ParticleSystem : Component
+    {
+        [SerializeField] float m_Duration = 5f;
+        [SerializeField] bool m_Looping = true;
+        [SerializeField] MinMaxCurve m_StartLifetime = 5f;
+        [SerializeField] MinMaxCurve m_StartSpeed = 5f;
+        [SerializeField] MinMaxCurve m_StartSize = 1f;
+        [SerializeField] MinMaxGradient m_StartColor = Color.white;
+        [NonSerialized] bool m_Playing;
+        [NonSerialized] float m_PlayTime;
+
+        // Playing from Play until Stop; a non-looping system ends once its duration and the
+        // longest start lifetime have passed.
+        public bool isPlaying
+        {
+            get
+            {
+                if (!m_Playing)
+                    return false;
+                if (m_Looping)
+                    return true;
+                return Time.time - m_PlayTime < m_Duration + m_StartLifetime.constantMax;
+            }
+        }
+
+        public MainModule main
+        {
+            get { return new MainModule(this); }
+        }
+
+        public void Play(bool withChildren = true)
+        {
+            foreach (ParticleSystem system in Systems(withChildren))
+            {
+                system.m_Playing = true;
+                system.m_PlayTime = Time.time;
+            }
+        }
+
+        public void Stop(bool withChildren = true)
+        {
+            foreach (ParticleSystem system in Systems(withChildren))
+                system.m_Playing = false;
+        }
+
+        public void Clear(bool withChildren = true)
+        {
+        }
+
+        ParticleSystem[] Systems(bool withChildren)
+        {
+            return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+        }
+
+        // A view of the system's settings: its setters write through to the system.
+        public partial struct MainModule
+        {
+            readonly ParticleSystem m_ParticleSystem;
+
+            internal MainModule(ParticleSystem particleSystem)
+            {
+                m_ParticleSystem = particleSystem;
+            }
+
+            public float duration
+            {
+                get { return m_ParticleSystem.m_Duration; }
+                set { m_ParticleSystem.m_Duration = value; }
+            }
+
+            public bool loop
+            {
+                get { return m_ParticleSystem.m_Looping; }
+                set { m_ParticleSystem.m_Looping = value; }
+            }
+
+            public MinMaxCurve startLifetime
+            {
+                get { return m_ParticleSystem.m_StartLifetime; }
+                set { m_ParticleSystem.m_StartLifetime = value; }
+            }
+
+            public MinMaxCurve startSpeed
+            {
+                get { return m_ParticleSystem.m_StartSpeed; }
+                set { m_ParticleSystem.m_StartSpeed = value; }
+            }
+
+            public MinMaxCurve startSize
+            {
+                get { return m_ParticleSystem.m_StartSize; }
+                set { m_ParticleSystem.m_StartSize = value; }
+            }
+
+            public MinMaxGradient startColor
+            {
+                get { return m_ParticleSystem.m_StartColor; }
+                set { m_ParticleSystem.m_StartColor = value; }
+            }
+        }
+
+        [Serializable]
+        public partial struct MinMaxCurve
+        {
+            [SerializeField] ParticleSystemCurveMode m_Mode;
+            [SerializeField] float m_ConstantMin;
+            [SerializeField] float m_ConstantMax;
+
+            public MinMaxCurve(float constant)
+            {
+                m_Mode = ParticleSystemCurveMode.Constant;
+                m_ConstantMin = 0f;
+                m_ConstantMax = constant;
+            }
+
+            public MinMaxCurve(float min, float max)
+            {
+                m_Mode = ParticleSystemCurveMode.TwoConstants;
+                m_ConstantMin = min;
+                m_ConstantMax = max;
+            }
+
+            public ParticleSystemCurveMode mode { get { return m_Mode; } set { m_Mode = value; } }
+            public float constant { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
+            public float constantMin { get { return m_ConstantMin; } set { m_ConstantMin = value; } }
+            public float constantMax { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
+
+            public static implicit operator MinMaxCurve(float constant)
+            {
+                return new MinMaxCurve(constant);
+            }
+        }
+
+        [Serializable]
+        public partial struct MinMaxGradient
+        {
+            [SerializeField] ParticleSystemGradientMode m_Mode;
+            [SerializeField] Color m_ColorMin;
+            [SerializeField] Color m_ColorMax;
+
+            public MinMaxGradient(Color color)
+            {
+                m_Mode = ParticleSystemGradientMode.Color;
+                m_ColorMin = Color.black;
+                m_ColorMax = color;
+            }
+
+            public MinMaxGradient(Color min, Color max)
+            {
+                m_Mode = ParticleSystemGradientMode.TwoColors;
+                m_ColorMin = min;
+                m_ColorMax = max;
+            }
+
+            public ParticleSystemGradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
+            public Color color { get { return m_ColorMax; } set { m_ColorMax = value; } }
+            public Color colorMin { get { return m_ColorMin; } set { m_ColorMin = value; } }
+            public Color colorMax { get { return m_ColorMax; } set { m_ColorMax = value; } }
+
+            public static implicit operator MinMaxGradient(Color color)
+            {
+                return new MinMaxGradient(color);
+            }
+        }
+    }
+
+    public sealed partial class ParticleSystemRenderer : Renderer
+    {
+    }
+}

@@ -1,0 +1,114 @@
+// Stands in for UnityEngine.PlayerPrefs: int, float and string values kept in one JSON file,
+// PlayerPrefs.json in Application.persistentDataPath; read on first use (again after
+// StandIn.Reset), written on every change and on Save.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public partial class PlayerPrefs
+    {
+        static readonly object s_Lock = new object();
+        static Dictionary<string, object> s_Values;
+
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                if (s_Values == null) Load();
+                return s_Values;
+            }
+        }
+
+        internal static void Unload() { lock (s_Lock) s_Values = null; }
+
+        static void Load()
+        {
+            var values = new Dictionary<string, object>();
+            string path = FilePath;
+            if (File.Exists(path))
+            {
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
+                {
+                    JsonElement section;
+                    if (doc.RootElement.TryGetProperty("ints", out section))
+                        foreach (JsonProperty p in section.EnumerateObject()) values[p.Name] = p.Value.GetInt32();
+                    if (doc.RootElement.TryGetProperty("floats", out section))
+                        foreach (JsonProperty p in section.EnumerateObject()) values[p.Name] = p.Value.GetSingle();
+                    if (doc.RootElement.TryGetProperty("strings", out section))
+                        foreach (JsonProperty p in section.EnumerateObject()) values[p.Name] = p.Value.GetString();
+                }
+            }
+            s_Values = values;
+        }
+
+        static void Write()
+        {
+            var ints = new SortedDictionary<string, int>();
+            var floats = new SortedDictionary<string, float>();
+            var strings = new SortedDictionary<string, string>();
+            foreach (var kv in Values)
+            {
+                if (kv.Value is int i) ints[kv.Key] = i;
+                else if (kv.Value is float f) floats[kv.Key] = f;
+                else strings[kv.Key] = (string)kv.Value;
+            }
+            var all = new Dictionary<string, object> { { "ints", ints }, { "floats", floats }, { "strings", strings } };
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(all, new JsonSerializerOptions { WriteIndented = true }));
+        }
+
+        static T Get<T>(string key, T defaultValue)
+        {
+            lock (s_Lock)
+            {
+                object v;
+                return Values.TryGetValue(key, out v) && v is T t ? t : defaultValue;
+            }
+        }
+
+        static void Set(string key, object value)
+        {
+            lock (s_Lock)
+            {
+                Values[key] = value;
+                Write();
+            }
+        }
+
+        public static int GetInt(string key) { return Get(key, 0); }
+        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
+        public static float GetFloat(string key) { return Get(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
+        public static string GetString(string key) { return Get(key, ""); }
+        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
+
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value ?? ""); }
+
+        public static bool HasKey(string key) { lock (s_Lock) return Values.ContainsKey(key); }
+
+        public static void DeleteKey(string key)
+        {
+            lock (s_Lock)
+            {
+                Values.Remove(key);
+                Write();
+            }
+        }
+
+        public static void DeleteAll()
+        {
+            lock (s_Lock)
+            {
+                Values.Clear();
+                Write();
+            }
+        }
+
+        public static void Save() { lock (s_Lock) Write(); }
+    }
+}

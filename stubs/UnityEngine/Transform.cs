@@ -1,0 +1,277 @@
+// Stands in for UnityEngine.Transform: the parent/child tree and position/rotation/scale math
+// (local values stored, world values derived through the parents).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World = 0,
+        Self = 1
+    }
+
+    public partial class Transform : Component, IEnumerable
+    {
+        internal Vector3 m_LocalPosition;
+        internal Quaternion m_LocalRotation = Quaternion.identity;
+        internal Vector3 m_LocalScale = Vector3.one;
+        internal Transform m_Parent;
+        internal readonly List<Transform> m_Children = new List<Transform>();
+
+        protected internal Transform() { }
+
+        internal virtual void CopyLocalFrom(Transform src)
+        {
+            m_LocalPosition = src.m_LocalPosition;
+            m_LocalRotation = src.m_LocalRotation;
+            m_LocalScale = src.m_LocalScale;
+        }
+
+        // ---- Tree ----
+
+        public Transform parent
+        {
+            get { return m_Parent; }
+            set { SetParent(value, true); }
+        }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p is null || p.m_Destroyed) p = null;
+            if (ReferenceEquals(p, m_Parent)) return;
+            for (Transform t = p; t != null; t = t.m_Parent)
+                if (ReferenceEquals(t, this))
+                {
+                    Debug.LogError("Cannot parent " + name + " under itself or its children.");
+                    return;
+                }
+            GameObject go = m_GameObject;
+            bool was = go.activeInHierarchy;
+            Vector3 wp = position;
+            Quaternion wr = rotation;
+            Vector3 ws = lossyScale;
+            if (m_Parent != null) m_Parent.m_Children.Remove(this);
+            m_Parent = null;
+            if (p != null) AttachTo(p);
+            if (worldPositionStays)
+            {
+                position = wp;
+                rotation = wr;
+                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+                m_LocalScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+            }
+            bool now = go.activeInHierarchy;
+            if (was != now) StandIn.ActiveChanged(go, now);
+        }
+
+        /// <summary>Links as the last child without touching the local pose or the lifecycle.</summary>
+        internal void AttachTo(Transform p)
+        {
+            m_Parent = p;
+            p.m_Children.Add(this);
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while (t.m_Parent != null) t = t.m_Parent;
+                return t;
+            }
+        }
+
+        public int childCount { get { return m_Children.Count; } }
+
+        public Transform GetChild(int index) { return m_Children[index]; }
+
+        public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
+
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.m_Parent)
+                if (ReferenceEquals(t, parent)) return true;
+            return false;
+        }
+
+        /// <summary>A child by name or "A/B" path, inactive ones included.</summary>
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                Transform found = null;
+                foreach (Transform c in t.m_Children)
+                    if (c.m_GameObject.m_Name == part) { found = c; break; }
+                if (found == null) return null;
+                t = found;
+            }
+            return t;
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
+        }
+
+        public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : StandIn.RootIndex(this); }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent == null) return;
+            List<Transform> list = m_Parent.m_Children;
+            list.Remove(this);
+            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+        }
+
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+        // ---- Local pose ----
+
+        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+        public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.normalized; } }
+        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+
+        // ---- World pose ----
+
+        public Vector3 position
+        {
+            get { return m_Parent != null ? m_Parent.TransformPoint(m_LocalPosition) : m_LocalPosition; }
+            set { m_LocalPosition = m_Parent != null ? m_Parent.InverseTransformPoint(value) : value; }
+        }
+
+        public Quaternion rotation
+        {
+            get { return m_Parent != null ? m_Parent.rotation * m_LocalRotation : m_LocalRotation; }
+            set { localRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
+        }
+
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+
+        public Vector3 lossyScale
+        {
+            get { return m_Parent != null ? Vector3.Scale(m_Parent.lossyScale, m_LocalScale) : m_LocalScale; }
+        }
+
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        }
+
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
+        }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Matrix4x4 m = Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
+                return m_Parent != null ? m_Parent.localToWorldMatrix * m : m;
+            }
+        }
+
+        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+
+        // ---- Conversions ----
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 w = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+            return m_Parent != null ? m_Parent.TransformPoint(w) : w;
+        }
+
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = m_Parent != null ? m_Parent.InverseTransformPoint(p) : p;
+            return DivScale(Quaternion.Inverse(m_LocalRotation) * (local - m_LocalPosition), m_LocalScale);
+        }
+
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+        public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
+
+        public Vector3 TransformVector(Vector3 v)
+        {
+            Vector3 w = m_LocalRotation * Vector3.Scale(m_LocalScale, v);
+            return m_Parent != null ? m_Parent.TransformVector(w) : w;
+        }
+
+        public Vector3 InverseTransformVector(Vector3 v)
+        {
+            Vector3 local = m_Parent != null ? m_Parent.InverseTransformVector(v) : v;
+            return DivScale(Quaternion.Inverse(m_LocalRotation) * local, m_LocalScale);
+        }
+
+        static float Div(float a, float b) { return b != 0f ? a / b : 0f; }
+        static Vector3 DivScale(Vector3 v, Vector3 s) { return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z)); }
+
+        // ---- Motion ----
+
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+        }
+
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+
+        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
+            else rotation = q * rotation;
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
+
+        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) axis = TransformDirection(axis);
+            rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.sqrMagnitude > 1E-12f) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+    }
+}

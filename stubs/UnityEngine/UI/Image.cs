@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine.UI.Image: holds its sprite and fill amount (sprites are blank
+// placeholders, so there is nothing to draw).
+namespace UnityEngine.UI
+{
+    public partial class Image : MaskableGraphic
+    {
+        [SerializeField] Sprite m_Sprite;
+        [SerializeField] float m_FillAmount = 1f;
+
+        public Sprite sprite
+        {
+            get { return m_Sprite; }
+            set
+            {
+                if (m_Sprite == value)
+                    return;
+                m_Sprite = value;
+                SetAllDirty();
+            }
+        }
+
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set
+            {
+                float clamped = Mathf.Clamp01(value);
+                if (m_FillAmount == clamped)
+                    return;
+                m_FillAmount = clamped;
+                SetVerticesDirty();
+            }
+        }
+
+        public override Texture mainTexture
+        {
+            get { return m_Sprite != null ? m_Sprite.texture : null; }
+        }
+
+        // Sizes the rect to the sprite's pixel size (at the canvas's 100 reference pixels per
+        // unit). A blank sprite has no size, so the rect is left as it is.
+        public void SetNativeSize()
+        {
+            if (m_Sprite == null || rectTransform == null)
+                return;
+            Rect spriteRect = m_Sprite.rect;
+            if (spriteRect.width <= 0 || spriteRect.height <= 0)
+                return;
+            float scale = 100f / m_Sprite.pixelsPerUnit;
+            rectTransform.sizeDelta = new Vector2(spriteRect.width * scale, spriteRect.height * scale);
+            SetAllDirty();
+        }
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for UnityEngine.UI.InputField: holds the typed text and shows it in its text component
+// (the placeholder shows while it is empty). No keyboard or caret.
+namespace UnityEngine.UI
+{
+    public partial class InputField : Selectable
+    {
+        [SerializeField] protected Text m_TextComponent;
+        [SerializeField] protected Graphic m_Placeholder;
+        [SerializeField] protected string m_Text = string.Empty;
+
+        public Text textComponent
+        {
+            get { return m_TextComponent; }
+            set { m_TextComponent = value; UpdateLabel(); }
+        }
+
+        public Graphic placeholder
+        {
+            get { return m_Placeholder; }
+            set { m_Placeholder = value; UpdateLabel(); }
+        }
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                string newText = value ?? string.Empty;
+                if (m_Text == newText)
+                    return;
+                m_Text = newText;
+                UpdateLabel();
+            }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            UpdateLabel();
+        }
+
+        protected void UpdateLabel()
+        {
+            if (m_Placeholder != null)
+                m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
+            if (m_TextComponent != null)
+                m_TextComponent.text = m_Text;
+        }
+    }
+}

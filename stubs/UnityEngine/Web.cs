@@ -1,0 +1,123 @@
+// Stand-in for UnityEngine.WWWForm (URL-encoded form body) and UnityEngine.WWW (reads local files
+// at once; there is no network access here).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public sealed partial class WWWForm
+    {
+        readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
+
+        public void AddField(string fieldName, string value)
+        {
+            m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? string.Empty));
+        }
+
+        public void AddField(string fieldName, int i)
+        {
+            AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        public Dictionary<string, string> headers
+        {
+            get
+            {
+                return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
+            }
+        }
+
+        // "k1=v1&k2=v2" in the order added, each part escaped as WWW.EscapeURL does, UTF-8 bytes.
+        public byte[] data
+        {
+            get
+            {
+                var body = new StringBuilder();
+                foreach (var pair in m_Fields)
+                {
+                    if (body.Length > 0)
+                        body.Append('&');
+                    body.Append(WWW.EscapeURL(pair.Key)).Append('=').Append(WWW.EscapeURL(pair.Value));
+                }
+                return Encoding.UTF8.GetBytes(body.ToString());
+            }
+        }
+    }
+
+    public partial class WWW : IDisposable
+    {
+        readonly string m_Url;
+        readonly byte[] m_Bytes = new byte[0];
+        readonly string m_Error;
+
+        // A plain file path or a file:// URL is read here and now; anything else fails.
+        public WWW(string url)
+        {
+            m_Url = url;
+            string path = null;
+            if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                path = new Uri(url).LocalPath;
+            else if (!url.Contains("://"))
+                path = url;
+
+            if (path == null)
+                m_Error = "Only local files can be read: " + url;
+            else if (!File.Exists(path))
+                m_Error = "Cannot read file: " + path;
+            else
+            {
+                try
+                {
+                    m_Bytes = File.ReadAllBytes(path);
+                }
+                catch (Exception e)
+                {
+                    m_Error = e.Message;
+                }
+            }
+        }
+
+        public string url
+        {
+            get { return m_Url; }
+        }
+
+        public bool isDone
+        {
+            get { return true; }
+        }
+
+        public string error
+        {
+            get { return m_Error; }
+        }
+
+        public byte[] bytes
+        {
+            get { return m_Bytes; }
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(m_Bytes); }
+        }
+
+        public void Dispose()
+        {
+        }
+
+        // Percent-encodes all but the unreserved characters (UTF-8).
+        public static string EscapeURL(string s)
+        {
+            return s == null ? null : Uri.EscapeDataString(s);
+        }
+
+        // Decodes %XX sequences (UTF-8) and '+' as a space.
+        public static string UnEscapeURL(string s)
+        {
+            return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
+        }
+    }
+}

@@ -1,0 +1,157 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Player;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test starts the game as a fresh launch: an empty save folder, the engine reset, the
+    /// game's statics back at their launch values, then the scene builder of the start.
+    /// </summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string DataPath;
+        protected GameServer.Server Server;
+
+        protected GameTest()
+        {
+            DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataPath);
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            Restart(false);
+        }
+
+        /// <summary>Starts the server stand-in on a free port and points the game at it.</summary>
+        protected void StartServer()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Server = new GameServer.Server(port);
+            Server.Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+        }
+
+        /// <summary>Quits and launches again on the same save folder.</summary>
+        protected GameManager Restart(bool build = true)
+        {
+            StandIn.Reset();
+            GameStatics.Reset();
+            return build ? SceneBuilder.Build() : null;
+        }
+
+        protected static void Wait(float seconds)
+        {
+            Commands.Wait(seconds);
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after the given simulated time.</summary>
+        protected static void WaitUntil(Func<bool> condition, float seconds = 10f)
+        {
+            for (float t = 0; t < seconds; t += Commands.FrameTime)
+            {
+                if (condition())
+                {
+                    return;
+                }
+                StandIn.Step(Commands.FrameTime);
+                System.Threading.Thread.Sleep(0);
+            }
+            Assert.True(condition(), "condition not reached in " + seconds + " s");
+        }
+
+        /// <summary>Like WaitUntil, but lets real time pass for replies of the server stand-in.</summary>
+        protected static void WaitForServer(Func<bool> condition, float seconds = 10f)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition() && DateTime.UtcNow < end)
+            {
+                StandIn.Step(Commands.FrameTime);
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(condition(), "server reply not seen in " + seconds + " s");
+        }
+
+        protected static void Click(string path)
+        {
+            Commands.Click(path);
+        }
+
+        protected static bool IsActive(string path)
+        {
+            return GameObject.Find(path) != null;
+        }
+
+        protected static string Screen()
+        {
+            return Commands.Screen();
+        }
+
+        public void Dispose()
+        {
+            StandIn.Reset();
+            GameStatics.Reset();
+            Server?.Stop();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            try
+            {
+                Directory.Delete(DataPath, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
+    /// <summary>
+    /// The game keeps singletons, listener tables and round state in statics; a new launch starts
+    /// them from the values they had before the first scene was built.
+    /// </summary>
+    internal static class GameStatics
+    {
+        private static Dictionary<FieldInfo, object> _launchValues;
+
+        public static void Reset()
+        {
+            Assembly game = typeof(GameManager).Assembly;
+            IEnumerable<FieldInfo> fields = game.GetTypes()
+                .Where(t => !t.ContainsGenericParameters && t.GetCustomAttribute<CompilerGeneratedAttribute>() == null)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral);
+            if (_launchValues == null)
+            {
+                _launchValues = fields.ToDictionary(f => f, f => f.GetValue(null));
+            }
+            foreach (KeyValuePair<FieldInfo, object> launch in _launchValues)
+            {
+                FieldInfo field = launch.Key;
+                object value = launch.Value;
+                if (value is IList || value is IDictionary || value is ICollection)
+                {
+                    if (field.IsInitOnly)
+                    {
+                        (value as IList)?.Clear();
+                        (value as IDictionary)?.Clear();
+                        continue;
+                    }
+                    value = Activator.CreateInstance(value.GetType());
+                }
+                if (!field.IsInitOnly)
+                {
+                    field.SetValue(null, value);
+                }
+            }
+        }
+    }
+}
