@@ -174,7 +174,7 @@ namespace Player
         private static ProjectorShadow Shadow(GameObject parent, string name, PerformanceTest test, Light light)
         {
             GameObject shadowObject = Child(parent, name);
-            shadowObject.AddComponent<Projector>();
+            shadowObject.AddComponent<Projector>().material = new Material((Shader)null);
             ProjectorShadow shadow = shadowObject.AddComponent<ProjectorShadow>();
             shadow.performanceTest = test;
             shadow.directionalLight = light;

@@ -201,7 +201,7 @@ namespace DG.Tweening
             return loop;
         }
 
-        /// <summary>Runs a callback the way DOTween's safe mode does: an exception is logged, not thrown.</summary>
+        /// <summary>Runs a callback as DOTween's safe mode does: an exception is logged (as an error here), not thrown.</summary>
         internal static void Invoke(TweenCallback callback)
         {
             if (callback == null)
@@ -214,7 +214,7 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                Debug.LogWarning("DOTween: an error inside a tween callback was taken care of > " + e);
+                Debug.LogException(e);
             }
         }
     }
@@ -250,8 +250,8 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                // Safe mode: a failing target ends the tween instead of breaking the frame.
-                Debug.LogWarning("DOTween: a tween's target failed and the tween was killed > " + e);
+                // As in DOTween's safe mode, a failing target ends the tween instead of breaking the frame.
+                Debug.LogException(e);
                 if (sequenceParent == null)
                 {
                     TweenManager.Kill(this, false);
@@ -295,7 +295,7 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                Debug.LogWarning("DOTween: a tween's target failed at startup > " + e);
+                Debug.LogException(e);
                 active = false;
             }
         }

@@ -44,23 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public int length { get { return m_Keys.Length; } }
-
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-
-        public int AddKey(Keyframe key)
-        {
-            var list = new System.Collections.Generic.List<Keyframe>(m_Keys);
-            int i = list.FindIndex(k => k.time >= key.time);
-            if (i >= 0 && list[i].time == key.time) return -1;
-            if (i < 0) i = list.Count;
-            list.Insert(i, key);
-            m_Keys = list.ToArray();
-            return i;
-        }
-
         public float Evaluate(float time)
         {
             Keyframe[] k = m_Keys;

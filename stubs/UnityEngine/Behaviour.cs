@@ -141,7 +141,7 @@ namespace UnityEngine
                 if (o.m_Destroyed || o.m_GameObject == null || !o.m_GameObject.activeInHierarchy) { c.m_Done = true; continue; }
                 if (c.m_YieldTick >= tick || c.m_YieldFrame >= Time.frameCount) continue;
                 if (c.m_WaitFor != null && !c.m_WaitFor.m_Done) continue;
-                if (Time.time < c.m_WaitUntil) continue;
+                if (Time.time + 1e-5f < c.m_WaitUntil) continue;
                 c.Advance();
             }
             s_All.RemoveAll(c => c.m_Done);

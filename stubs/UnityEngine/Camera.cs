@@ -27,14 +27,10 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 
-        [System.NonSerialized] bool m_HasAspect, m_HasProjection, m_HasWorldToCamera;
-        [System.NonSerialized] float m_Aspect;
-        [System.NonSerialized] Matrix4x4 m_Projection, m_WorldToCamera;
-
         public Camera() { }
 
         internal override void StandInAttached() { s_Cameras.Add(this); }
-        internal override void StandInDetached() { s_Cameras.Remove(this); }
+        internal override void StandInDetached() { s_Cameras.RemoveAll(x => ReferenceEquals(x, this)); }
 
         /// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
         public static Camera main
@@ -61,47 +57,31 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
 
-        public float aspect
-        {
-            get { return m_HasAspect ? m_Aspect : (float)Screen.width / Screen.height; }
-            set { m_Aspect = value; m_HasAspect = true; }
-        }
-
-        public void ResetAspect() { m_HasAspect = false; }
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public Matrix4x4 projectionMatrix
         {
             get
             {
-                if (m_HasProjection) return m_Projection;
                 if (!orthographic) return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
                 float h = orthographicSize, w = h * aspect;
                 return Matrix4x4.Ortho(-w, w, -h, h, nearClipPlane, farClipPlane);
             }
-            set { m_Projection = value; m_HasProjection = true; }
         }
-
-        public void ResetProjectionMatrix() { m_HasProjection = false; }
 
         /// <summary>World to camera space (camera looks down -z, as in OpenGL).</summary>
         public Matrix4x4 worldToCameraMatrix
         {
             get
             {
-                if (m_HasWorldToCamera) return m_WorldToCamera;
                 Transform t = transform;
                 Matrix4x4 worldToLocal = Matrix4x4.Rotate(Quaternion.Inverse(t.rotation)) * Matrix4x4.Translate(-t.position);
                 return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * worldToLocal;
             }
-            set { m_WorldToCamera = value; m_HasWorldToCamera = true; }
         }
-
-        public void ResetWorldToCameraMatrix() { m_HasWorldToCamera = false; }
 
         public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
@@ -135,8 +115,6 @@ namespace UnityEngine
             return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z); }
 
         /// <summary>From the near plane through the screen point.</summary>
         public Ray ScreenPointToRay(Vector3 position)
@@ -144,11 +122,6 @@ namespace UnityEngine
             Vector3 near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
             return new Ray(near, far - near);
-        }
-
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            return ScreenPointToRay(ViewportToScreenPoint(position));
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.PlayerPrefs: int, float and string values kept in one JSON file,
 // PlayerPrefs.json in Application.persistentDataPath; read on first use (again after
-// StandIn.Reset), written on every change and on Save.
+// StandIn.Reset), written on every change and on Save, to the file it was read from.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -11,8 +11,7 @@ namespace UnityEngine
     {
         static readonly object s_Lock = new object();
         static Dictionary<string, object> s_Values;
-
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+        static string s_Path;
 
         static Dictionary<string, object> Values
         {
@@ -28,7 +27,7 @@ namespace UnityEngine
         static void Load()
         {
             var values = new Dictionary<string, object>();
-            string path = FilePath;
+            string path = s_Path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
             if (File.Exists(path))
             {
                 using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
@@ -57,7 +56,7 @@ namespace UnityEngine
                 else strings[kv.Key] = (string)kv.Value;
             }
             var all = new Dictionary<string, object> { { "ints", ints }, { "floats", floats }, { "strings", strings } };
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(all, new JsonSerializerOptions { WriteIndented = true }));
+            File.WriteAllText(s_Path, JsonSerializer.Serialize(all, new JsonSerializerOptions { WriteIndented = true }));
         }
 
         static T Get<T>(string key, T defaultValue)

@@ -362,7 +362,7 @@ namespace UnityEngine
                 }
                 if (c.m_Destroyed) return;
                 c.m_Destroyed = true;
-                if (c.m_GameObject != null) c.m_GameObject.m_Components.Remove(c);
+                if (c.m_GameObject != null) c.m_GameObject.m_Components.RemoveAll(x => ReferenceEquals(x, c));
                 c.StandInDetached();
                 return;
             }
@@ -382,7 +382,7 @@ namespace UnityEngine
                 }
             if (go.m_Destroyed) return;
             Transform parent = go.m_Transform.m_Parent;
-            if (parent != null) parent.m_Children.Remove(go.m_Transform);
+            if (parent != null) parent.m_Children.RemoveAll(x => ReferenceEquals(x, go.m_Transform));
             go.m_Transform.m_Parent = null;
             foreach (GameObject g in tree)
             {

@@ -22,7 +22,6 @@ namespace UnityEngine
 
         /// <summary>Simulated seconds since start (unscaled), like unscaledTime.</summary>
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
 
         internal static void BeginFrame(float dt)
         {

@@ -28,7 +28,7 @@ namespace Game.Tests
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-            Restart(false);
+            Restart();
         }
 
         /// <summary>Starts the server stand-in on a free port and points the game at it.</summary>
@@ -44,11 +44,11 @@ namespace Game.Tests
         }
 
         /// <summary>Quits and launches again on the same save folder.</summary>
-        protected GameManager Restart(bool build = true)
+        protected GameManager Restart()
         {
             StandIn.Reset();
             GameStatics.Reset();
-            return build ? SceneBuilder.Build() : null;
+            return SceneBuilder.Build();
         }
 
         protected static void Wait(float seconds)
@@ -127,6 +127,8 @@ namespace Game.Tests
             Assembly game = typeof(GameManager).Assembly;
             IEnumerable<FieldInfo> fields = game.GetTypes()
                 .Where(t => !t.ContainsGenericParameters && t.GetCustomAttribute<CompilerGeneratedAttribute>() == null)
+                // NetworkConfig's initialiser reads GameManager, so it is first touched by the game.
+                .Where(t => t != typeof(NetworkConfig))
                 .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(f => !f.IsLiteral);
             if (_launchValues == null)
@@ -137,7 +139,7 @@ namespace Game.Tests
             {
                 FieldInfo field = launch.Key;
                 object value = launch.Value;
-                if (value is IList || value is IDictionary || value is ICollection)
+                if (!(value is Array) && (value is IList || value is IDictionary || value is ICollection))
                 {
                     if (field.IsInitOnly)
                     {
