@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -84,9 +85,34 @@ namespace Player
             }
         }
 
+        /// <summary>
+        /// The active object at path. A segment "name#n" picks the n-th (from 0) active child of
+        /// that name, as the screen command lists same-named siblings.
+        /// </summary>
         public static GameObject Active(string path)
         {
-            GameObject target = GameObject.Find(path);
+            GameObject target = path.Contains('#') ? null : GameObject.Find(path);
+            if (path.Contains('#'))
+            {
+                string[] segments = path.Split('/');
+                Transform node = GameObject.Find(segments[0])?.transform;
+                for (int i = 1; i < segments.Length && node != null; i++)
+                {
+                    string[] parts = segments[i].Split('#');
+                    int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
+                    Transform next = null;
+                    foreach (Transform child in node)
+                    {
+                        if (child.gameObject.activeSelf && child.name == parts[0] && index-- == 0)
+                        {
+                            next = child;
+                            break;
+                        }
+                    }
+                    node = next;
+                }
+                target = node?.gameObject;
+            }
             if (target == null)
             {
                 throw new ArgumentException("no active object at " + path);
@@ -139,11 +165,14 @@ namespace Player
             {
                 screen.AppendLine(path + marks);
             }
+            Dictionary<string, int> seen = new Dictionary<string, int>();
             foreach (Transform child in node)
             {
                 if (child.gameObject.activeSelf)
                 {
-                    Describe(child, path + "/" + child.name, screen);
+                    seen.TryGetValue(child.name, out int index);
+                    seen[child.name] = index + 1;
+                    Describe(child, path + "/" + child.name + (index > 0 ? "#" + index : string.Empty), screen);
                 }
             }
         }

@@ -22,7 +22,7 @@ namespace Player
                 }
                 catch (Exception e)
                 {
-                    output = "error: " + e.Message;
+                    output = "error: " + e.Message + Environment.NewLine;
                 }
                 if (output == null)
                 {

@@ -41,6 +41,9 @@ namespace Player
             CurveRoadManager curveRoadManager = road.AddComponent<CurveRoadManager>();
             curveRoadManager.targetCamera = camera;
             curveRoadManager.curveMaterials = new[] { new Material((Shader)null), new Material((Shader)null) };
+            // The road bends down with the square of the distance ahead of the camera.
+            curveRoadManager.curveForward = new Vector3(0, 0, 0.02f);
+            curveRoadManager.curveDirection = new Vector3(0, -1, 0);
 
             GameObject gameObject = Root("GameManager");
             GameManager gameManager = gameObject.AddComponent<GameManager>();
@@ -68,6 +71,13 @@ namespace Player
             touchController.currentTouchType = TOUCHTYPE.MOUSE;
             GameStick gameStick = managers.AddComponent<GameStick>();
             gameStick.myTouchController = touchController;
+            // The whole screen is one touch button; GameSwipe reads its swipes (BallMovementManager.useSwipe).
+            GameObject touchInput = Child(managers, "TouchInput");
+            UniButton.TouchButtonController touchButtonController = touchInput.AddComponent<UniButton.TouchButtonController>();
+            touchButtonController.controlledButton = touchInput.AddComponent<UniButton.Button>();
+            touchInput.AddComponent<UniButton.TouchZone_ScreenRectangle>().screenRectangle = new UniButton.ScreenRectangle();
+            gameStick.touchButtonController = touchButtonController;
+            managers.AddComponent<GameSwipe>().touchButtonController = touchButtonController;
             SnakeManager snakeManager = managers.AddComponent<SnakeManager>();
             snakeManager._ballStartPos = Child(managers, "BallStartPos");
             snakeManager.deathAnimationYCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
@@ -97,7 +107,11 @@ namespace Player
 
             GameObject factories = Root("Factories");
             Factory<BallFactory, Ball>(factories, "Ball").ballsRoot = factories.transform;
-            Factory<AIBallFactory, Ball>(factories, "AIBall").ballsRoot = factories.transform;
+            // A new AI ball waits at its root until its snake's first LateUpdate places it, so the
+            // root lies off the track (at the origin the player's head would eat it).
+            GameObject aiBalls = Child(factories, "AIBalls");
+            aiBalls.transform.localPosition = new Vector3(0, -1000, 0);
+            Factory<AIBallFactory, Ball>(factories, "AIBall").ballsRoot = aiBalls.transform;
             Factory<BallItemFactory, BallItem>(factories, "Food").ballItemsRoot = factories.transform;
             Factory<BarFactory, Bar>(factories, "Bar").barsRoot = factories.transform;
             Factory<TreeBlockFactory, Block>(factories, "TreeBlock").blocksRoot = factories.transform;
@@ -113,6 +127,13 @@ namespace Player
             Factory<BlockFxFactory3, BlockFxBroken>(factories, "BlockFxBroken").blockFxsRoot = factories.transform;
             Factory<BulletFactory, BulletItem>(factories, "Bullet").ballsRoot = factories.transform;
             Factory<StarFactory, Star>(factories, "Star").starsRoot = factories.transform;
+
+            // The project's layer collision matrix: bullets meet blocks only.
+            int bulletLayer = LayerMask.NameToLayer("Bullet");
+            foreach (string layer in new[] { "Default", "Food", "Bullet" })
+            {
+                Physics.IgnoreLayerCollision(bulletLayer, LayerMask.NameToLayer(layer));
+            }
 
             // A scene load wakes every object once all of them hold their inspector values.
             foreach (GameObject root in Roots)

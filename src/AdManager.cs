@@ -62,9 +62,20 @@ public class AdManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+        RequestVideoAd();
+        RequestInterstitial1();
+        RequestInterstitial2();
     }
 
     private void Init() {
+        rewardVideoAds = RewardBasedVideoAd.Instance;
+        rewardVideoAds.OnAdLoaded += HandleRewardBasedVideoLoaded;
+        rewardVideoAds.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
+        rewardVideoAds.OnAdOpening += HandleRewardBasedVideoOpened;
+        rewardVideoAds.OnAdStarted += HandleRewardBasedVideoStarted;
+        rewardVideoAds.OnAdRewarded += HandleRewardBasedVideoRewarded;
+        rewardVideoAds.OnAdClosed += HandleRewardBasedVideoClosed;
+        rewardVideoAds.OnAdLeavingApplication += HandleRewardBasedVideoLeftApplication;
     }
 	
 	// Update is called once per frame
@@ -77,21 +88,26 @@ public class AdManager : MonoBehaviour {
     #region reward video ad
     //视频广告
     public void RequestVideoAd() {
+        // The project holds no ad unit ids.
+        rewardVideoAds.LoadAd(CreateAdRequest(), string.Empty);
     }
 
     private AdRequest CreateAdRequest() {
-        return null;
+        return new AdRequest.Builder().Build();
     }
     private AdRequest CreateAdRequest2()
     {
-        return null;
+        return new AdRequest.Builder().Build();
     }
     public bool IsRewardVideoAdsAvaliable() {
-        return false;
+        return rewardVideoAds != null && rewardVideoAds.IsLoaded();
     }
     //播放视频广告
     public void ShowVideoAd()
     {
+        if (IsRewardVideoAdsAvaliable()) {
+            rewardVideoAds.Show();
+        }
     }
     public static AdManager GetInstance()
     {
@@ -213,25 +229,54 @@ public class AdManager : MonoBehaviour {
     #region Interstitial
 
     public bool IsInterstitial1Avaliable() {
-        return false;
+        return interstitial1 != null && interstitial1.IsLoaded();
     }
 
     public bool IsInterstitial2Avaliable()
     {
-        return false;
+        return interstitial2 != null && interstitial2.IsLoaded();
     }
 
+    // Enough rounds and enough seconds since the last rewarded video.
     public bool NeedShowInterstitial() {
-        return false;
+        return _lastAdGameInterval >= _gameInterval && _lastAdInterval >= _timeInterval;
     }
 
     public bool ShowInterstitial() {
-        return false;
+        if (!NeedShowInterstitial() || HasRemovedAd) {
+            return false;
+        }
+        if (IsInterstitial1Avaliable()) {
+            currentInterstitial = interstitial1;
+        }
+        else if (IsInterstitial2Avaliable()) {
+            currentInterstitial = interstitial2;
+        }
+        else {
+            return false;
+        }
+        currentInterstitial.Show();
+        return true;
     }
 
+    // An interstitial shows once, so each request makes a new one; the one showing keeps its
+    // handlers until it closes.
     public void RequestInterstitial1() {
+        interstitial1 = CreateInterstitial();
     }
     public void RequestInterstitial2() {
+        interstitial2 = CreateInterstitial();
+    }
+
+    private InterstitialAd CreateInterstitial() {
+        InterstitialAd interstitial = new InterstitialAd(string.Empty);
+        interstitial.OnAdLoaded += HandleOnAdLoaded;
+        interstitial.OnAdFailedToLoad += HandleOnAdFailedToLoad;
+        interstitial.OnAdOpening += HandleOnAdOpened;
+        interstitial.OnAdClosed += HandleOnAdClosed;
+        interstitial.OnAdLeavingApplication += HandleOnAdLeavingApplication;
+        interstitial.LoadAd(CreateAdRequest2());
+        return interstitial;
     }
 
     public void HandleOnAdLoaded(object sender, EventArgs args) {
@@ -290,8 +335,24 @@ public class AdManager : MonoBehaviour {
 
     #region 聚合ad
     public void HideBanner() {
+        if (!HasRemovedAd && bannerView != null) {
+            bannerView.Hide();
+        }
     }
     public void RequestBanner() {
+        if (HasRemovedAd || !BannerEnable) {
+            return;
+        }
+        if (bannerView != null) {
+            bannerView.Destroy();
+        }
+        bannerView = new BannerView(string.Empty, AdSize.SmartBanner, AdPosition.Bottom);
+        bannerView.OnAdLoaded += HandleAdLoaded;
+        bannerView.OnAdFailedToLoad += HandleAdFailedToLoad;
+        bannerView.OnAdOpening += HandleAdOpened;
+        bannerView.OnAdClosed += HandleAdClosed;
+        bannerView.OnAdLeavingApplication += HandleAdLeftApplication;
+        bannerView.LoadAd(CreateAdRequest());
     }
     //广告成功加载
     public void HandleAdLoaded(object sender, EventArgs args) {

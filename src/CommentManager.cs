@@ -84,6 +84,7 @@ public class CommentManager : MonoBehaviour
     
     public void ShowCommentDialog()
     {
+        if (NeedToShowCommentDialog()) WindowManager.Instance.ShowCommentDialog();
     }
     
     public int CommentShowTime()

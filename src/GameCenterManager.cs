@@ -30,7 +30,7 @@ public class GameCenterManager : MonoBehaviour {
             Social.ShowLeaderboardUI();
 			userInfo = "Username: " + Social.localUser.userName + "\nUser ID: " + Social.localUser.id + "\nIsUnderage: " + Social.localUser.underage;
             // Returns 0 when no score has been saved, which is then reported.
-            int hightScore = PlayerPrefs.GetInt("HightScore");
+            int hightScore = PlayerPrefs.GetInt("HighestScore");
             Instance.ReportScore(hightScore);
         } else {
             Debug.Log("torlatia game center Authenticate fail");

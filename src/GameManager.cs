@@ -1138,7 +1138,7 @@ public class GameManager : MonoBehaviour
         }
         for (int i = 0; i < row; i++)
         {
-            if (_ToBeRestoreList.Count > row)
+            if (_ToBeRestoreList.Count >= row)
             {
                 ResetItemsInRow();
             }

@@ -923,7 +923,7 @@ public class Network
         if (((Hashtable) data["user_score"]).Contains("max_score"))
         {
             int maxScore = int.Parse(((Hashtable) data["user_score"])["max_score"].ToString());
-            int localScore = PlayerPrefs.GetInt("HightScore", 0);
+            int localScore = PlayerPrefs.GetInt("HighestScore", 0);
             // The higher score wins. A larger server value is written locally; otherwise the local
             // value is uploaded, including when both are equal.
             if (maxScore > localScore)

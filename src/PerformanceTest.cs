@@ -42,7 +42,7 @@ public class PerformanceTest : MonoBehaviour {
                 // about one 60 fps frame.
                 for (int i = 0; i < 1000; i++)  
                 {  
-                    sw.Start();                      
+                    sw.Restart();                      
                     for (int j = 0; j < 100; j++)  
                     {  
                         Graphics.DrawMeshNow(mesh, new Vector3(0,0,-10000), Quaternion.identity);

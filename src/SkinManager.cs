@@ -522,6 +522,13 @@ public class SkinManager : MonoBehaviour
 
     public int GetNeedWatchVideoTime(int skinId)
     {
+        for (int i = 0; i < _skinWatchInfo.Count; i++)
+        {
+            if (_skinWatchInfo[i].id == skinId)
+            {
+                return Mathf.Max(0, _skinWatchInfo[i].totalVideoTime - _skinWatchInfo[i].watchVideoTime);
+            }
+        }
         return 0;
     }
 
@@ -550,6 +557,13 @@ public class SkinManager : MonoBehaviour
     /// <returns></returns>
     public bool CanWatchAdsToUnlockSkin()
     {
+        for (int i = 0; i < _skinWatchInfo.Count; i++)
+        {
+            if (!HasThisSkin(_skinWatchInfo[i].id) && GetNeedWatchVideoTime(_skinWatchInfo[i].id) > 0)
+            {
+                return true;
+            }
+        }
         return false;
     }
 

@@ -151,7 +151,7 @@ namespace AISnakeBalls
 				mainBallPos.x = tempPos.x;
 				
 				
-				mainBall.aiMovementController.Position_Physical = mainBallPos;
+				balls[0].aiMovementController.Position_Physical = mainBallPos;
 				
 				//Then recalculate balls position
 				points [0] = mainBallPos;

@@ -1,6 +1,7 @@
 #region Namespaces
 using System;
 using UnityEngine;
+using Scripts.Core.Message;
 #endregion
 namespace SnakeBalls {
     #region Classes
@@ -72,6 +73,7 @@ namespace SnakeBalls {
         private float currentMinSpeedForHit = 0f;
 
         private int scoreWithoutFury = 0;
+        private bool listensToScore = false;
         #endregion
         #region Properties
 
@@ -277,6 +279,26 @@ namespace SnakeBalls {
             scoreWithoutFury = 0;
 
             UpdateDelayBetweenHits();
+
+            // Only the player snake's speed follows the round's score.
+            listensToScore = GetComponent<BallSnake>() != null;
+            if (listensToScore) {
+                MessageHandler.Instance.addListener(Messages.SCORE_CHANGED, OnScoreChanged);
+            }
+        }
+
+        void OnDestroy() {
+            if (listensToScore) {
+                MessageHandler.Instance.removeListener(Messages.SCORE_CHANGED, OnScoreChanged);
+            }
+        }
+
+        private void OnScoreChanged(params object[] args) {
+            // args[0] is the change; score resets send 0 or less and are not counted.
+            int delta = (int)args[0];
+            if (delta > 0) {
+                OnAddScore(delta);
+            }
         }
 
         void FixedUpdate() {

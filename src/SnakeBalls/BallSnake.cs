@@ -326,7 +326,7 @@ namespace SnakeBalls {
 
                 // Keeps the old head's x so the snake does not jump sideways after losing a ball.
                 nextHeadPos.x = oldHeadPosition.x;
-                mainBall.movementController.Position_Physical = nextHeadPos;
+                balls[0].movementController.Position_Physical = nextHeadPos;
                 points[0] = nextHeadPos;
                 UpdateSnake();
                 SetMainBall();

@@ -355,8 +355,7 @@ namespace SnakeBalls
             brokenFx.DestroySelf();
             brokenFx.PlayEffect();
             SoundManager.GetInstance().PlayhitAudio(0);
-            DestroyPoolInstance();
-            GameManager.GetInstance().RecycleCurrentBlock(_blockId);
+            Kill(true);
             SoundManager.GetInstance().PlayBrokenAudio();
         }
     }

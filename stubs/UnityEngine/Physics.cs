@@ -1,6 +1,7 @@
 // Stands in for Unity's 3D physics (Physics, Rigidbody, colliders, Collision, RaycastHit): axis-aligned
 // boxes and spheres (rotation ignored), velocity integration at the fixed step, push-out from solid
-// colliders, OnCollision*/OnTrigger* messages every step while touching, and raycasts.
+// colliders, OnCollision*/OnTrigger* messages every step while touching, the layer collision matrix
+// (IgnoreLayerCollision), and raycasts.
 using System;
 using System.Collections.Generic;
 
@@ -12,6 +13,7 @@ namespace UnityEngine
         const float Skin = 0.01f;    // contacts within this gap still count as touching
         const int MaxSubSteps = 200;
 
+        static readonly HashSet<int> ignoredLayerPairs = new HashSet<int>();   // the project's layer collision matrix
         static readonly List<Collider> colliders = new List<Collider>();
         static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         static Dictionary<long, Pair> lastPairs = new Dictionary<long, Pair>();
@@ -21,8 +23,22 @@ namespace UnityEngine
 
         static Physics()
         {
-            StandIn.OnReset += () => { colliders.Clear(); bodies.Clear(); lastPairs.Clear(); };
+            StandIn.OnReset += () => { colliders.Clear(); bodies.Clear(); lastPairs.Clear(); ignoredLayerPairs.Clear(); };
         }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            int key = Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2);
+            if (ignore) ignoredLayerPairs.Add(key);
+            else ignoredLayerPairs.Remove(key);
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return ignoredLayerPairs.Contains(Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2));
+        }
+
+        static bool Ignored(Shape a, Shape b) { return GetIgnoreLayerCollision(a.c.gameObject.layer, b.c.gameObject.layer); }
 
         // Components register when they join a scene object (prefab components never do).
         internal static int Register(Collider c) { colliders.Add(c); return ++nextId; }
@@ -96,7 +112,7 @@ namespace UnityEngine
                 foreach (var a in solidDynamic)
                     foreach (var b in solid)
                     {
-                        if (a.rb == b.rb || (b.dynamic && b.c.id < a.c.id)) continue;
+                        if (a.rb == b.rb || (b.dynamic && b.c.id < a.c.id) || Ignored(a, b)) continue;
                         Vector3 normal, point;
                         float sep = Separation(a, b, out normal, out point);
                         if (sep > Skin) continue;
@@ -126,7 +142,7 @@ namespace UnityEngine
                 {
                     var b = sorted[j];
                     if (!a.c.isTrigger && !b.c.isTrigger) continue;
-                    if ((a.rb == null && b.rb == null) || a.rb == b.rb) continue;
+                    if ((a.rb == null && b.rb == null) || a.rb == b.rb || Ignored(a, b)) continue;
                     Vector3 normal, point;
                     if (Separation(a, b, out normal, out point) >= 0f) continue;
                     pairs[Key(a, b)] = new Pair { a = a, b = b, trigger = true, normal = normal, point = point };

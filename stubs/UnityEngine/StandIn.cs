@@ -125,6 +125,8 @@ namespace UnityEngine
                 RunStarts();
                 CallAll("Update");
                 Coroutine.ResumeAll();
+                // Unity destroys after the Update loop, before LateUpdate and rendering.
+                RunDestroys();
                 if (OnFrame != null)
                     foreach (Action<float> handler in OnFrame.GetInvocationList())
                     {

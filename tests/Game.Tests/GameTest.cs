@@ -98,8 +98,54 @@ namespace Game.Tests
             return Commands.Screen();
         }
 
+        /// <summary>A screen text with the #n marks of same-named siblings left out.</summary>
+        protected static string Unindexed(string screen)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(screen, "#[0-9]+/", "/");
+        }
+
+        private System.Globalization.CultureInfo _launchCulture;
+
+        /// <summary>Quits and launches again with the system language Chinese (set back when the test ends).</summary>
+        protected void RestartInChinese()
+        {
+            _launchCulture = _launchCulture ?? System.Globalization.CultureInfo.CurrentUICulture;
+            System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("zh-CN");
+            Restart();
+        }
+
+        /// <summary>
+        /// Asserts StandIn.Errors holds nothing but the lines the game itself logs as errors after good
+        /// replies: the ad config and its two values (src/Network.cs:366-374), the verified age (:399);
+        /// the lottery's won-skin line (src/Scripts/UI/UILottery.cs:118).
+        /// </summary>
+        protected static void AssertRanClean()
+        {
+            lock (StandIn.Errors)
+            {
+                Assert.Empty(StandIn.Errors.Where(e => !System.Text.RegularExpressions.Regex.IsMatch(e,
+                    "^Error: (torlatia network DealWithAdConfigs|True|False|[0-9]+|年龄:[0-9]+|Play Get Skin)$")));
+            }
+        }
+
+        /// <summary>The shown text of the open message box, or null when none is open.</summary>
+        protected static string MessageBoxText()
+        {
+            GameObject box = GameObject.Find("UI_Canvas/UIMessageBox(Clone)");
+            if (box == null)
+            {
+                return null;
+            }
+            Scripts.UI.UIMessageBox messageBox = box.GetComponent<Scripts.UI.UIMessageBox>();
+            return messageBox._message.gameObject.activeSelf ? messageBox._message.text : messageBox._messageNoTrans.text;
+        }
+
         public void Dispose()
         {
+            if (_launchCulture != null)
+            {
+                System.Globalization.CultureInfo.CurrentUICulture = _launchCulture;
+            }
             StandIn.Reset();
             GameStatics.Reset();
             Server?.Stop();
@@ -121,6 +167,8 @@ namespace Game.Tests
     internal static class GameStatics
     {
         private static Dictionary<FieldInfo, object> _launchValues;
+        /// <summary>The entries of read-only dictionaries filled by static constructors (e.g. ChallengeFactory's).</summary>
+        private static Dictionary<FieldInfo, Hashtable> _launchEntries;
 
         public static void Reset()
         {
@@ -134,6 +182,8 @@ namespace Game.Tests
             if (_launchValues == null)
             {
                 _launchValues = fields.ToDictionary(f => f, f => f.GetValue(null));
+                _launchEntries = _launchValues.Where(p => p.Key.IsInitOnly && p.Value is IDictionary)
+                    .ToDictionary(p => p.Key, p => new Hashtable((IDictionary)p.Value));
             }
             foreach (KeyValuePair<FieldInfo, object> launch in _launchValues)
             {
@@ -145,6 +195,13 @@ namespace Game.Tests
                     {
                         (value as IList)?.Clear();
                         (value as IDictionary)?.Clear();
+                        if (_launchEntries.TryGetValue(field, out Hashtable entries))
+                        {
+                            foreach (DictionaryEntry entry in entries)
+                            {
+                                ((IDictionary)value).Add(entry.Key, entry.Value);
+                            }
+                        }
                         continue;
                     }
                     value = Activator.CreateInstance(value.GetType());

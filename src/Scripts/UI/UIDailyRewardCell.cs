@@ -180,9 +180,8 @@ namespace Scripts.UI
                 Sequence seq1 = DOTween.Sequence();
                 seq1.Append(coinRewardText.DOFade(0.5f, 0.5f));
                 seq1.Append(coinRewardText.DOFade(1.0f, 0.5f));
-                // This call sets loops on seq again, not seq1, so the fade sequence plays only
-                // once.
-                seq.SetLoops(3);
+                // The fade pulses three times along with the scale.
+                seq1.SetLoops(3);
             }
         }
 
