@@ -58,11 +58,21 @@ namespace Player
             }
         }
 
+        /// <summary>
+        /// Real milliseconds each frame of a wait takes, so that replies of the game server reach
+        /// a typed session within a few frames, as they would on a device. Tests keep 0.
+        /// </summary>
+        public static int RealMillisecondsPerFrame;
+
         public static void Wait(float seconds)
         {
             for (float t = 0; t < seconds - FrameTime / 2; t += FrameTime)
             {
                 StandIn.Step(FrameTime);
+                if (RealMillisecondsPerFrame > 0)
+                {
+                    System.Threading.Thread.Sleep(RealMillisecondsPerFrame);
+                }
             }
         }
 
