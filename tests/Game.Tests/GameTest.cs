@@ -167,8 +167,8 @@ namespace Game.Tests
     internal static class GameStatics
     {
         private static Dictionary<FieldInfo, object> _launchValues;
-        /// <summary>The entries of read-only dictionaries filled by static constructors (e.g. ChallengeFactory's).</summary>
-        private static Dictionary<FieldInfo, Hashtable> _launchEntries;
+        /// <summary>What the launch collections held (static constructors fill some, e.g. ChallengeFactory's).</summary>
+        private static Dictionary<FieldInfo, object[]> _launchEntries;
 
         public static void Reset()
         {
@@ -182,34 +182,68 @@ namespace Game.Tests
             if (_launchValues == null)
             {
                 _launchValues = fields.ToDictionary(f => f, f => f.GetValue(null));
-                _launchEntries = _launchValues.Where(p => p.Key.IsInitOnly && p.Value is IDictionary)
-                    .ToDictionary(p => p.Key, p => new Hashtable((IDictionary)p.Value));
+                _launchEntries = _launchValues.Where(p => IsCollection(p.Value))
+                    .ToDictionary(p => p.Key, p => Entries(p.Value));
             }
             foreach (KeyValuePair<FieldInfo, object> launch in _launchValues)
             {
                 FieldInfo field = launch.Key;
                 object value = launch.Value;
-                if (!(value is Array) && (value is IList || value is IDictionary || value is ICollection))
+                if (IsCollection(value))
                 {
-                    if (field.IsInitOnly)
+                    if (!field.IsInitOnly)
                     {
-                        (value as IList)?.Clear();
-                        (value as IDictionary)?.Clear();
-                        if (_launchEntries.TryGetValue(field, out Hashtable entries))
-                        {
-                            foreach (DictionaryEntry entry in entries)
-                            {
-                                ((IDictionary)value).Add(entry.Key, entry.Value);
-                            }
-                        }
-                        continue;
+                        value = Activator.CreateInstance(value.GetType());
+                        field.SetValue(null, value);
                     }
-                    value = Activator.CreateInstance(value.GetType());
+                    Refill(value, _launchEntries[field]);
                 }
-                if (!field.IsInitOnly)
+                else if (!field.IsInitOnly)
                 {
                     field.SetValue(null, value);
                 }
+            }
+        }
+
+        private static bool IsCollection(object value)
+        {
+            return value is IList && !(value is Array) || value is IDictionary;
+        }
+
+        private static object[] Entries(object collection)
+        {
+            List<object> entries = new List<object>();
+            if (collection is IDictionary dictionary)
+            {
+                for (IDictionaryEnumerator e = dictionary.GetEnumerator(); e.MoveNext();)
+                {
+                    entries.Add(e.Entry);
+                }
+                return entries.ToArray();
+            }
+            foreach (object entry in (IList)collection)
+            {
+                entries.Add(entry);
+            }
+            return entries.ToArray();
+        }
+
+        private static void Refill(object collection, object[] entries)
+        {
+            if (collection is IDictionary dictionary)
+            {
+                dictionary.Clear();
+                foreach (DictionaryEntry entry in entries)
+                {
+                    dictionary.Add(entry.Key, entry.Value);
+                }
+                return;
+            }
+            IList list = (IList)collection;
+            list.Clear();
+            foreach (object entry in entries)
+            {
+                list.Add(entry);
             }
         }
     }
