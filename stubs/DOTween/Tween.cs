@@ -15,7 +15,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
         Linear,
         OutQuad,
         InBack,
@@ -622,7 +621,7 @@ namespace DG.Tweening
                     return a * (float)Math.Pow(2, -10 * half) * (float)Math.Sin((half * duration - s) * TwoPi / p) * 0.5f + 1f;
                 }
                 default:
-                    // Unset and OutQuad (DOTween's default ease).
+                    // OutQuad (DOTween's default ease).
                     return -t * (t - 2f);
             }
         }

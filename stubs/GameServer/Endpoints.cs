@@ -42,15 +42,13 @@ namespace GameServer
                             u.GuideState = 1;
                             return Json(200, "");
                         }),
-                        ["order/create_order"] = f => Json(200, "", new JsonObject { ["order_id"] = "order" + (++_orderCount) }),
-                        ["order/apple_verify"] = f => Json(200, "", new JsonObject { ["order_id"] = Field(f, "order_id") })
+                        ["order/create_order"] = f => Json(200, ""),
+                        ["order/apple_verify"] = f => Json(200, "")
                     };
                 }
                 return _handlers;
             }
         }
-
-        private int _orderCount;
 
         private DateTime Today
         {
@@ -223,8 +221,6 @@ namespace GameServer
             {
                 age--;
             }
-            u.RealName = name;
-            u.IdCard = idCard;
             u.Age = age;
             u.Certified = true;
             return Json(200, "", new JsonObject { ["age"] = age });
@@ -301,11 +297,7 @@ namespace GameServer
             }
             u.DailyDays++;
             u.LastDailyDate = Today;
-            return Json(200, "", new JsonObject
-            {
-                ["days"] = u.DailyDays % DailyRewards.GetLength(0),
-                ["remain"] = u.Coins
-            });
+            return Json(200, "");
         }
 
         private long UnixNow()
@@ -333,7 +325,6 @@ namespace GameServer
             }
             return Json(200, "", new JsonObject
             {
-                ["skin_id"] = skinId,
                 ["remain"] = u.Coins,
                 ["buy_skin_times"] = u.BuySkinTimes
             });
@@ -412,7 +403,7 @@ namespace GameServer
                 return Json(500, "Bad score");
             }
             u.MaxScore = Math.Max(u.MaxScore, score);
-            return Json(200, "", new JsonObject { ["max_score"] = u.MaxScore });
+            return Json(200, "");
         }
 
         private Reply CommonConfig()

@@ -19,8 +19,6 @@ namespace GameServer
         public string Method;
         /// <summary>URL path as sent, e.g. "/account/get_skin".</summary>
         public string Path;
-        /// <summary>Query string without the leading '?', empty when none.</summary>
-        public string RawQuery;
         public Dictionary<string, string> Query;
         /// <summary>POST form fields, URL-decoded (signature included); empty for GET.</summary>
         public Dictionary<string, string> Form;
@@ -158,7 +156,6 @@ namespace GameServer
                 {
                     Method = request.HttpMethod.ToUpperInvariant(),
                     Path = request.Url.AbsolutePath,
-                    RawQuery = rawQuery,
                     Query = ParsePairs(rawQuery),
                     Form = request.HttpMethod.ToUpperInvariant() == "POST" ? ParsePairs(body) : new Dictionary<string, string>()
                 };

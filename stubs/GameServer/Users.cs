@@ -17,10 +17,8 @@ namespace GameServer
     {
         public int Uid;
         public string Token;
-        public string DeviceId;
         /// <summary>1 visitor, 2 phone.</summary>
         public int LoginType = 1;
-        public bool IsUpgrade;
         public int Coins;
         public List<SkinRecord> Skins = new List<SkinRecord>();
         /// <summary>0 not done, 1 done.</summary>
@@ -37,8 +35,6 @@ namespace GameServer
         public int TotalSeconds;
         public int Age;
         public bool Certified;
-        public string RealName;
-        public string IdCard;
         /// <summary>Bound phone, null when none.</summary>
         public string Phone;
         public int BuySkinTimes;
@@ -107,8 +103,7 @@ namespace GameServer
             var user = new UserRecord
             {
                 Uid = _nextUid++,
-                Token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant(),
-                DeviceId = deviceId
+                Token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant()
             };
             _byUid[user.Uid] = user;
             return user;
@@ -121,7 +116,6 @@ namespace GameServer
             if (user == null)
             {
                 user = Create(deviceId);
-                user.IsUpgrade = isUpgrade;
                 // An upgrade comes from a client that has played before, so its guide is behind it.
                 user.GuideState = isUpgrade ? 1 : 0;
                 _byDevice[deviceId] = user.Uid;

@@ -7,13 +7,6 @@ using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
-    public static class MobileAds
-    {
-        public static void Initialize(string appId)
-        {
-        }
-    }
-
     public class AdRequest
     {
         private AdRequest()
@@ -42,22 +35,15 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
         public static readonly AdSize SmartBanner = new AdSize(-1, -2);
 
         public AdSize(int width, int height)
         {
-            Width = width;
-            Height = height;
         }
-
-        public int Width { get; private set; }
-        public int Height { get; private set; }
     }
 
     public enum AdPosition
     {
-        Top,
         Bottom
     }
 
@@ -188,7 +174,6 @@ namespace GoogleMobileAds.Api
     {
         private bool loaded;
         private bool showing;
-        private bool destroyed;
 
         public InterstitialAd(string adUnitId)
         {
@@ -202,16 +187,8 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (destroyed)
-            {
-                return;
-            }
             AdFrames.Chain(() =>
             {
-                if (destroyed)
-                {
-                    return;
-                }
                 loaded = true;
                 Raise(OnAdLoaded, EventArgs.Empty);
             });
@@ -219,7 +196,7 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded()
         {
-            return loaded && !destroyed;
+            return loaded;
         }
 
         public void Show()
@@ -239,12 +216,6 @@ namespace GoogleMobileAds.Api
                 });
         }
 
-        public void Destroy()
-        {
-            destroyed = true;
-            loaded = false;
-        }
-
         public string MediationAdapterClassName()
         {
             return AdFrames.AdapterClassName;
@@ -252,7 +223,7 @@ namespace GoogleMobileAds.Api
 
         private void Raise<T>(EventHandler<T> handler, T args)
         {
-            if (handler != null && !destroyed)
+            if (handler != null)
             {
                 handler(this, args);
             }
@@ -261,7 +232,6 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
-        private bool visible;
         private bool destroyed;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition adPosition)
@@ -274,7 +244,6 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        /// <summary>A loaded banner shows itself, as the plugin's banners do.</summary>
         public void LoadAd(AdRequest request)
         {
             if (destroyed)
@@ -287,25 +256,17 @@ namespace GoogleMobileAds.Api
                 {
                     return;
                 }
-                visible = true;
                 Raise(OnAdLoaded, EventArgs.Empty);
             });
         }
 
-        public void Show()
-        {
-            visible = !destroyed;
-        }
-
         public void Hide()
         {
-            visible = false;
         }
 
         public void Destroy()
         {
             destroyed = true;
-            visible = false;
         }
 
         public string MediationAdapterClassName()

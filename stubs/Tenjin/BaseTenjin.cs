@@ -4,9 +4,6 @@ using UnityEngine;
 
 public abstract class BaseTenjin : MonoBehaviour
 {
-    protected string apiKey;
-    protected string sharedSecret;
-
     public abstract void Init(string apiKey);
 
     public abstract void Init(string apiKey, string sharedSecret);

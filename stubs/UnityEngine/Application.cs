@@ -10,19 +10,15 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
     }
 
@@ -55,8 +51,6 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static string version { get { return "1.0"; } }
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability { get { return StandIn.InternetReachability; } }
 
@@ -77,7 +71,6 @@ namespace UnityEngine
         }
 
         public static void Quit() { StandIn.QuitRequested = true; }
-        public static void OpenURL(string url) { StandIn.LastOpenedUrl = url; }
     }
 
     public partial class Screen
@@ -87,7 +80,6 @@ namespace UnityEngine
 
         /// <summary>0: unknown (callers use their default).</summary>
         public static float dpi { get { return 0f; } }
-        public static int sleepTimeout { get; set; }
     }
 
     public partial class SystemInfo
@@ -105,15 +97,12 @@ namespace UnityEngine
             }
         }
 
-        public static string deviceModel { get { return "StandIn"; } }
         public static bool supportsInstancing { get { return true; } }
     }
 
     /// <summary>Java objects exist only in an Android player: calls fail here.</summary>
     public partial class AndroidJavaObject
     {
-        public AndroidJavaObject(string className, params object[] args) : this() { }
-
         internal AndroidJavaObject() { }
 
         public void CallStatic(string methodName, params object[] args)

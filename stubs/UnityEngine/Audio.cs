@@ -19,18 +19,11 @@ namespace UnityEngine
     public sealed partial class AudioSource : Behaviour
     {
         [SerializeField] AudioClip m_Clip;
-        [SerializeField] float m_Volume = 1f;
-        [SerializeField] bool m_Mute;
         [SerializeField] bool m_Loop;
         [System.NonSerialized] bool m_Playing;
         [System.NonSerialized] bool m_Paused;
         [System.NonSerialized] float m_StartTime;
         [System.NonSerialized] int m_StartFrame;
-
-        public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
-        public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 
         // Playing from Play until Stop; a non-looping clip ends after its length (a clip of
         // length 0 during the frame it was started).
@@ -61,16 +54,6 @@ namespace UnityEngine
         {
             m_Playing = false;
             m_Paused = false;
-        }
-
-        public void Pause()
-        {
-            if (m_Playing)
-                m_Paused = true;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
         }
     }
 }

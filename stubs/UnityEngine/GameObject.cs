@@ -30,11 +30,6 @@ namespace UnityEngine
             if (!m_IsPrefab) StandIn.Register(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform { get { return m_Transform; } }
         public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
@@ -111,8 +106,7 @@ namespace UnityEngine
                 return m_Transform;
             }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)StandInClone.Create(componentType);
             Attach(c);
             var mb = c as MonoBehaviour;
@@ -132,14 +126,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -147,8 +133,6 @@ namespace UnityEngine
                 if (c is T t) list.Add(t);
             return list.ToArray();
         }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -164,7 +148,6 @@ namespace UnityEngine
         }
 
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
@@ -173,13 +156,6 @@ namespace UnityEngine
             var list = new List<T>();
             if (includeInactive || ActiveInTree) CollectInChildren(list, includeInactive);
             return list.ToArray();
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            if (includeInactive || ActiveInTree) CollectInChildren(list, includeInactive);
-            return list.FindAll(type.IsInstanceOfType).ToArray();
         }
 
         void CollectInChildren<T>(List<T> list, bool includeInactive)
@@ -205,10 +181,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
         // ---- Messages ----
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         /// <summary>Calls the method on every active, enabled MonoBehaviour of this object (any visibility).</summary>
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -247,15 +219,6 @@ namespace UnityEngine
                 }
                 if (i < 0 && (!fromRoot || t.m_Parent == null)) return go;
             }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in StandIn.SceneObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) return go;
             return null;
         }
     }

@@ -31,9 +31,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -68,11 +65,6 @@ namespace UnityEngine
         }
 
         // Only button 0 (the left button) exists in the stand-in.
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && StandIn.MouseHeld;
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && StandIn.MouseDownThisFrame;

@@ -34,14 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public static string LayerToName(int layer)
-        {
-            lock (s_Layers)
-                foreach (var kv in s_Layers)
-                    if (kv.Value == layer) return kv.Key;
-            return "";
-        }
-
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;

@@ -10,10 +10,6 @@ namespace UnityEngine
 {
     public partial class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)Activator.CreateInstance(typeof(T), true);
-        }
     }
 
     public sealed partial class Gizmos
@@ -73,8 +69,6 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
     }
 }
 
@@ -83,16 +77,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
     public partial class FormerlySerializedAsAttribute : Attribute
     {
-        readonly string m_oldName;
-
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            m_oldName = oldName;
-        }
-
-        public string oldName
-        {
-            get { return m_oldName; }
-        }
     }
 }

@@ -12,21 +12,12 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
         HideAndDontSave = 61
     }
 
     /// <summary>Unity's exception for an unassigned serialized reference.</summary>
     public partial class UnassignedReferenceException : SystemException
     {
-        public UnassignedReferenceException() { }
         public UnassignedReferenceException(string message) : base(message) { }
     }
 
@@ -54,8 +45,6 @@ namespace UnityEngine
                 else m_Name = value;
             }
         }
-
-        public int GetInstanceID() { return m_InstanceID; }
 
         public override int GetHashCode() { return m_InstanceID; }
 
@@ -109,11 +98,6 @@ namespace UnityEngine
             return StandInClone.Clone(original, null, true, false, Vector3.zero, Quaternion.identity);
         }
 
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return StandInClone.Clone(original, parent, false, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
         {
             return StandInClone.Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
@@ -124,13 +108,7 @@ namespace UnityEngine
             return StandInClone.Clone(original, null, true, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return StandInClone.Clone(original, parent, true, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)Instantiate((Object)original, parent, worldPositionStays);
@@ -138,10 +116,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         // ---- Find ----
@@ -160,11 +134,6 @@ namespace UnityEngine
             var list = new List<T>();
             foreach (Object o in StandIn.FindLive(typeof(T))) list.Add((T)o);
             return list.ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(StandIn.FindLive(type)).ToArray();
         }
     }
 

@@ -7,44 +7,21 @@ namespace UnityEngine
     public enum ParticleSystemCurveMode
     {
         Constant = 0,
-        Curve = 1,
-        TwoCurves = 2,
         TwoConstants = 3
     }
 
     public enum ParticleSystemGradientMode
     {
-        Color = 0,
-        Gradient = 1,
-        TwoColors = 2,
-        TwoGradients = 3,
-        RandomColor = 4
+        Color = 0
     }
 
     public sealed partial class ParticleSystem : Component
     {
         [SerializeField] float m_Duration = 5f;
-        [SerializeField] bool m_Looping = true;
         [SerializeField] MinMaxCurve m_StartLifetime = 5f;
-        [SerializeField] MinMaxCurve m_StartSpeed = 5f;
-        [SerializeField] MinMaxCurve m_StartSize = 1f;
         [SerializeField] MinMaxGradient m_StartColor = Color.white;
         [NonSerialized] bool m_Playing;
         [NonSerialized] float m_PlayTime;
-
-        // Playing from Play until Stop; a non-looping system ends once its duration and the
-        // longest start lifetime have passed.
-        public bool isPlaying
-        {
-            get
-            {
-                if (!m_Playing)
-                    return false;
-                if (m_Looping)
-                    return true;
-                return Time.time - m_PlayTime < m_Duration + m_StartLifetime.constantMax;
-            }
-        }
 
         public MainModule main
         {
@@ -64,10 +41,6 @@ namespace UnityEngine
         {
             foreach (ParticleSystem system in Systems(withChildren))
                 system.m_Playing = false;
-        }
-
-        public void Clear(bool withChildren = true)
-        {
         }
 
         ParticleSystem[] Systems(bool withChildren)
@@ -91,28 +64,10 @@ namespace UnityEngine
                 set { m_ParticleSystem.m_Duration = value; }
             }
 
-            public bool loop
-            {
-                get { return m_ParticleSystem.m_Looping; }
-                set { m_ParticleSystem.m_Looping = value; }
-            }
-
             public MinMaxCurve startLifetime
             {
                 get { return m_ParticleSystem.m_StartLifetime; }
                 set { m_ParticleSystem.m_StartLifetime = value; }
-            }
-
-            public MinMaxCurve startSpeed
-            {
-                get { return m_ParticleSystem.m_StartSpeed; }
-                set { m_ParticleSystem.m_StartSpeed = value; }
-            }
-
-            public MinMaxCurve startSize
-            {
-                get { return m_ParticleSystem.m_StartSize; }
-                set { m_ParticleSystem.m_StartSize = value; }
             }
 
             public MinMaxGradient startColor
@@ -143,11 +98,6 @@ namespace UnityEngine
                 m_ConstantMax = max;
             }
 
-            public ParticleSystemCurveMode mode { get { return m_Mode; } set { m_Mode = value; } }
-            public float constant { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
-            public float constantMin { get { return m_ConstantMin; } set { m_ConstantMin = value; } }
-            public float constantMax { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
-
             public static implicit operator MinMaxCurve(float constant)
             {
                 return new MinMaxCurve(constant);
@@ -167,18 +117,6 @@ namespace UnityEngine
                 m_ColorMin = Color.black;
                 m_ColorMax = color;
             }
-
-            public MinMaxGradient(Color min, Color max)
-            {
-                m_Mode = ParticleSystemGradientMode.TwoColors;
-                m_ColorMin = min;
-                m_ColorMax = max;
-            }
-
-            public ParticleSystemGradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
-            public Color color { get { return m_ColorMax; } set { m_ColorMax = value; } }
-            public Color colorMin { get { return m_ColorMin; } set { m_ColorMin = value; } }
-            public Color colorMax { get { return m_ColorMax; } set { m_ColorMax = value; } }
 
             public static implicit operator MinMaxGradient(Color color)
             {

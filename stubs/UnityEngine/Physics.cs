@@ -450,9 +450,6 @@ namespace UnityEngine
         }
 
         public Collider collider { get { return other; } }
-        public Rigidbody rigidbody { get { return otherBody; } }
-        public Transform transform { get { return otherBody != null ? otherBody.transform : other.transform; } }
-        public GameObject gameObject { get { return otherBody != null ? otherBody.gameObject : other.gameObject; } }
         public ContactPoint[] contacts { get; private set; }
     }
 

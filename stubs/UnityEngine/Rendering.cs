@@ -10,41 +10,24 @@ namespace UnityEngine
 {
     public enum FilterMode
     {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2
+        Bilinear = 1
     }
 
     public enum TextureWrapMode
     {
-        Repeat = 0,
         Clamp = 1
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
         Default = 7,
         R8 = 16
-    }
-
-    public enum LightType
-    {
-        Spot = 0,
-        Directional = 1,
-        Point = 2
     }
 
     // Shader property values by property id, shared by Material and MaterialPropertyBlock.
     internal sealed class ShaderProperties
     {
         readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
-
-        public int Count
-        {
-            get { return m_Values.Count; }
-        }
 
         public void Set(int nameID, object value)
         {
@@ -130,18 +113,6 @@ namespace UnityEngine
             m_Properties.CopyFrom(source.m_Properties);
         }
 
-        public Shader shader
-        {
-            get { return m_Shader; }
-            set { m_Shader = value; }
-        }
-
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Texture mainTexture
         {
             get { return GetTexture("_MainTex"); }
@@ -166,51 +137,24 @@ namespace UnityEngine
             return true;
         }
 
-        public void SetColor(string name, Color value) { m_Properties.Set(Shader.PropertyToID(name), value); }
         public void SetColor(int nameID, Color value) { m_Properties.Set(nameID, value); }
-        public Color GetColor(string name) { return m_Properties.Get<Color>(Shader.PropertyToID(name)); }
-        public Color GetColor(int nameID) { return m_Properties.Get<Color>(nameID); }
         public void SetFloat(string name, float value) { m_Properties.Set(Shader.PropertyToID(name), value); }
-        public void SetFloat(int nameID, float value) { m_Properties.Set(nameID, value); }
-        public float GetFloat(string name) { return m_Properties.Get<float>(Shader.PropertyToID(name)); }
-        public float GetFloat(int nameID) { return m_Properties.Get<float>(nameID); }
         public void SetVector(string name, Vector4 value) { m_Properties.Set(Shader.PropertyToID(name), value); }
         public void SetVector(int nameID, Vector4 value) { m_Properties.Set(nameID, value); }
         public Vector4 GetVector(string name) { return m_Properties.Get<Vector4>(Shader.PropertyToID(name)); }
-        public Vector4 GetVector(int nameID) { return m_Properties.Get<Vector4>(nameID); }
         public void SetTexture(string name, Texture value) { m_Properties.Set(Shader.PropertyToID(name), value); }
-        public void SetTexture(int nameID, Texture value) { m_Properties.Set(nameID, value); }
         public Texture GetTexture(string name) { return m_Properties.Get<Texture>(Shader.PropertyToID(name)); }
-        public Texture GetTexture(int nameID) { return m_Properties.Get<Texture>(nameID); }
     }
 
     public sealed partial class MaterialPropertyBlock
     {
         internal readonly ShaderProperties properties = new ShaderProperties();
 
-        public bool isEmpty
-        {
-            get { return properties.Count == 0; }
-        }
-
         public void Clear() { properties.Clear(); }
 
         public void SetColor(string name, Color value) { properties.Set(Shader.PropertyToID(name), value); }
-        public void SetColor(int nameID, Color value) { properties.Set(nameID, value); }
         public Color GetColor(string name) { return properties.Get<Color>(Shader.PropertyToID(name)); }
-        public Color GetColor(int nameID) { return properties.Get<Color>(nameID); }
-        public void SetFloat(string name, float value) { properties.Set(Shader.PropertyToID(name), value); }
-        public void SetFloat(int nameID, float value) { properties.Set(nameID, value); }
-        public float GetFloat(string name) { return properties.Get<float>(Shader.PropertyToID(name)); }
-        public float GetFloat(int nameID) { return properties.Get<float>(nameID); }
-        public void SetVector(string name, Vector4 value) { properties.Set(Shader.PropertyToID(name), value); }
-        public void SetVector(int nameID, Vector4 value) { properties.Set(nameID, value); }
-        public Vector4 GetVector(string name) { return properties.Get<Vector4>(Shader.PropertyToID(name)); }
-        public Vector4 GetVector(int nameID) { return properties.Get<Vector4>(nameID); }
         public void SetTexture(string name, Texture value) { properties.Set(Shader.PropertyToID(name), value); }
-        public void SetTexture(int nameID, Texture value) { properties.Set(nameID, value); }
-        public Texture GetTexture(string name) { return properties.Get<Texture>(Shader.PropertyToID(name)); }
-        public Texture GetTexture(int nameID) { return properties.Get<Texture>(nameID); }
     }
 
     public partial class Texture : Object
@@ -285,8 +229,7 @@ namespace UnityEngine
         {
         }
 
-        // A blank sprite has no texture and an empty rect.
-        public Texture2D texture { get; private set; }
+        // A blank sprite has an empty rect.
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
     }
@@ -294,7 +237,6 @@ namespace UnityEngine
     public partial struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
 
@@ -418,45 +360,15 @@ namespace UnityEngine
             }
             return new Bounds((min + max) * 0.5f, max - min);
         }
-
-        internal Mesh Copy()
-        {
-            var copy = new Mesh { name = name };
-            copy.m_Vertices = (Vector3[])m_Vertices.Clone();
-            copy.m_Colors = (Color32[])m_Colors.Clone();
-            copy.m_Uv = (Vector2[])m_Uv.Clone();
-            copy.m_Triangles = (int[])m_Triangles.Clone();
-            copy.m_Bounds = m_Bounds;
-            return copy;
-        }
     }
 
     public sealed partial class MeshFilter : Component
     {
         [SerializeField] Mesh m_Mesh;
-        [NonSerialized] Mesh m_InstancedMesh;
 
         public Mesh sharedMesh
         {
             get { return m_Mesh; }
-            set { m_Mesh = value; }
-        }
-
-        // This filter's own copy of the shared mesh, made on first use (as in Unity).
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh == null)
-                    m_Mesh = new Mesh();
-                if (m_InstancedMesh == null || m_Mesh != m_InstancedMesh)
-                {
-                    m_InstancedMesh = m_Mesh.Copy();
-                    m_InstancedMesh.name = m_Mesh.name + " Instance";
-                    m_Mesh = m_InstancedMesh;
-                }
-                return m_InstancedMesh;
-            }
             set { m_Mesh = value; }
         }
     }
@@ -563,18 +475,11 @@ namespace UnityEngine
     public sealed partial class SpriteRenderer : Renderer
     {
         [SerializeField] Sprite m_Sprite;
-        [SerializeField] Color m_Color = Color.white;
 
         public Sprite sprite
         {
             get { return m_Sprite; }
             set { m_Sprite = value; }
-        }
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
         }
     }
 
@@ -582,7 +487,6 @@ namespace UnityEngine
     {
         [SerializeField] float m_NearClipPlane = 0.1f;
         [SerializeField] float m_FarClipPlane = 100f;
-        [SerializeField] float m_FieldOfView = 60f;
         [SerializeField] float m_AspectRatio = 1f;
         [SerializeField] bool m_Orthographic;
         [SerializeField] float m_OrthographicSize = 10f;
@@ -591,7 +495,6 @@ namespace UnityEngine
 
         public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
         public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
-        public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; } }
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
@@ -601,12 +504,8 @@ namespace UnityEngine
 
     public sealed partial class Light : Behaviour
     {
-        [SerializeField] LightType m_Type = LightType.Point;
-        [SerializeField] Color m_Color = Color.white;
         [SerializeField] float m_Intensity = 1f;
 
-        public LightType type { get { return m_Type; } set { m_Type = value; } }
-        public Color color { get { return m_Color; } set { m_Color = value; } }
         public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
     }
 
@@ -686,8 +585,6 @@ namespace UnityEngine.Rendering
 
     public partial class CommandBuffer : IDisposable
     {
-        public string name { get; set; }
-
         public void Clear() { }
         public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex = 0, int shaderPass = -1) { }
         public void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, int shaderPass, Matrix4x4[] matrices, int count) { }
@@ -774,10 +671,8 @@ namespace UnityEngine.Experimental.Rendering
     [Flags]
     public enum SortFlags
     {
-        None = 0,
         SortingLayer = 1,
         RenderQueue = 2,
-        BackToFront = 4,
         QuantizedFrontToBack = 8,
         OptimizeStateChanges = 16,
         CanvasOrder = 32,

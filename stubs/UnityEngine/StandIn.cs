@@ -1,6 +1,6 @@
 // Not Unity API. Drives the engine stand-in: the frame step (Step/Run), a reset for tests, input
-// controls that the player and tests set (read by UnityEngine.Input), records of errors, Quit and
-// OpenURL, and the scene bookkeeping behind the lifecycle (Awake, OnEnable, Start, Update, ...).
+// controls that the player and tests set (read by UnityEngine.Input), records of errors and Quit,
+// and the scene bookkeeping behind the lifecycle (Awake, OnEnable, Start, Update, ...).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -29,9 +29,6 @@ namespace UnityEngine
 
         /// <summary>Set by Application.Quit().</summary>
         public static bool QuitRequested;
-
-        /// <summary>The last URL given to Application.OpenURL.</summary>
-        public static string LastOpenedUrl;
 
         /// <summary>What Application.internetReachability reports.</summary>
         public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -179,7 +176,6 @@ namespace UnityEngine
             Random.InitState(DefaultSeed);
             PlayerPrefs.Unload();
             QuitRequested = false;
-            LastOpenedUrl = null;
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             OnReset?.Invoke();
         }
@@ -207,18 +203,6 @@ namespace UnityEngine
         {
             foreach (GameObject go in s_Objects.ToArray())
                 if (!go.m_Destroyed) yield return go;
-        }
-
-        internal static int RootIndex(Transform t)
-        {
-            int i = 0;
-            foreach (GameObject go in SceneObjects())
-            {
-                if (go.m_Transform.m_Parent != null) continue;
-                if (ReferenceEquals(go.m_Transform, t)) return i;
-                i++;
-            }
-            return -1;
         }
 
         /// <summary>Active objects (GameObjects or components) of a type, for FindObjectOfType(s).</summary>

@@ -5,7 +5,7 @@ namespace UnityEngine
     public partial class Time
     {
         static double s_Time, s_UnscaledTime, s_FixedTime;
-        static float s_DeltaTime, s_UnscaledDeltaTime;
+        static float s_DeltaTime;
         static bool s_InFixed;
         static int s_FrameCount;
         static float s_TimeScale = 1f;
@@ -13,11 +13,7 @@ namespace UnityEngine
 
         public static float time { get { return (float)(s_InFixed ? s_FixedTime : s_Time); } }
         public static float deltaTime { get { return s_InFixed ? s_FixedDeltaTime : s_DeltaTime; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-        public static float fixedTime { get { return (float)s_FixedTime; } }
         public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
-        public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value; } }
         public static int frameCount { get { return s_FrameCount; } }
 
         /// <summary>Simulated seconds since start (unscaled), like unscaledTime.</summary>
@@ -26,7 +22,6 @@ namespace UnityEngine
         internal static void BeginFrame(float dt)
         {
             s_FrameCount++;
-            s_UnscaledDeltaTime = dt;
             s_UnscaledTime += dt;
             s_DeltaTime = dt * s_TimeScale;
             s_Time += s_DeltaTime;
@@ -43,7 +38,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_Time = s_UnscaledTime = s_FixedTime = 0;
-            s_DeltaTime = s_UnscaledDeltaTime = 0f;
+            s_DeltaTime = 0f;
             s_InFixed = false;
             s_FrameCount = 0;
             s_TimeScale = 1f;

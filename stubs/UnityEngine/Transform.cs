@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World = 0,
         Self = 1
     }
 
@@ -114,8 +113,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : StandIn.RootIndex(this); }
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -125,7 +122,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         // ---- Local pose ----
 
@@ -167,12 +163,6 @@ namespace UnityEngine
             set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        }
-
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -181,8 +171,6 @@ namespace UnityEngine
                 return m_Parent != null ? m_Parent.localToWorldMatrix * m : m;
             }
         }
-
-        public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
         // ---- Conversions ----
 
@@ -201,30 +189,10 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public Vector3 TransformVector(Vector3 v)
-        {
-            Vector3 w = m_LocalRotation * Vector3.Scale(m_LocalScale, v);
-            return m_Parent != null ? m_Parent.TransformVector(w) : w;
-        }
-
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 local = m_Parent != null ? m_Parent.InverseTransformVector(v) : v;
-            return DivScale(Quaternion.Inverse(m_LocalRotation) * local, m_LocalScale);
-        }
-
         static float Div(float a, float b) { return b != 0f ? a / b : 0f; }
         static Vector3 DivScale(Vector3 v, Vector3 s) { return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z)); }
 
         // ---- Motion ----
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
 
         public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 
@@ -234,9 +202,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {

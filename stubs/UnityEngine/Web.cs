@@ -21,14 +21,6 @@ namespace UnityEngine
             AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
-        public Dictionary<string, string> headers
-        {
-            get
-            {
-                return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
-            }
-        }
-
         // "k1=v1&k2=v2" in the order added, each part escaped as WWW.EscapeURL does, UTF-8 bytes.
         public byte[] data
         {
@@ -46,7 +38,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class WWW : IDisposable
+    public partial class WWW
     {
         readonly string m_Url;
         readonly byte[] m_Bytes = new byte[0];
@@ -79,33 +71,14 @@ namespace UnityEngine
             }
         }
 
-        public string url
-        {
-            get { return m_Url; }
-        }
-
         public bool isDone
         {
             get { return true; }
         }
 
-        public string error
-        {
-            get { return m_Error; }
-        }
-
         public byte[] bytes
         {
             get { return m_Bytes; }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(m_Bytes); }
-        }
-
-        public void Dispose()
-        {
         }
 
         // Percent-encodes all but the unreserved characters (UTF-8).

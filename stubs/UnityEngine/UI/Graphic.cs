@@ -15,7 +15,6 @@ namespace UnityEngine.UI
 
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
 
         // Set between OnEnable and OnDisable; prefab objects never get it, so they never rebuild.
         [NonSerialized] bool m_Registered;
@@ -60,25 +59,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
-
-        public virtual Texture mainTexture
-        {
-            get { return null; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
-        }
-
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
         }
 
         public Rect GetPixelAdjustedRect()

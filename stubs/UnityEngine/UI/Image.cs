@@ -32,11 +32,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public override Texture mainTexture
-        {
-            get { return m_Sprite != null ? m_Sprite.texture : null; }
-        }
-
         // Sizes the rect to the sprite's pixel size (at the canvas's 100 reference pixels per
         // unit). A blank sprite has no size, so the rect is left as it is.
         public void SetNativeSize()

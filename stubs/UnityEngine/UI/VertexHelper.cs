@@ -8,11 +8,8 @@ namespace UnityEngine
     public partial struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
         public Vector2 uv0;
-        public Vector2 uv1;
     }
 }
 
@@ -48,11 +45,6 @@ namespace UnityEngine.UI
         public int currentVertCount
         {
             get { return m_Positions.Count; }
-        }
-
-        public int currentIndexCount
-        {
-            get { return m_Indices.Count; }
         }
 
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
