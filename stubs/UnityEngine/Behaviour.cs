@@ -55,10 +55,6 @@ namespace UnityEngine
             return routine == null ? null : Coroutine.Start(this, routine, methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine) { Coroutine.Stop(this, c => ReferenceEquals(c.m_Routine, routine)); }
-
-        public void StopCoroutine(Coroutine routine) { Coroutine.Stop(this, c => ReferenceEquals(c, routine)); }
-
         /// <summary>Stops the coroutines started by this name.</summary>
         public void StopCoroutine(string methodName) { Coroutine.Stop(this, c => c.m_MethodName == methodName); }
 

@@ -1,4 +1,4 @@
-// Not Unity API. Drives the engine stand-in: the frame step (Step/Run), a reset for tests, input
+// Not Unity API. Drives the engine stand-in: the frame step (Step), a reset for tests, input
 // controls that the player and tests set (read by UnityEngine.Input), records of errors and Quit,
 // and the scene bookkeeping behind the lifecycle (Awake, OnEnable, Start, Update, ...).
 using System;
@@ -62,8 +62,6 @@ namespace UnityEngine
         /// <summary>Thread-safe: runs the action on the game thread at the start of the next Step.</summary>
         public static void Post(Action action) { s_Posted.Enqueue(action); }
 
-        public static void Seed(int seed) { Random.InitState(seed); }
-
         /// <summary>Sends OnApplicationPause(paused) to every active, enabled MonoBehaviour.</summary>
         public static void ApplicationPause(bool paused)
         {
@@ -74,13 +72,6 @@ namespace UnityEngine
         /// <summary>Gives null serialized object fields of the game components under root a blank
         /// placeholder (see Resources.cs), as the loader does for prefabs.</summary>
         public static void FillPlaceholders(GameObject root) { Resources.FillPlaceholders(root); }
-
-        /// <summary>Runs frames at 60 per simulated second.</summary>
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Round(seconds * 60.0);
-            for (int i = 0; i < frames; i++) Step();
-        }
 
         /// <summary>One frame: posted actions, input edges, fixed steps (FixedUpdate + physics), Start,
         /// Update, coroutines, OnFrame, LateUpdate, camera messages, deferred destroys, input edges cleared.</summary>
