@@ -43,7 +43,8 @@ namespace GameServer
                             return Json(200, "");
                         }),
                         ["order/create_order"] = f => Json(200, ""),
-                        ["order/apple_verify"] = f => Json(200, "")
+                        // A store receipt check: this stand-in never sees a paid receipt.
+                        ["order/apple_verify"] = f => Json(500, "receipt not paid")
                     };
                 }
                 return _handlers;
