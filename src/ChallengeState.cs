@@ -1,5 +1,5 @@
 /// <summary>
-/// 挑战状态
+/// The state of a challenge.
 /// </summary>
 /// <remarks>Saved as its int value, and 0 stands for "nothing saved", so the order must stay.</remarks>
 public enum ChallengeState

@@ -1,5 +1,5 @@
 /// <summary>
-/// 挑战类型
+/// The challenge types.
 /// </summary>
 /// <remarks>The values are the type column of challenge.txt and the server's achievement type.</remarks>
 public enum ChallengeType

@@ -3,7 +3,7 @@ using Scripts.Core.Message;
 using SnakeBalls;
 
 /// <summary>
-/// 撞上星星方块死亡的挑战
+/// Die on a star block.
 /// </summary>
 public class DieInStarCubeChallenge : ChallengeBase
 {

@@ -3,7 +3,7 @@ using Scripts.Core.Message;
 using SnakeBalls;
 
 /// <summary>
-/// 吃掉食物的挑战
+/// Eat food balls.
 /// </summary>
 public class EatFoodChallenge : ChallengeBase
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using SnakeBalls;
 
 /// <summary>
-/// 进入无敌状态的挑战
+/// Become invincible (fury).
 /// </summary>
 public class GetInvincibleChallenge : ChallengeBase
 {

@@ -3,7 +3,7 @@ using Scripts.Core.Message;
 using UnityEngine;
 
 /// <summary>
-/// 在一局中获得指定分数的挑战
+/// Reach a score in one round.
 /// </summary>
 public class GetScoreChallenge : ChallengeBase
 {

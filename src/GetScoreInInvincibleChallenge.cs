@@ -4,7 +4,7 @@ using SnakeBalls;
 using UnityEngine;
 
 /// <summary>
-/// 在无敌状态下获得分数的挑战
+/// Score while invincible (fury).
 /// </summary>
 public class GetScoreInInvincibleChallenge : ChallengeBase
 {

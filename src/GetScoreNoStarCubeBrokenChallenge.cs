@@ -4,7 +4,7 @@ using SnakeBalls;
 using UnityEngine;
 
 /// <summary>
-/// 在一局中不撞碎星星方块获得指定分数的挑战
+/// Reach a score in one round without breaking a star block.
 /// </summary>
 public class GetScoreNoStarCubeBrokenChallenge : ChallengeBase
 {

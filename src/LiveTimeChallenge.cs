@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// 在一局中存活指定时间的挑战
+/// Survive a time in one round.
 /// </summary>
 public class LiveTimeChallenge : ChallengeBase
 {

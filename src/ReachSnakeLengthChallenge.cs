@@ -3,7 +3,7 @@ using UnityEngine;
 using SnakeBalls;
 
 /// <summary>
-/// 蛇的长度达到目标的挑战
+/// Grow the snake to a length.
 /// </summary>
 public class ReachSnakeLengthChallenge : ChallengeBase
 {
