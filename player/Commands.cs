@@ -101,8 +101,12 @@ namespace Player
         /// </summary>
         public static GameObject Active(string path)
         {
-            GameObject target = path.Contains('#') ? null : GameObject.Find(path);
-            if (path.Contains('#'))
+            GameObject target;
+            if (!path.Contains('#'))
+            {
+                target = GameObject.Find(path);
+            }
+            else
             {
                 string[] segments = path.Split('/');
                 Transform node = GameObject.Find(segments[0])?.transform;

@@ -28,7 +28,6 @@ public class GetScoreNoStarCubeBrokenChallenge : ChallengeBase
     {
         starCubeBroken = false;
         MessageHandler.Instance.addListener(Messages.GAME_START, OnGameStart);
-        MessageHandler.Instance.addListener(Messages.GAME_END, OnGameEnd);
         MessageHandler.Instance.addListener(Messages.BREAKING_CUBE, OnBreakingCube);
         MessageHandler.Instance.addListener(Messages.SCORE_CHANGED, OnScoreChanged);
     }
@@ -36,17 +35,11 @@ public class GetScoreNoStarCubeBrokenChallenge : ChallengeBase
     protected override void OnEnd()
     {
         MessageHandler.Instance.removeListener(Messages.GAME_START, OnGameStart);
-        MessageHandler.Instance.removeListener(Messages.GAME_END, OnGameEnd);
         MessageHandler.Instance.removeListener(Messages.BREAKING_CUBE, OnBreakingCube);
         MessageHandler.Instance.removeListener(Messages.SCORE_CHANGED, OnScoreChanged);
     }
 
     void OnGameStart(object[] args)
-    {
-        starCubeBroken = false;
-    }
-
-    void OnGameEnd(object[] args)
     {
         starCubeBroken = false;
     }

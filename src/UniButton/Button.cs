@@ -20,11 +20,6 @@ namespace UniButton
         private bool holdRaised;
         private float pressedTime;
 
-        public bool IsPressed
-        {
-            get { return pressed; }
-        }
-
         /// <summary>
         /// A press while already pressed does nothing, so onDown is raised once per press.
         /// </summary>

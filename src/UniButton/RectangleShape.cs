@@ -21,15 +21,7 @@ namespace UniButton
 
         public bool Contains(Camera a_rCamera, Vector2 a_f2ScreenPoint)
         {
-            Vector2 f2Half = size * 0.5f;
-            Vector3[] f3Corners = new Vector3[]
-            {
-                transform.TransformPoint(new Vector3(-f2Half.x, -f2Half.y, 0.0f)),
-                transform.TransformPoint(new Vector3(-f2Half.x, f2Half.y, 0.0f)),
-                transform.TransformPoint(new Vector3(f2Half.x, f2Half.y, 0.0f)),
-                transform.TransformPoint(new Vector3(f2Half.x, -f2Half.y, 0.0f)),
-            };
-            return Space2DUtility.ConvexContainsScreenPoint(a_rCamera, f3Corners, a_f2ScreenPoint);
+            return new Rectangle { size = size }.Contains(transform, a_rCamera, a_f2ScreenPoint);
         }
     }
 }

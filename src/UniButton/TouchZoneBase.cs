@@ -7,11 +7,6 @@ namespace UniButton
     /// </summary>
     public abstract class TouchZoneBase : MonoBehaviour
     {
-        /// <summary>
-        /// The camera the zone is seen through; Camera.main when left unset.
-        /// </summary>
-        public Camera touchCamera;
-
         public bool ContainsScreenPoint(Vector2 a_f2ScreenPoint)
         {
             return _ContainsScreenPoint(a_f2ScreenPoint, GetCamera());
@@ -25,7 +20,7 @@ namespace UniButton
 
         protected Camera GetCamera()
         {
-            return touchCamera != null ? touchCamera : Camera.main;
+            return Camera.main;
         }
 
         void OnDrawGizmos()

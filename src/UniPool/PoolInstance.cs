@@ -14,9 +14,6 @@ namespace UniPool
     /// </summary>
     public Action onDestroyPoolInstance;
 
-    // The pool that made this instance; null for instances placed by hand.
-    private PoolBase m_oPool;
-
     #endregion
 
     #region Properties
@@ -31,11 +28,8 @@ namespace UniPool
       get { return !PoolInstanceIsDestroyed; }
     }
 
-    internal PoolBase OwnerPool
-    {
-      get { return m_oPool; }
-      set { m_oPool = value; }
-    }
+    // The pool that made this instance; null for instances placed by hand.
+    internal PoolBase OwnerPool { get; set; }
 
     #endregion
 
@@ -47,9 +41,9 @@ namespace UniPool
     /// </summary>
     public virtual void DestroyPoolInstance ()
     {
-      if (m_oPool != null)
+      if (OwnerPool != null)
 	{
-	  m_oPool.DestroyPoolInstance (this);
+	  OwnerPool.DestroyPoolInstance (this);
 	}
       else if (CanDestroy)
 	{

@@ -9,20 +9,18 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return Play(new TweenerCore<float>(null, getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
+            return ShortcutExtensions.FloatTween(null, getter, setter, endValue, duration);
         }
 
         public static Sequence Sequence()
         {
-            var sequence = new Sequence();
-            TweenManager.Add(sequence);
-            return sequence;
+            return Play(new Sequence());
         }
 
-        internal static Tweener Play(Tweener tweener)
+        internal static T Play<T>(T tween) where T : Tween
         {
-            TweenManager.Add(tweener);
-            return tweener;
+            TweenManager.Add(tween);
+            return tween;
         }
     }
 }

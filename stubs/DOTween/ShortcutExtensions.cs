@@ -12,26 +12,38 @@ namespace DG.Tweening
             return a + (b - a) * t;
         }
 
-        private static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-        {
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
-
         private static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
+            return a + (b - a) * t;
         }
 
-        private static Tweener FloatTween(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        internal static Tweener FloatTween(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
             return DOTween.Play(new TweenerCore<float>(target, getter, setter, endValue, duration, Lerp));
+        }
+
+        /// <summary>Tweens a vector property (a Vector2 one through the implicit conversions, z unused).</summary>
+        private static Tweener VectorTween(Component target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
+        {
+            return DOTween.Play(new TweenerCore<Vector3>(target, getter, setter, endValue, duration, Lerp));
+        }
+
+        /// <summary>Tweens one axis (0 x, 1 y, 2 z) of a vector property; the other axes keep their current values.</summary>
+        private static Tweener AxisTween(Component target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, int axis, float endValue, float duration)
+        {
+            return FloatTween(target, () => getter()[axis], v =>
+            {
+                Vector3 value = getter();
+                value[axis] = v;
+                setter(value);
+            }, endValue, duration);
         }
 
         #region Transform
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            return DOTween.Play(new TweenerCore<Vector3>(target, () => target.localScale, v => target.localScale = v, endValue, duration, Lerp));
+            return VectorTween(target, () => target.localScale, v => target.localScale = v, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -41,56 +53,32 @@ namespace DG.Tweening
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.localScale.x, v =>
-            {
-                Vector3 s = target.localScale;
-                target.localScale = new Vector3(v, s.y, s.z);
-            }, endValue, duration);
+            return AxisTween(target, () => target.localScale, v => target.localScale = v, 0, endValue, duration);
         }
 
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.localScale.y, v =>
-            {
-                Vector3 s = target.localScale;
-                target.localScale = new Vector3(s.x, v, s.z);
-            }, endValue, duration);
+            return AxisTween(target, () => target.localScale, v => target.localScale = v, 1, endValue, duration);
         }
 
         public static Tweener DOScaleZ(this Transform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.localScale.z, v =>
-            {
-                Vector3 s = target.localScale;
-                target.localScale = new Vector3(s.x, s.y, v);
-            }, endValue, duration);
+            return AxisTween(target, () => target.localScale, v => target.localScale = v, 2, endValue, duration);
         }
 
         public static Tweener DOMoveX(this Transform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.position.x, v =>
-            {
-                Vector3 p = target.position;
-                target.position = new Vector3(v, p.y, p.z);
-            }, endValue, duration);
+            return AxisTween(target, () => target.position, v => target.position = v, 0, endValue, duration);
         }
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.position.y, v =>
-            {
-                Vector3 p = target.position;
-                target.position = new Vector3(p.x, v, p.z);
-            }, endValue, duration);
+            return AxisTween(target, () => target.position, v => target.position = v, 1, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.localPosition.y, v =>
-            {
-                Vector3 p = target.localPosition;
-                target.localPosition = new Vector3(p.x, v, p.z);
-            }, endValue, duration);
+            return AxisTween(target, () => target.localPosition, v => target.localPosition = v, 1, endValue, duration);
         }
 
         #endregion
@@ -99,25 +87,17 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
-            return DOTween.Play(new TweenerCore<Vector2>(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration, Lerp));
+            return VectorTween(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration);
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.anchoredPosition.x, v =>
-            {
-                Vector2 p = target.anchoredPosition;
-                target.anchoredPosition = new Vector2(v, p.y);
-            }, endValue, duration);
+            return AxisTween(target, () => target.anchoredPosition, v => target.anchoredPosition = v, 0, endValue, duration);
         }
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
-            return FloatTween(target, () => target.anchoredPosition.y, v =>
-            {
-                Vector2 p = target.anchoredPosition;
-                target.anchoredPosition = new Vector2(p.x, v);
-            }, endValue, duration);
+            return AxisTween(target, () => target.anchoredPosition, v => target.anchoredPosition = v, 1, endValue, duration);
         }
 
         #endregion
@@ -143,9 +123,9 @@ namespace DG.Tweening
         #endregion
 
         /// <summary>Kills the tweens whose target is this component (a transform's tweens for a transform).</summary>
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
-            return TweenManager.KillByTarget(target, complete);
+            return TweenManager.KillByTarget(target);
         }
     }
 }

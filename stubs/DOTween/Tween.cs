@@ -74,12 +74,18 @@ namespace DG.Tweening
         {
         }
 
+        /// <summary>Stops the tween for good (a sequence also stops its children), without callbacks.</summary>
+        internal virtual void Deactivate()
+        {
+            active = false;
+        }
+
         /// <summary>One frame of a top-level tween.</summary>
         internal void Update(float deltaTime)
         {
             if (IsTargetGone())
             {
-                TweenManager.Kill(this, false);
+                TweenManager.Kill(this);
                 return;
             }
             if (!delayComplete)
@@ -95,7 +101,7 @@ namespace DG.Tweening
             Goto(elapsed + deltaTime);
             if (isComplete && active)
             {
-                TweenManager.Kill(this, false);
+                TweenManager.Kill(this);
             }
         }
 
@@ -253,7 +259,7 @@ namespace DG.Tweening
                 Debug.LogException(e);
                 if (sequenceParent == null)
                 {
-                    TweenManager.Kill(this, false);
+                    TweenManager.Kill(this);
                 }
                 else
                 {
@@ -320,11 +326,6 @@ namespace DG.Tweening
         internal Sequence()
         {
             easeType = Ease.Linear;
-        }
-
-        internal override bool IsTargetGone()
-        {
-            return false;
         }
 
         internal void DoInsert(float position, Tween tween)
@@ -407,66 +408,40 @@ namespace DG.Tweening
         {
             bool includeFrom = !cycleEntered;
             cycleEntered = true;
-            if (to >= from)
+            bool forward = to >= from;
+            float low = forward ? from : to;
+            float high = forward ? to : from;
+            for (int n = 0; n < items.Count && active; n++)
             {
-                for (int i = 0; i < items.Count && active; i++)
+                Item item = items[forward ? n : items.Count - 1 - n];
+                if (item.callback != null)
                 {
-                    Item item = items[i];
-                    if (item.callback != null)
+                    bool passed = forward
+                        ? (item.position > from || (includeFrom && item.position >= from)) && item.position <= to
+                        : item.position < from && item.position >= to;
+                    if (passed)
                     {
-                        if ((item.position > from || (includeFrom && item.position >= from)) && item.position <= to)
-                        {
-                            Invoke(item.callback);
-                        }
-                        continue;
+                        Invoke(item.callback);
                     }
-                    Tween child = item.tween;
-                    float end = item.position + child.FullDuration;
-                    if (!child.active || item.position > to || end < from)
-                    {
-                        continue;
-                    }
-                    child.Goto(Math.Min(Math.Max(to - item.position, 0f), child.FullDuration));
+                    continue;
                 }
-            }
-            else
-            {
-                for (int i = items.Count - 1; i >= 0 && active; i--)
+                Tween child = item.tween;
+                if (child.active && item.position <= high && item.position + child.FullDuration >= low)
                 {
-                    Item item = items[i];
-                    if (item.callback != null)
-                    {
-                        if (item.position < from && item.position >= to)
-                        {
-                            Invoke(item.callback);
-                        }
-                        continue;
-                    }
-                    Tween child = item.tween;
-                    float end = item.position + child.FullDuration;
-                    if (!child.active || item.position > from || end < to)
-                    {
-                        continue;
-                    }
                     child.Goto(Math.Min(Math.Max(to - item.position, 0f), child.FullDuration));
                 }
             }
         }
 
-        internal void KillChildren()
+        internal override void Deactivate()
         {
+            base.Deactivate();
             foreach (Item item in items)
             {
-                if (item.tween == null)
+                if (item.tween != null)
                 {
-                    continue;
+                    item.tween.Deactivate();
                 }
-                var nested = item.tween as Sequence;
-                if (nested != null)
-                {
-                    nested.KillChildren();
-                }
-                item.tween.active = false;
             }
         }
     }
@@ -493,42 +468,25 @@ namespace DG.Tweening
             tweens.Remove(tween);
         }
 
-        internal static void Kill(Tween tween, bool complete)
+        internal static void Kill(Tween tween)
         {
             if (tween == null || !tween.active || tween.sequenceParent != null)
             {
                 return;
             }
-            if (complete && !tween.isComplete)
-            {
-                tween.delayComplete = true;
-                float end = tween.loops < 0
-                    ? (tween.duration > 0f ? (float)Math.Ceiling(tween.elapsed / tween.duration + 1e-6) * tween.duration : 0f)
-                    : tween.FullDuration;
-                tween.Goto(end);
-            }
-            if (!tween.active)
-            {
-                return;
-            }
-            tween.active = false;
+            tween.Deactivate();
             tweens.Remove(tween);
-            var sequence = tween as Sequence;
-            if (sequence != null)
-            {
-                sequence.KillChildren();
-            }
             Tween.Invoke(tween.onKill);
         }
 
-        internal static int KillByTarget(object target, bool complete)
+        internal static int KillByTarget(object target)
         {
             int count = 0;
             foreach (Tween tween in tweens.ToArray())
             {
                 if (tween.active && ReferenceEquals(tween.target, target))
                 {
-                    Kill(tween, complete);
+                    Kill(tween);
                     count++;
                 }
             }
@@ -545,19 +503,14 @@ namespace DG.Tweening
                     tween.Update(deltaTime);
                 }
             }
-            tweens.RemoveAll(t => !t.active || t.sequenceParent != null);
+            tweens.RemoveAll(t => !t.active);
         }
 
         private static void Clear()
         {
             foreach (Tween tween in tweens)
             {
-                tween.active = false;
-                var sequence = tween as Sequence;
-                if (sequence != null)
-                {
-                    sequence.KillChildren();
-                }
+                tween.Deactivate();
             }
             tweens.Clear();
         }

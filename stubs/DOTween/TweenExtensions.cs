@@ -9,22 +9,20 @@ namespace DG.Tweening
         /// <summary>-1 loops forever. Has no effect once the tween has started or is inside a sequence.</summary>
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
-            if (t == null || t.startupDone || t.sequenceParent != null)
+            if (CanSetUp(t))
             {
-                return t;
+                t.loops = loops < -1 ? -1 : (loops == 0 ? 1 : loops);
             }
-            t.loops = loops < -1 ? -1 : (loops == 0 ? 1 : loops);
             return t;
         }
 
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
-            if (t == null || t.startupDone || t.sequenceParent != null)
+            if (CanSetUp(t))
             {
-                return t;
+                t.SetLoops(loops);
+                t.loopType = loopType;
             }
-            t.SetLoops(loops);
-            t.loopType = loopType;
             return t;
         }
 
@@ -62,13 +60,12 @@ namespace DG.Tweening
         /// <summary>A startup delay, waited once before the first loop.</summary>
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
-            if (t == null || t.startupDone || t.sequenceParent != null)
+            if (CanSetUp(t))
             {
-                return t;
+                t.delay = delay;
+                t.elapsedDelay = 0f;
+                t.delayComplete = delay <= 0f;
             }
-            t.delay = delay;
-            t.elapsedDelay = 0f;
-            t.delayComplete = delay <= 0f;
             return t;
         }
 
@@ -89,6 +86,11 @@ namespace DG.Tweening
                 t.onKill = action;
             }
             return t;
+        }
+
+        private static bool CanSetUp(Tween t)
+        {
+            return t != null && !t.startupDone && t.sequenceParent == null;
         }
 
         public static Sequence Append(this Sequence s, Tween t)
@@ -121,10 +123,10 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        /// <summary>complete: jump to the end first (OnComplete fires). Nested tweens can't be killed alone.</summary>
-        public static void Kill(this Tween t, bool complete = false)
+        /// <summary>Nested tweens can't be killed alone.</summary>
+        public static void Kill(this Tween t)
         {
-            TweenManager.Kill(t, complete);
+            TweenManager.Kill(t);
         }
 
         public static bool IsPlaying(this Tween t)
@@ -149,7 +151,7 @@ namespace DG.Tweening
 
             public override bool keepWaiting
             {
-                get { return tween != null && tween.active && !tween.isComplete; }
+                get { return tween.IsPlaying(); }
             }
         }
     }

@@ -133,6 +133,16 @@ namespace GameServer
             return true;
         }
 
+        /// <summary>Null when the phone is valid and the code is its SMS code (then used up); else the error message.</summary>
+        private string PhoneCodeError(string phone, string code)
+        {
+            if (!ValidPhone(phone))
+            {
+                return "Invalid phone number";
+            }
+            return Users.UseSmsCode(phone, code) ? null : "Wrong verification code";
+        }
+
         private Reply SmsCode(Dictionary<string, string> form)
         {
             string phone = Field(form, "phone");
@@ -152,13 +162,10 @@ namespace GameServer
         private Reply PhoneLogin(Dictionary<string, string> form)
         {
             string phone = Field(form, "phone");
-            if (!ValidPhone(phone))
+            string error = PhoneCodeError(phone, Field(form, "code"));
+            if (error != null)
             {
-                return Json(500, "Invalid phone number");
-            }
-            if (!Users.UseSmsCode(phone, Field(form, "code")))
-            {
-                return Json(500, "Wrong verification code");
+                return Json(500, error);
             }
             var user = Users.FindByPhone(phone);
             if (user == null)
@@ -177,13 +184,10 @@ namespace GameServer
         private Reply BindPhone(Dictionary<string, string> form, UserRecord u)
         {
             string phone = Field(form, "phone");
-            if (!ValidPhone(phone))
+            string error = PhoneCodeError(phone, Field(form, "code"));
+            if (error != null)
             {
-                return Json(500, "Invalid phone number");
-            }
-            if (!Users.UseSmsCode(phone, Field(form, "code")))
-            {
-                return Json(500, "Wrong verification code");
+                return Json(500, error);
             }
             var owner = Users.FindByPhone(phone);
             if (owner != null && owner != u)
@@ -209,13 +213,10 @@ namespace GameServer
             {
                 return Json(500, "Invalid ID card number");
             }
-            if (!ValidPhone(phone))
+            string error = PhoneCodeError(phone, Field(form, "code"));
+            if (error != null)
             {
-                return Json(500, "Invalid phone number");
-            }
-            if (!Users.UseSmsCode(phone, Field(form, "code")))
-            {
-                return Json(500, "Wrong verification code");
+                return Json(500, error);
             }
             int age = Today.Year - birth.Year;
             if (Today < birth.AddYears(age))

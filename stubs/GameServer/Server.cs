@@ -29,8 +29,8 @@ namespace GameServer
     public partial class Server : IDisposable
     {
         /// <summary>Same values as NetworkConfig.SIGN_KEY and NetworkConfig.ROAS_SIGN_KEY in the client.</summary>
-        public string SignKey { get; set; } = "YOUR_SIGN_KEY";
-        public string RoasSignKey { get; set; } = "YOUR_ROAS_SIGN_KEY";
+        private const string SignKey = "YOUR_SIGN_KEY";
+        private const string RoasSignKey = "YOUR_ROAS_SIGN_KEY";
 
         /// <summary>get_ad_config is_real_name_on; default from GAME_SERVER_REAL_NAME=1.</summary>
         public bool RealNameOn { get; set; } = Environment.GetEnvironmentVariable("GAME_SERVER_REAL_NAME") == "1";
@@ -47,11 +47,11 @@ namespace GameServer
         /// <summary>Local time used for "today" (daily reward, online time, age).</summary>
         public Func<DateTime> Clock { get; set; } = () => DateTime.Now;
 
-        public int Port { get; private set; }
-        public Users Users { get; private set; }
+        public int Port { get; }
+        public Users Users { get; } = new Users();
 
         /// <summary>Every request in arrival order; lock the list while reading it during a run.</summary>
-        public List<Received> Received { get; private set; }
+        public List<Received> Received { get; } = new List<Received>();
 
         private readonly object _gate = new object();
         private HttpListener _listener;
@@ -64,8 +64,6 @@ namespace GameServer
         public Server(int port)
         {
             Port = port;
-            Users = new Users();
-            Received = new List<Received>();
         }
 
         public void Start()
@@ -205,7 +203,7 @@ namespace GameServer
             var root = new JsonObject
             {
                 ["code"] = code,
-                ["message"] = message ?? string.Empty,
+                ["message"] = message,
                 ["data"] = data ?? new JsonObject()
             };
             // App-level codes travel inside the JSON with HTTP 200 (a 302/303 status would be followed
@@ -300,7 +298,7 @@ namespace GameServer
 
             string text = "POST&" + endpoint + "&" + WebUtility.UrlDecode(string.Join("&", kept));
             string expected;
-            using (var hmac = new HMACSHA1(Encoding.UTF8.GetBytes(key ?? string.Empty)))
+            using (var hmac = new HMACSHA1(Encoding.UTF8.GetBytes(key)))
             {
                 expected = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(text)));
             }

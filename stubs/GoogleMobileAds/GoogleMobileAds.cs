@@ -24,7 +24,7 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
+        public string Message { get; }
     }
 
     public class Reward : EventArgs
@@ -84,12 +84,45 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>Load and show state of a full-screen ad: a load completes on the next frame; Show runs
+    /// the steps on later frames, then closes.</summary>
+    internal sealed class FullScreenAd
+    {
+        internal bool loaded;
+        private bool showing;
+
+        internal void Load(Action raiseLoaded)
+        {
+            AdFrames.Chain(() =>
+            {
+                loaded = true;
+                raiseLoaded();
+            });
+        }
+
+        internal void Show(Action raiseClosed, params Action[] steps)
+        {
+            if (!loaded || showing)
+            {
+                return;
+            }
+            loaded = false;
+            showing = true;
+            Array.Resize(ref steps, steps.Length + 1);
+            steps[steps.Length - 1] = () =>
+            {
+                showing = false;
+                raiseClosed();
+            };
+            AdFrames.Chain(steps);
+        }
+    }
+
     public class RewardBasedVideoAd
     {
         private static RewardBasedVideoAd instance;
 
-        private bool loaded;
-        private bool showing;
+        private readonly FullScreenAd ad = new FullScreenAd();
 
         static RewardBasedVideoAd()
         {
@@ -122,58 +155,35 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            AdFrames.Chain(() =>
-            {
-                loaded = true;
-                Raise(OnAdLoaded, EventArgs.Empty);
-            });
+            ad.Load(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
         }
 
         public bool IsLoaded()
         {
-            return loaded;
+            return ad.loaded;
         }
 
         public void Show()
         {
-            if (!loaded || showing)
-            {
-                return;
-            }
-            loaded = false;
-            showing = true;
-            AdFrames.Chain(
+            ad.Show(
+                () => OnAdClosed?.Invoke(this, EventArgs.Empty),
                 () =>
                 {
-                    Raise(OnAdOpening, EventArgs.Empty);
-                    Raise(OnAdStarted, EventArgs.Empty);
+                    OnAdOpening?.Invoke(this, EventArgs.Empty);
+                    OnAdStarted?.Invoke(this, EventArgs.Empty);
                 },
-                () => Raise(OnAdRewarded, new Reward { Type = "coins", Amount = 1 }),
-                () =>
-                {
-                    showing = false;
-                    Raise(OnAdClosed, EventArgs.Empty);
-                });
+                () => OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 }));
         }
 
         public string MediationAdapterClassName()
         {
             return AdFrames.AdapterClassName;
         }
-
-        private void Raise<T>(EventHandler<T> handler, T args)
-        {
-            if (handler != null)
-            {
-                handler(this, args);
-            }
-        }
     }
 
     public class InterstitialAd
     {
-        private bool loaded;
-        private bool showing;
+        private readonly FullScreenAd ad = new FullScreenAd();
 
         public InterstitialAd(string adUnitId)
         {
@@ -187,46 +197,24 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            AdFrames.Chain(() =>
-            {
-                loaded = true;
-                Raise(OnAdLoaded, EventArgs.Empty);
-            });
+            ad.Load(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
         }
 
         public bool IsLoaded()
         {
-            return loaded;
+            return ad.loaded;
         }
 
         public void Show()
         {
-            if (!IsLoaded() || showing)
-            {
-                return;
-            }
-            loaded = false;
-            showing = true;
-            AdFrames.Chain(
-                () => Raise(OnAdOpening, EventArgs.Empty),
-                () =>
-                {
-                    showing = false;
-                    Raise(OnAdClosed, EventArgs.Empty);
-                });
+            ad.Show(
+                () => OnAdClosed?.Invoke(this, EventArgs.Empty),
+                () => OnAdOpening?.Invoke(this, EventArgs.Empty));
         }
 
         public string MediationAdapterClassName()
         {
             return AdFrames.AdapterClassName;
-        }
-
-        private void Raise<T>(EventHandler<T> handler, T args)
-        {
-            if (handler != null)
-            {
-                handler(this, args);
-            }
         }
     }
 
@@ -246,17 +234,12 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (destroyed)
-            {
-                return;
-            }
             AdFrames.Chain(() =>
             {
-                if (destroyed)
+                if (!destroyed)
                 {
-                    return;
+                    OnAdLoaded?.Invoke(this, EventArgs.Empty);
                 }
-                Raise(OnAdLoaded, EventArgs.Empty);
             });
         }
 
@@ -272,14 +255,6 @@ namespace GoogleMobileAds.Api
         public string MediationAdapterClassName()
         {
             return AdFrames.AdapterClassName;
-        }
-
-        private void Raise<T>(EventHandler<T> handler, T args)
-        {
-            if (handler != null && !destroyed)
-            {
-                handler(this, args);
-            }
         }
     }
 }

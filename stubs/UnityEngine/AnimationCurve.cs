@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public partial struct Keyframe
     {
-        float m_Time, m_Value, m_InTangent, m_OutTangent;
+        internal float m_Time, m_Value, m_InTangent, m_OutTangent;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 
@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
-        public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
-        public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
     }
 
     [Serializable]
@@ -54,10 +52,10 @@ namespace UnityEngine
             while (k[i].time < time) i++;
             Keyframe a = k[i - 1], b = k[i];
             float dt = b.time - a.time;
-            if (dt <= 0f || float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
+            if (dt <= 0f || float.IsInfinity(a.m_OutTangent) || float.IsInfinity(b.m_InTangent)) return a.value;
             float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-            return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * dt * a.outTangent
-                + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * dt * b.inTangent;
+            return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * dt * a.m_OutTangent
+                + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * dt * b.m_InTangent;
         }
 
         /// <summary>A straight line from (timeStart, valueStart) to (timeEnd, valueEnd).</summary>

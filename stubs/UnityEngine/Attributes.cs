@@ -39,12 +39,8 @@ namespace UnityEngine
     {
     }
 
-    public abstract partial class PropertyAttribute : Attribute
-    {
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed partial class RangeAttribute : PropertyAttribute
+    public sealed partial class RangeAttribute : Attribute
     {
         public RangeAttribute(float min, float max) { }
     }

@@ -30,8 +30,6 @@ namespace UnityEngine
     {
         internal bool m_Awoken, m_Started, m_EnabledCalled;
 
-        public MonoBehaviour() { }
-
         public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -40,10 +38,8 @@ namespace UnityEngine
             return Coroutine.Start(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
         /// <summary>Starts the IEnumerator method of that name, the most-derived declaration (any visibility).</summary>
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
             StandIn.Message m = StandIn.FindMessage(GetType(), methodName);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.method.ReturnType))
@@ -51,7 +47,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            var routine = (IEnumerator)StandIn.Call(this, m, value);
+            var routine = (IEnumerator)StandIn.Call(this, m, null);
             return routine == null ? null : Coroutine.Start(this, routine, methodName);
         }
 
@@ -84,22 +80,17 @@ namespace UnityEngine
     public sealed partial class Coroutine : YieldInstruction
     {
         static readonly List<Coroutine> s_All = new List<Coroutine>();
-        static long s_Tick;
 
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal readonly string m_MethodName;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal bool m_Done;
-        Coroutine m_WaitFor;
         float m_WaitUntil;
         int m_YieldFrame;
-        long m_YieldTick;
 
         Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_MethodName = methodName;
             m_Stack.Push(routine);
         }
@@ -125,18 +116,16 @@ namespace UnityEngine
 
         internal static void Clear() { s_All.Clear(); }
 
-        /// <summary>Resumes every coroutine whose wait is over (yield null, WaitForSeconds, another
-        /// coroutine, a nested enumerator or CustomYieldInstruction).</summary>
+        /// <summary>Resumes every coroutine whose wait is over (yield null, WaitForSeconds, a nested
+        /// enumerator or CustomYieldInstruction) and that did not yield in this frame already.</summary>
         internal static void ResumeAll()
         {
-            long tick = ++s_Tick;
             foreach (Coroutine c in s_All.ToArray())
             {
                 if (c.m_Done) continue;
                 MonoBehaviour o = c.m_Owner;
                 if (o.m_Destroyed || o.m_GameObject == null || !o.m_GameObject.activeInHierarchy) { c.m_Done = true; continue; }
-                if (c.m_YieldTick >= tick || c.m_YieldFrame >= Time.frameCount) continue;
-                if (c.m_WaitFor != null && !c.m_WaitFor.m_Done) continue;
+                if (c.m_YieldFrame >= Time.frameCount) continue;
                 if (Time.time + 1e-5f < c.m_WaitUntil) continue;
                 c.Advance();
             }
@@ -145,7 +134,6 @@ namespace UnityEngine
 
         void Advance()
         {
-            m_WaitFor = null;
             m_WaitUntil = 0f;
             while (!m_Done)
             {
@@ -169,25 +157,15 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                var wait = y as WaitForSeconds;
-                var other = y as Coroutine;
                 var nested = y as IEnumerator;
-                if (other != null)
-                {
-                    if (other.m_Done) continue;
-                    m_WaitFor = other;
-                }
-                else if (nested != null)
+                if (nested != null)
                 {
                     m_Stack.Push(nested);
                     continue;
                 }
-                else if (wait != null)
-                {
-                    m_WaitUntil = Time.time + wait.m_Seconds;
-                }
+                var wait = y as WaitForSeconds;
+                if (wait != null) m_WaitUntil = Time.time + wait.m_Seconds;
                 m_YieldFrame = Time.frameCount;
-                m_YieldTick = s_Tick;
                 return;
             }
         }

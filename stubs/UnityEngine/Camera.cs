@@ -24,8 +24,6 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 
-        public Camera() { }
-
         internal override void StandInAttached() { s_Cameras.Add(this); }
         internal override void StandInDetached() { s_Cameras.RemoveAll(x => ReferenceEquals(x, this)); }
 
@@ -54,9 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         public Matrix4x4 projectionMatrix
@@ -82,36 +77,24 @@ namespace UnityEngine
 
         public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
-        /// <summary>x, y in 0..1 across the screen; z = distance in front of the camera.</summary>
-        public Vector3 WorldToViewportPoint(Vector3 position)
+        /// <summary>Screen pixels; z = distance in front of the camera.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 view = worldToCameraMatrix.MultiplyPoint3x4(position);
             Vector4 clip = projectionMatrix * new Vector4(view.x, view.y, view.z, 1f);
             float w = clip.w != 0f ? clip.w : 1f;
-            return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -view.z);
+            return new Vector3((clip.x / w + 1f) * 0.5f * Screen.width, (clip.y / w + 1f) * 0.5f * Screen.height, -view.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
+        /// <summary>The world point at screen pixel (x, y) and distance z in front of the camera.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
-
-        /// <summary>The world point at viewport (x, y) and distance z in front of the camera.</summary>
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Matrix4x4 inverseProjection = projectionMatrix.inverse;
-            Vector3 view = inverseProjection.MultiplyPoint(new Vector3(position.x * 2f - 1f, position.y * 2f - 1f, -1f));
+            Vector3 ndc = new Vector3(position.x / Screen.width * 2f - 1f, position.y / Screen.height * 2f - 1f, -1f);
+            Vector3 view = projectionMatrix.inverse.MultiplyPoint(ndc);
             if (orthographic) view.z = -position.z;
             else if (view.z != 0f) view *= position.z / -view.z;
             return cameraToWorldMatrix.MultiplyPoint3x4(view);
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-        }
-
 
         /// <summary>From the near plane through the screen point.</summary>
         public Ray ScreenPointToRay(Vector3 position)

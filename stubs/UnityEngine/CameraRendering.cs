@@ -1,6 +1,5 @@
-// Stand-in for the rendering members of UnityEngine.Camera (the core is in Camera.cs): kept as
-// data, nothing is rendered.
-using System.Collections.Generic;
+// Stand-in for the rendering members of UnityEngine.Camera (the core is in Camera.cs): the culling
+// mask, target texture and culling matrix are kept; nothing is rendered.
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -11,9 +10,6 @@ namespace UnityEngine
         [SerializeField] RenderTexture m_TargetTexture;
         [System.NonSerialized] bool m_HasCullingMatrix;
         [System.NonSerialized] Matrix4x4 m_CullingMatrix;
-        [System.NonSerialized] Shader m_ReplacementShader;
-        [System.NonSerialized] string m_ReplacementTag;
-        [System.NonSerialized] List<KeyValuePair<CameraEvent, CommandBuffer>> m_CommandBuffers;
 
         public int cullingMask
         {
@@ -39,23 +35,10 @@ namespace UnityEngine
             m_HasCullingMatrix = false;
         }
 
-        public void SetReplacementShader(Shader shader, string replacementTag)
-        {
-            m_ReplacementShader = shader;
-            m_ReplacementTag = replacementTag;
-        }
+        public void SetReplacementShader(Shader shader, string replacementTag) { }
 
-        public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer)
-        {
-            if (m_CommandBuffers == null)
-                m_CommandBuffers = new List<KeyValuePair<CameraEvent, CommandBuffer>>();
-            m_CommandBuffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
-        }
+        public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { }
 
-        public void RemoveAllCommandBuffers()
-        {
-            if (m_CommandBuffers != null)
-                m_CommandBuffers.Clear();
-        }
+        public void RemoveAllCommandBuffers() { }
     }
 }

@@ -134,20 +134,11 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
-            if (!includeInactive && !ActiveInTree) return null;
-            Component c = GetComponent(type);
-            if (c != null) return c;
-            foreach (Transform child in m_Transform.m_Children)
-            {
-                c = child.m_GameObject.GetComponentInChildren(type, includeInactive);
-                if (c != null) return c;
-            }
-            return null;
+            T[] found = GetComponentsInChildren<T>(false);
+            return found.Length > 0 ? found[0] : default(T);
         }
-
-        public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
@@ -167,18 +158,16 @@ namespace UnityEngine
                 child.m_GameObject.CollectInChildren(list, includeInactive);
         }
 
-        public Component GetComponentInParent(Type type)
+        public T GetComponentInParent<T>()
         {
             for (Transform t = m_Transform; t != null; t = t.m_Parent)
             {
                 if (!t.m_GameObject.ActiveInTree) continue;
-                Component c = t.m_GameObject.GetComponent(type);
-                if (c != null) return c;
+                Component c = t.m_GameObject.GetComponent(typeof(T));
+                if (c != null) return (T)(object)c;
             }
-            return null;
+            return default(T);
         }
-
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
         // ---- Messages ----
 

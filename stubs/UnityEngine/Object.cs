@@ -82,12 +82,7 @@ namespace UnityEngine
             StandIn.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            StandIn.DestroyNow(obj);
-        }
+        public static void DestroyImmediate(Object obj) { StandIn.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target) { }
 
@@ -98,34 +93,22 @@ namespace UnityEngine
             return StandInClone.Clone(original, null, true, false, Vector3.zero, Quaternion.identity);
         }
 
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return StandInClone.Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return StandInClone.Clone(original, null, true, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
+            return (T)StandInClone.Clone(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Instantiate((Object)original, position, rotation);
+            return (T)StandInClone.Clone(original, null, true, true, position, rotation);
         }
 
         // ---- Find ----
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static Object FindObjectOfType(Type type)
+        public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Object o in StandIn.FindLive(type))
-                return o;
+            foreach (Object o in StandIn.FindLive(typeof(T)))
+                return (T)o;
             return null;
         }
 

@@ -67,7 +67,7 @@ namespace UnityEngine
         {
             public Shape a, b;
             public bool trigger;
-            public Vector3 normal, point;   // normal points from b towards a
+            public Vector3 normal;   // from b towards a
         }
 
         static List<Shape> LiveShapes()
@@ -113,8 +113,8 @@ namespace UnityEngine
                     foreach (var b in solid)
                     {
                         if (a.rb == b.rb || (b.dynamic && b.c.id < a.c.id) || Ignored(a, b)) continue;
-                        Vector3 normal, point;
-                        float sep = Separation(a, b, out normal, out point);
+                        Vector3 normal;
+                        float sep = Separation(a, b, out normal);
                         if (sep > Skin) continue;
                         if (sep < 0f)
                         {
@@ -127,7 +127,7 @@ namespace UnityEngine
                                 StopInto(b.rb, -normal);
                             }
                         }
-                        pairs[Key(a, b)] = new Pair { a = a, b = b, normal = normal, point = point };
+                        pairs[Key(a, b)] = new Pair { a = a, b = b, normal = normal };
                     }
             }
 
@@ -143,9 +143,9 @@ namespace UnityEngine
                     var b = sorted[j];
                     if (!a.c.isTrigger && !b.c.isTrigger) continue;
                     if ((a.rb == null && b.rb == null) || a.rb == b.rb || Ignored(a, b)) continue;
-                    Vector3 normal, point;
-                    if (Separation(a, b, out normal, out point) >= 0f) continue;
-                    pairs[Key(a, b)] = new Pair { a = a, b = b, trigger = true, normal = normal, point = point };
+                    Vector3 normal;
+                    if (Separation(a, b, out normal) >= 0f) continue;
+                    pairs[Key(a, b)] = new Pair { a = a, b = b, trigger = true, normal = normal };
                 }
             }
 
@@ -196,8 +196,8 @@ namespace UnityEngine
             }
             else
             {
-                Send(p.a, "OnCollision" + phase, new Collision(p.a.c, p.b.c, p.b.rb, p.normal, p.point));
-                Send(p.b, "OnCollision" + phase, new Collision(p.b.c, p.a.c, p.a.rb, -p.normal, p.point));
+                Send(p.a, "OnCollision" + phase, new Collision(p.b.c, p.normal));
+                Send(p.b, "OnCollision" + phase, new Collision(p.a.c, -p.normal));
             }
         }
 
@@ -211,24 +211,22 @@ namespace UnityEngine
 
         static float Sign(float v) { return v < 0f ? -1f : 1f; }
 
-        /// <summary>Signed gap from b to a (negative = overlap), the normal from b towards a, and a point on b.</summary>
-        static float Separation(Shape a, Shape b, out Vector3 normal, out Vector3 point)
+        /// <summary>Signed gap from b to a (negative = overlap) and the normal from b towards a.</summary>
+        static float Separation(Shape a, Shape b, out Vector3 normal)
         {
             if (a.sphere && b.sphere)
             {
                 Vector3 d = a.center - b.center;
                 float dist = d.magnitude;
                 normal = dist > 1e-6f ? d / dist : Vector3.forward;
-                point = b.center + normal * b.radius;
                 return dist - a.radius - b.radius;
             }
             if (a.sphere)
-                return SphereBox(a.center, a.radius, b.center, b.half, out normal, out point);
+                return SphereBox(a.center, a.radius, b.center, b.half, out normal);
             if (b.sphere)
             {
-                float sep = SphereBox(b.center, b.radius, a.center, a.half, out normal, out point);
+                float sep = SphereBox(b.center, b.radius, a.center, a.half, out normal);
                 normal = -normal;
-                point = b.center - normal * b.radius;
                 return sep;
             }
             Vector3 delta = a.center - b.center, gap = Vector3.zero;
@@ -240,7 +238,6 @@ namespace UnityEngine
                 if (overlap < 0f) gap[i] = -overlap * Sign(delta[i]);
                 else if (overlap < least) { least = overlap; axis = i; }
             }
-            point = Clamp(a.center, b.center - b.half, b.center + b.half);
             if (gap != Vector3.zero)
             {
                 normal = gap.normalized;
@@ -251,16 +248,14 @@ namespace UnityEngine
             return -least;
         }
 
-        static float SphereBox(Vector3 c, float r, Vector3 boxCenter, Vector3 half, out Vector3 normal, out Vector3 point)
+        static float SphereBox(Vector3 c, float r, Vector3 boxCenter, Vector3 half, out Vector3 normal)
         {
             Vector3 local = c - boxCenter;
-            Vector3 q = Clamp(local, -half, half);
-            Vector3 d = local - q;
+            Vector3 d = local - Clamp(local, -half, half);
             float dist = d.magnitude;
             if (dist > 1e-6f)
             {
                 normal = d / dist;
-                point = boxCenter + q;
                 return dist - r;
             }
             // Centre inside the box: leave through the nearest face.
@@ -273,8 +268,6 @@ namespace UnityEngine
             }
             normal = Vector3.zero;
             normal[axis] = Sign(local[axis]);
-            q[axis] = Sign(local[axis]) * half[axis];
-            point = boxCenter + q;
             return -least - r;
         }
 
@@ -295,32 +288,28 @@ namespace UnityEngine
             {
                 if ((layerMask & (1 << s.c.gameObject.layer)) == 0) continue;
                 float t;
-                Vector3 normal;
-                if (!(s.sphere ? RaySphere(origin, dir, s, out t, out normal) : RayBox(origin, dir, s, out t, out normal)) || t > best) continue;
+                if (!(s.sphere ? RaySphere(origin, dir, s, out t) : RayBox(origin, dir, s, out t)) || t > best) continue;
                 found = true;
                 best = t;
-                hitInfo = new RaycastHit { point = origin + dir * t, normal = normal, distance = t, collider = s.c, rigidbody = s.rb };
+                hitInfo = new RaycastHit { collider = s.c, rigidbody = s.rb };
             }
             return found;
         }
 
-        static bool RaySphere(Vector3 o, Vector3 d, Shape s, out float t, out Vector3 normal)
+        static bool RaySphere(Vector3 o, Vector3 d, Shape s, out float t)
         {
             t = 0f;
-            normal = Vector3.zero;
             Vector3 m = o - s.center;
             float b = Vector3.Dot(m, d), c = Vector3.Dot(m, m) - s.radius * s.radius;
             float disc = b * b - c;
             if (c <= 0f || b > 0f || disc < 0f) return false;
             t = -b - Mathf.Sqrt(disc);
-            normal = (o + d * t - s.center).normalized;
             return true;
         }
 
-        static bool RayBox(Vector3 o, Vector3 d, Shape s, out float t, out Vector3 normal)
+        static bool RayBox(Vector3 o, Vector3 d, Shape s, out float t)
         {
             t = 0f;
-            normal = Vector3.zero;
             Vector3 min = s.Min, max = s.Max;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = -1;
@@ -338,7 +327,6 @@ namespace UnityEngine
             }
             if (axis < 0 || tmin > tmax || tmin < 0f) return false;
             t = tmin;
-            normal[axis] = -Sign(d[axis]);
             return true;
         }
     }
@@ -430,34 +418,24 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     /// <summary>A contact as its receiver sees it: collider is the other one, the normal points towards the receiver.</summary>
     public partial class Collision
     {
-        readonly Collider other;
-        readonly Rigidbody otherBody;
-
-        internal Collision(Collider self, Collider other, Rigidbody otherBody, Vector3 normal, Vector3 point)
+        internal Collision(Collider other, Vector3 normal)
         {
-            this.other = other;
-            this.otherBody = otherBody;
-            contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } };
+            collider = other;
+            contacts = new[] { new ContactPoint { normal = normal } };
         }
 
-        public Collider collider { get { return other; } }
+        public Collider collider { get; private set; }
         public ContactPoint[] contacts { get; private set; }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody { get; internal set; }
         public Transform transform

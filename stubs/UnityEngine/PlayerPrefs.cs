@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.PlayerPrefs: int, float and string values kept in one JSON file,
+// Stands in for UnityEngine.PlayerPrefs: int and string values kept in one JSON file,
 // PlayerPrefs.json in Application.persistentDataPath; read on first use (again after
 // StandIn.Reset), written on every change and on Save, to the file it was read from.
 using System.Collections.Generic;
@@ -35,8 +35,6 @@ namespace UnityEngine
                     JsonElement section;
                     if (doc.RootElement.TryGetProperty("ints", out section))
                         foreach (JsonProperty p in section.EnumerateObject()) values[p.Name] = p.Value.GetInt32();
-                    if (doc.RootElement.TryGetProperty("floats", out section))
-                        foreach (JsonProperty p in section.EnumerateObject()) values[p.Name] = p.Value.GetSingle();
                     if (doc.RootElement.TryGetProperty("strings", out section))
                         foreach (JsonProperty p in section.EnumerateObject()) values[p.Name] = p.Value.GetString();
                 }
@@ -47,15 +45,13 @@ namespace UnityEngine
         static void Write()
         {
             var ints = new SortedDictionary<string, int>();
-            var floats = new SortedDictionary<string, float>();
             var strings = new SortedDictionary<string, string>();
             foreach (var kv in Values)
             {
                 if (kv.Value is int i) ints[kv.Key] = i;
-                else if (kv.Value is float f) floats[kv.Key] = f;
                 else strings[kv.Key] = (string)kv.Value;
             }
-            var all = new Dictionary<string, object> { { "ints", ints }, { "floats", floats }, { "strings", strings } };
+            var all = new Dictionary<string, object> { { "ints", ints }, { "strings", strings } };
             File.WriteAllText(s_Path, JsonSerializer.Serialize(all, new JsonSerializerOptions { WriteIndented = true }));
         }
 

@@ -8,13 +8,10 @@ namespace UnityEngine
 
         public static void InitState(int seed) { s_Rng = new System.Random(seed); }
 
-        /// <summary>[0, 1] inclusive.</summary>
-        public static float value { get { return (float)(s_Rng.Next(0, 16777217) / 16777216.0); } }
-
         /// <summary>min inclusive, max exclusive (min if max &lt;= min).</summary>
         public static int Range(int min, int max) { return max > min ? s_Rng.Next(min, max) : min; }
 
         /// <summary>min and max inclusive.</summary>
-        public static float Range(float min, float max) { return min + (max - min) * value; }
+        public static float Range(float min, float max) { return min + (max - min) * (float)(s_Rng.Next(0, 16777217) / 16777216.0); }
     }
 }

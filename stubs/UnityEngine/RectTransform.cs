@@ -10,8 +10,6 @@ namespace UnityEngine
         internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
         internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
 
-        public RectTransform() { }
-
         internal override void CopyLocalFrom(Transform src)
         {
             base.CopyLocalFrom(src);

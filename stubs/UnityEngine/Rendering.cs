@@ -228,10 +228,6 @@ namespace UnityEngine
         Sprite()
         {
         }
-
-        // A blank sprite has an empty rect.
-        public Rect rect { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
     }
 
     public partial struct CombineInstance
@@ -243,9 +239,6 @@ namespace UnityEngine
     public sealed partial class Mesh : Object
     {
         Vector3[] m_Vertices = new Vector3[0];
-        Color32[] m_Colors = new Color32[0];
-        Vector2[] m_Uv = new Vector2[0];
-        int[] m_Triangles = new int[0];
         Bounds m_Bounds;
 
         public Mesh()
@@ -256,24 +249,6 @@ namespace UnityEngine
         {
             get { return (Vector3[])m_Vertices.Clone(); }
             set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
-        }
-
-        public Color32[] colors32
-        {
-            get { return (Color32[])m_Colors.Clone(); }
-            set { m_Colors = value != null ? (Color32[])value.Clone() : new Color32[0]; }
-        }
-
-        public Vector2[] uv
-        {
-            get { return (Vector2[])m_Uv.Clone(); }
-            set { m_Uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
-        }
-
-        public int[] triangles
-        {
-            get { return (int[])m_Triangles.Clone(); }
-            set { m_Triangles = value != null ? (int[])value.Clone() : new int[0]; }
         }
 
         public int vertexCount
@@ -290,15 +265,12 @@ namespace UnityEngine
         public void Clear()
         {
             m_Vertices = new Vector3[0];
-            m_Colors = new Color32[0];
-            m_Uv = new Vector2[0];
-            m_Triangles = new int[0];
             m_Bounds = new Bounds(Vector3.zero, Vector3.zero);
         }
 
+        // Nothing draws the mesh, so its colours are not kept.
         public void SetColors(List<Color32> inColors)
         {
-            m_Colors = inColors.ToArray();
         }
 
         public void RecalculateBounds()
@@ -311,32 +283,19 @@ namespace UnityEngine
             m_Bounds = BoundsOf(m_Vertices, Matrix4x4.identity);
         }
 
-        // Joins the meshes into this one (one sub-mesh), each moved by its transform.
+        // Joins the meshes' vertices into this one, each moved by its transform.
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
         {
             var vertices = new List<Vector3>();
-            var colors = new List<Color32>();
-            var uv = new List<Vector2>();
-            var triangles = new List<int>();
             foreach (CombineInstance instance in combine)
             {
                 Mesh mesh = instance.mesh;
                 if (mesh == null)
                     continue;
-                int offset = vertices.Count;
                 foreach (Vector3 v in mesh.m_Vertices)
                     vertices.Add(useMatrices ? instance.transform.MultiplyPoint3x4(v) : v);
-                if (mesh.m_Colors.Length == mesh.m_Vertices.Length)
-                    colors.AddRange(mesh.m_Colors);
-                if (mesh.m_Uv.Length == mesh.m_Vertices.Length)
-                    uv.AddRange(mesh.m_Uv);
-                foreach (int index in mesh.m_Triangles)
-                    triangles.Add(index + offset);
             }
             m_Vertices = vertices.ToArray();
-            m_Colors = colors.Count == vertices.Count ? colors.ToArray() : new Color32[0];
-            m_Uv = uv.Count == vertices.Count ? uv.ToArray() : new Vector2[0];
-            m_Triangles = triangles.ToArray();
             RecalculateBounds();
         }
 
@@ -660,11 +619,8 @@ namespace UnityEngine.Experimental.Rendering
 
     public partial struct ShaderPassName
     {
-        readonly string m_Name;
-
         public ShaderPassName(string name)
         {
-            m_Name = name;
         }
     }
 

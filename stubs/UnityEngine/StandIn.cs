@@ -30,9 +30,6 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit().</summary>
         public static bool QuitRequested;
 
-        /// <summary>What Application.internetReachability reports.</summary>
-        public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-
         public const int DefaultSeed = 12345;
 
         static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
@@ -92,7 +89,7 @@ namespace UnityEngine
                 RunStarts();
                 s_FixedAccumulator += Time.deltaTime;
                 float fixedStep = Time.fixedDeltaTime;
-                while (fixedStep > 0f && s_FixedAccumulator >= fixedStep - 1e-6)
+                while (s_FixedAccumulator >= fixedStep - 1e-6)
                 {
                     s_FixedAccumulator -= fixedStep;
                     Time.BeginFixed();
@@ -137,7 +134,6 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            s_PendingDestroy.Clear();
             for (int pass = 0; pass < 10 && s_Objects.Count > 0; pass++)
             {
                 foreach (GameObject go in s_Objects.ToArray())
@@ -167,7 +163,6 @@ namespace UnityEngine
             Random.InitState(DefaultSeed);
             PlayerPrefs.Unload();
             QuitRequested = false;
-            InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             OnReset?.Invoke();
         }
 
@@ -219,12 +214,7 @@ namespace UnityEngine
                 mb.m_Awoken = true;
                 SendTo(mb, "Awake", null);
             }
-            if (mb.m_Destroyed || mb.m_GameObject == null || !mb.m_GameObject.activeInHierarchy) return;
-            if (mb.m_Enabled && !mb.m_EnabledCalled)
-            {
-                mb.m_EnabledCalled = true;
-                SendTo(mb, "OnEnable", null);
-            }
+            EnabledChanged(mb);
         }
 
         /// <summary>Awake (first time) and OnEnable for the behaviours of the active part of the tree.</summary>
@@ -253,11 +243,7 @@ namespace UnityEngine
                 var mb = c as MonoBehaviour;
                 if (mb == null) continue;
                 Coroutine.Stop(mb, x => true);
-                if (mb.m_EnabledCalled)
-                {
-                    mb.m_EnabledCalled = false;
-                    SendTo(mb, "OnDisable", null);
-                }
+                SetLive(mb, false);
             }
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
                 DeactivateTree(child.m_GameObject, false);
@@ -273,16 +259,15 @@ namespace UnityEngine
         internal static void EnabledChanged(MonoBehaviour mb)
         {
             if (!mb.m_Awoken || mb.m_Destroyed || mb.m_GameObject == null || !mb.m_GameObject.activeInHierarchy) return;
-            if (mb.m_Enabled && !mb.m_EnabledCalled)
-            {
-                mb.m_EnabledCalled = true;
-                SendTo(mb, "OnEnable", null);
-            }
-            else if (!mb.m_Enabled && mb.m_EnabledCalled)
-            {
-                mb.m_EnabledCalled = false;
-                SendTo(mb, "OnDisable", null);
-            }
+            SetLive(mb, mb.m_Enabled);
+        }
+
+        /// <summary>OnEnable or OnDisable when the behaviour's live state changes.</summary>
+        static void SetLive(MonoBehaviour mb, bool live)
+        {
+            if (mb.m_EnabledCalled == live) return;
+            mb.m_EnabledCalled = live;
+            SendTo(mb, live ? "OnEnable" : "OnDisable", null);
         }
 
         // ---- Destruction ----
@@ -330,11 +315,7 @@ namespace UnityEngine
                 if (mb != null)
                 {
                     Coroutine.Stop(mb, x => true);
-                    if (mb.m_EnabledCalled)
-                    {
-                        mb.m_EnabledCalled = false;
-                        SendTo(mb, "OnDisable", null);
-                    }
+                    SetLive(mb, false);
                     if (mb.m_Awoken) SendTo(mb, "OnDestroy", null);
                 }
                 if (c.m_Destroyed) return;
@@ -373,7 +354,7 @@ namespace UnityEngine
             }
         }
 
-        static void CollectTree(GameObject go, List<GameObject> into)
+        internal static void CollectTree(GameObject go, List<GameObject> into)
         {
             into.Add(go);
             foreach (Transform child in go.m_Transform.m_Children)

@@ -1,16 +1,10 @@
 // Stands in for UnityEngine.Transform: the parent/child tree and position/rotation/scale math
 // (local values stored, world values derived through the parents).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        Self = 1
-    }
-
     public partial class Transform : Component, IEnumerable
     {
         internal Vector3 m_LocalPosition;
@@ -113,15 +107,12 @@ namespace UnityEngine
             return t;
         }
 
-        public void SetSiblingIndex(int index)
+        public void SetAsFirstSibling()
         {
             if (m_Parent == null) return;
-            List<Transform> list = m_Parent.m_Children;
-            list.RemoveAll(x => ReferenceEquals(x, this));
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+            m_Parent.m_Children.RemoveAll(x => ReferenceEquals(x, this));
+            m_Parent.m_Children.Insert(0, this);
         }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         // ---- Local pose ----
 
@@ -144,7 +135,7 @@ namespace UnityEngine
             set { localRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public Vector3 lossyScale
         {
@@ -194,14 +185,7 @@ namespace UnityEngine
 
         // ---- Motion ----
 
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
-        }
+        public void Rotate(Vector3 eulers) { localRotation = m_LocalRotation * Quaternion.Euler(eulers); }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {

@@ -40,34 +40,26 @@ namespace UnityEngine
 
     public partial class WWW
     {
-        readonly string m_Url;
         readonly byte[] m_Bytes = new byte[0];
-        readonly string m_Error;
 
-        // A plain file path or a file:// URL is read here and now; anything else fails.
+        // A plain file path or a file:// URL is read here and now; anything else, or a file that cannot
+        // be read, gives no bytes.
         public WWW(string url)
         {
-            m_Url = url;
             string path = null;
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 path = new Uri(url).LocalPath;
             else if (!url.Contains("://"))
                 path = url;
 
-            if (path == null)
-                m_Error = "Only local files can be read: " + url;
-            else if (!File.Exists(path))
-                m_Error = "Cannot read file: " + path;
-            else
+            if (path == null || !File.Exists(path))
+                return;
+            try
             {
-                try
-                {
-                    m_Bytes = File.ReadAllBytes(path);
-                }
-                catch (Exception e)
-                {
-                    m_Error = e.Message;
-                }
+                m_Bytes = File.ReadAllBytes(path);
+            }
+            catch (Exception)
+            {
             }
         }
 

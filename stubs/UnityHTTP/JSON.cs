@@ -225,19 +225,10 @@ public static class JSON
         private bool TryParseObject(out object value)
         {
             var table = new Hashtable();
-            value = null;
-            index++;
-            SkipWhitespace();
-            if (index < json.Length && json[index] == '}')
+            bool ok = TryParseItems('}', () =>
             {
-                index++;
-                value = table;
-                return true;
-            }
-            while (true)
-            {
-                SkipWhitespace();
                 string key;
+                object item;
                 if (index >= json.Length || json[index] != '"' || !TryParseString(out key))
                 {
                     return false;
@@ -249,70 +240,65 @@ public static class JSON
                 }
                 index++;
                 SkipWhitespace();
-                object item;
                 if (!TryParseValue(out item))
                 {
                     return false;
                 }
                 table[key] = item;
-                SkipWhitespace();
-                if (index >= json.Length)
-                {
-                    return false;
-                }
-                if (json[index] == ',')
-                {
-                    index++;
-                    continue;
-                }
-                if (json[index] == '}')
-                {
-                    index++;
-                    value = table;
-                    return true;
-                }
-                return false;
-            }
+                return true;
+            });
+            value = ok ? table : null;
+            return ok;
         }
 
         private bool TryParseArray(out object value)
         {
             var list = new ArrayList();
-            value = null;
-            index++;
-            SkipWhitespace();
-            if (index < json.Length && json[index] == ']')
+            bool ok = TryParseItems(']', () =>
             {
-                index++;
-                value = list;
-                return true;
-            }
-            while (true)
-            {
-                SkipWhitespace();
                 object item;
                 if (!TryParseValue(out item))
                 {
                     return false;
                 }
                 list.Add(item);
+                return true;
+            });
+            value = ok ? list : null;
+            return ok;
+        }
+
+        /// <summary>From the opening bracket to <paramref name="close"/>: comma-separated items, each read by <paramref name="parseItem"/>.</summary>
+        private bool TryParseItems(char close, Func<bool> parseItem)
+        {
+            index++;
+            SkipWhitespace();
+            if (index < json.Length && json[index] == close)
+            {
+                index++;
+                return true;
+            }
+            while (true)
+            {
+                SkipWhitespace();
+                if (!parseItem())
+                {
+                    return false;
+                }
                 SkipWhitespace();
                 if (index >= json.Length)
                 {
                     return false;
                 }
-                if (json[index] == ',')
+                char next = json[index++];
+                if (next == close)
                 {
-                    index++;
-                    continue;
-                }
-                if (json[index] == ']')
-                {
-                    index++;
-                    value = list;
                     return true;
                 }
-                return false;
+                if (next != ',')
+                {
+                    return false;
+                }
             }
         }
 

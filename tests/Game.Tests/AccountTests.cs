@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using GameServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,28 +22,25 @@ namespace Game.Tests
             Server.Clock = () => Today;
         }
 
-        /// <summary>
-        /// Launches in Chinese and holds the simulated time still until the login (and, with real name
-        /// on, the ad config) replies are in, so the splash ends after them however slow the machine.
-        /// </summary>
-        private void LaunchLoggedIn()
+        /// <summary>Launches logged in on the fixed day and opens the bind window from the Chinese settings.</summary>
+        private void LaunchToBindWindow()
         {
-            RestartInChinese();
-            DateTime end = DateTime.UtcNow.AddSeconds(10);
-            while (!(GameManager.GetInstance().HasLogin && GameManager.GetInstance().IsRealNameOn == Server.RealNameOn)
-                && DateTime.UtcNow < end)
-            {
-                StandIn.Step(0f);
-                Thread.Sleep(5);
-            }
-            Assert.True(GameManager.GetInstance().HasLogin);
-            WaitUntil(() => IsActive("UI_Canvas/GameStartUI"));
+            StartServerOnFixedDay();
+            LaunchLoggedInChinese();
+            Click("UI_Canvas/GameStartUI/_btnSetting");
+            Wait(0.1f);
+            Click(SettingsCH + "/_btnBindPhone");
             Wait(0.1f);
         }
 
-        private UserRecord DeviceUser()
+        /// <summary>Launches logged in on the fixed day with real name on, until the form opens.</summary>
+        private void LaunchToRealNameForm()
         {
-            return Server.Users.Visitor(SystemInfo.deviceUniqueIdentifier, false);
+            StartServerOnFixedDay();
+            Server.RealNameOn = true;
+            LaunchLoggedInChinese();
+            WaitUntil(() => IsActive(RealName));
+            Wait(0.1f);
         }
 
         private static void Type(string path, string text)
@@ -58,35 +54,34 @@ namespace Game.Tests
             Click("UI_Canvas/UIMessageBox(Clone)/_btnDarkClose");
         }
 
-        private int Requests(string endpoint, string type = null)
+        /// <summary>Clicks the button and waits for the server's reply in the message box; returns its text.</summary>
+        private static string ClickForReply(string button)
         {
-            lock (Server.Received)
-            {
-                return Server.Received.Count(r => r.Path.EndsWith(endpoint) && (type == null || r.Form["type"] == type));
-            }
+            Click(button);
+            WaitForServer(() => MessageBoxText() != null);
+            return MessageBoxText();
+        }
+
+        /// <summary>
+        /// In the open phone window: sends the phone for an SMS code of the type (1 bind, 2 login) and
+        /// confirms with the code sent; returns the confirm reply.
+        /// </summary>
+        private string ConfirmPhoneBySms(string smsType)
+        {
+            Type(BindWindow + "/_inputPhone", Phone);
+            Assert.Equal("验证码发送成功", ClickForReply(BindWindow + "/_btnGetCode"));
+            Assert.Equal(1, Requests("login/get_sms_code").Count(r => r.Form["type"] == smsType));
+            CloseMessageBox();
+            Type(BindWindow + "/_inputCode", Server.LastSmsCode(Phone));
+            return ClickForReply(BindWindow + "/_btnConfirm");
         }
 
         [Fact]
         public void BindPhoneWithTheSmsCode()
         {
-            StartServerOnFixedDay();
-            LaunchLoggedIn();
-            Click("UI_Canvas/GameStartUI/_btnSetting");
-            Wait(0.1f);
-            Click(SettingsCH + "/_btnBindPhone");
-            Wait(0.1f);
+            LaunchToBindWindow();
 
-            Type(BindWindow + "/_inputPhone", Phone);
-            Click(BindWindow + "/_btnGetCode");
-            WaitForServer(() => MessageBoxText() != null);
-            Assert.Equal("验证码发送成功", MessageBoxText());
-            Assert.Equal(1, Requests("login/get_sms_code", "1"));
-            CloseMessageBox();
-
-            Type(BindWindow + "/_inputCode", Server.LastSmsCode(Phone));
-            Click(BindWindow + "/_btnConfirm");
-            WaitForServer(() => MessageBoxText() != null);
-            Assert.Equal("绑定成功", MessageBoxText());
+            Assert.Equal("绑定成功", ConfirmPhoneBySms("1"));
             Wait(0.1f);
             Assert.False(IsActive(BindWindow));
             Assert.True(IsActive(SettingsCH + "/_txtBindState"));
@@ -102,7 +97,7 @@ namespace Game.Tests
             UserRecord bound = Server.Users.Create("another-device");
             bound.Phone = Phone;
             bound.Coins = 300;
-            LaunchLoggedIn();
+            LaunchLoggedInChinese();
             Assert.NotEqual(bound.Uid.ToString(), GameManager.GetInstance().UserID);
             Click("UI_Canvas/GameStartUI/_btnSetting");
             Wait(0.1f);
@@ -111,15 +106,7 @@ namespace Game.Tests
             Click(SettingsCH + "/loginPanel/_btnLogin");
             Wait(0.1f);
 
-            Type(BindWindow + "/_inputPhone", Phone);
-            Click(BindWindow + "/_btnGetCode");
-            WaitForServer(() => Server.LastSmsCode(Phone) != null && MessageBoxText() != null);
-            Assert.Equal(1, Requests("login/get_sms_code", "2"));
-            CloseMessageBox();
-            Type(BindWindow + "/_inputCode", Server.LastSmsCode(Phone));
-            Click(BindWindow + "/_btnConfirm");
-            WaitForServer(() => MessageBoxText() != null);
-            Assert.Equal("登录成功", MessageBoxText());
+            Assert.Equal("登录成功", ConfirmPhoneBySms("2"));
             Wait(0.1f);
 
             Assert.False(IsActive(BindWindow));
@@ -127,19 +114,14 @@ namespace Game.Tests
             Assert.True(IsActive(SettingsCH + "/_txtBindState"));
             Assert.Equal(bound.Uid.ToString(), PlayerPrefs.GetString("UserID"));
             Assert.Equal(bound.Token, PlayerPrefs.GetString("Token"));
-            Assert.Equal("300", GameObject.Find("UI_Canvas/GameStartUI/_txtCoin").GetComponent<Text>().text);
+            Assert.Equal("300", TextAt("UI_Canvas/GameStartUI/_txtCoin"));
             AssertRanClean();
         }
 
         [Fact]
         public void PhoneWindowRefusesWrongInputAndEarlyResend()
         {
-            StartServerOnFixedDay();
-            LaunchLoggedIn();
-            Click("UI_Canvas/GameStartUI/_btnSetting");
-            Wait(0.1f);
-            Click(SettingsCH + "/_btnBindPhone");
-            Wait(0.1f);
+            LaunchToBindWindow();
 
             foreach (string phone in new[] { "1380013800", "1380013800a", "138001380001" })
             {
@@ -149,17 +131,14 @@ namespace Game.Tests
                 CloseMessageBox();
             }
             Type(BindWindow + "/_inputPhone", Phone);
-            Click(BindWindow + "/_btnGetCode");
-            WaitForServer(() => MessageBoxText() != null);
+            ClickForReply(BindWindow + "/_btnGetCode");
             CloseMessageBox();
             Click(BindWindow + "/_btnGetCode");
             Assert.Equal("请稍后重试", MessageBoxText());
             CloseMessageBox();
             Wait(10);
-            Click(BindWindow + "/_btnGetCode");
-            WaitForServer(() => MessageBoxText() != null);
-            Assert.Equal("验证码发送成功", MessageBoxText());
-            Assert.Equal(2, Requests("login/get_sms_code"));
+            Assert.Equal("验证码发送成功", ClickForReply(BindWindow + "/_btnGetCode"));
+            Assert.Equal(2, Requests("login/get_sms_code").Count);
             CloseMessageBox();
 
             foreach (string code in new[] { "12345", "12a456", "1234567" })
@@ -171,12 +150,10 @@ namespace Game.Tests
             }
             string sent = Server.LastSmsCode(Phone);
             Type(BindWindow + "/_inputCode", sent == "000000" ? "000001" : "000000");
-            Click(BindWindow + "/_btnConfirm");
-            WaitForServer(() => MessageBoxText() != null);
-            Assert.Equal("Wrong verification code", MessageBoxText());
+            Assert.Equal("Wrong verification code", ClickForReply(BindWindow + "/_btnConfirm"));
             Wait(0.1f);
             Assert.True(IsActive(BindWindow));
-            Assert.Equal(1, Requests("account/bind_phone"));
+            Assert.Single(Requests("account/bind_phone"));
             Assert.False(GameManager.GetInstance().IsBindPhone);
             AssertRanClean();
         }
@@ -184,24 +161,16 @@ namespace Game.Tests
         [Fact]
         public void RealNameFormCertifiesThePlayer()
         {
-            StartServerOnFixedDay();
-            Server.RealNameOn = true;
-            LaunchLoggedIn();
-            WaitUntil(() => IsActive(RealName));
-            Wait(0.1f);
+            LaunchToRealNameForm();
             Assert.True(IsActive(RealName + "/_btnClose"));
             Type(RealName + "/_inputRealName", "张三");
             Type(RealName + "/_inputIDCode", "110101199001011234");
             Type(RealName + "/_inputCellPhone", Phone);
 
-            Click(RealName + "/_btnGetCode");
-            WaitForServer(() => MessageBoxText() != null);
-            Assert.Equal("验证码发送成功", MessageBoxText());
+            Assert.Equal("验证码发送成功", ClickForReply(RealName + "/_btnGetCode"));
             CloseMessageBox();
             Type(RealName + "/_inputCode", Server.LastSmsCode(Phone));
-            Click(RealName + "/_btnRegister");
-            WaitForServer(() => MessageBoxText() != null);
-            Assert.Equal("认证成功", MessageBoxText());
+            Assert.Equal("认证成功", ClickForReply(RealName + "/_btnRegister"));
             Wait(0.1f);
             Assert.False(IsActive(RealName));
             Assert.True(GameManager.GetInstance().IsCertified);
@@ -219,11 +188,7 @@ namespace Game.Tests
         [Fact]
         public void RealNameFormRefusesWrongInput()
         {
-            StartServerOnFixedDay();
-            Server.RealNameOn = true;
-            LaunchLoggedIn();
-            WaitUntil(() => IsActive(RealName));
-            Wait(0.1f);
+            LaunchToRealNameForm();
 
             const string id = "110101199001011234";
             string[][] refused =
@@ -243,16 +208,13 @@ namespace Game.Tests
                 Assert.Equal(input[4], MessageBoxText());
                 CloseMessageBox();
             }
-            Assert.Equal(0, Requests("account/certify"));
-            Assert.Equal(0, Requests("login/get_sms_code"));
+            Assert.Empty(Requests("account/certify"));
+            Assert.Empty(Requests("login/get_sms_code"));
 
-            Click(RealName + "/_btnGetCode");
-            WaitForServer(() => MessageBoxText() != null);
+            ClickForReply(RealName + "/_btnGetCode");
             CloseMessageBox();
             Type(RealName + "/_inputCode", Server.LastSmsCode(Phone) == "000000" ? "000001" : "000000");
-            Click(RealName + "/_btnRegister");
-            WaitForServer(() => MessageBoxText() != null);
-            Assert.Equal("Wrong verification code", MessageBoxText());
+            Assert.Equal("Wrong verification code", ClickForReply(RealName + "/_btnRegister"));
             CloseMessageBox();
             Click(RealName + "/_btnGetCode");
             Assert.Equal("请稍后重试", MessageBoxText());
@@ -270,7 +232,7 @@ namespace Game.Tests
             UserRecord user = DeviceUser();
             user.OnlineDate = Today.Date;
             user.OnlineSeconds = user.TotalSeconds = 58 * 60;
-            LaunchLoggedIn();
+            LaunchLoggedInChinese();
             WaitUntil(() => IsActive(RealName));
             float shown = Time.time;
             Wait(0.1f);
@@ -281,7 +243,7 @@ namespace Game.Tests
 
             WaitForServer(() => IsActive(RealName));
             Assert.True(Time.time - shown >= 1.9f);
-            Assert.Equal(2, Requests("account/upload_online_time"));
+            Assert.Equal(2, Requests("account/upload_online_time").Count);
             Assert.Equal(60, GameManager.GetInstance().OnlineTime);
             Assert.Equal(60 * 60, user.OnlineSeconds);
             Wait(0.1f);
@@ -314,16 +276,16 @@ namespace Game.Tests
             try
             {
                 SetLocalHour(12);
-                LaunchLoggedIn();
+                LaunchLoggedInChinese();
                 WaitUntil(() => IsActive("UI_Canvas/UIToast(Clone)"));
                 Assert.Contains("目前累计在线<color=yellow>75分钟</color>",
-                    GameObject.Find("UI_Canvas/UIToast(Clone)/_message").GetComponent<Text>().text);
+                    TextAt("UI_Canvas/UIToast(Clone)/_message"));
                 Assert.Null(MessageBoxText());
                 Assert.False(IsActive(RealName));
 
                 // Over the school-day (90) and holiday (180) limits alike.
                 user.OnlineSeconds = 180 * 60;
-                LaunchLoggedIn();
+                LaunchLoggedInChinese();
                 WaitUntil(() => MessageBoxText() != null);
                 Assert.Equal("您是未成年人, 按照有关规定, 今日游戏时间已达上限。", MessageBoxText());
                 CloseMessageBox();
@@ -331,7 +293,7 @@ namespace Game.Tests
 
                 user.OnlineSeconds = 0;
                 SetLocalHour(23);
-                LaunchLoggedIn();
+                LaunchLoggedInChinese();
                 WaitUntil(() => MessageBoxText() != null);
                 Assert.Equal("您是未成年人，按照有关规定， 每日22点至次日8点，无法使用游戏。", MessageBoxText());
             }

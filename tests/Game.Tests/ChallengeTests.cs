@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using SnakeBalls;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -22,17 +21,16 @@ namespace Game.Tests
         public void FinishedRoundCompletesTheChallengeAndTheRewardScreenPaysAndStartsTheNext()
         {
             GameManager game = Launch("7,7");
-            Assert.Equal("New challenge 1", Text(StartPanel + "/headerText"));
-            Assert.Equal("Play 1 game", Text(StartPanel + "/detailText"));
+            Assert.Equal("New challenge 1", TextAt(StartPanel + "/headerText"));
+            Assert.Equal("Play 1 game", TextAt(StartPanel + "/detailText"));
 
-            Click("UI_Canvas/GameStartUI/_btnStart");
-            PlayUntilDeathAndClickAgain();
+            PlayRoundAndClickAgain();
             WaitUntil(() => IsActive(UpdateUI), 2);
             Wait(0.1f);
-            Assert.Equal("Challenge 1", Text(UpdateUI + "/panel/content/lastChallengeInfoPanel/headerText"));
-            Assert.Equal("Play 1 game", Text(UpdateUI + "/panel/content/lastChallengeInfoPanel/detailText"));
-            Assert.Equal("New challenge 2", Text(UpdateUI + "/panel/content/nextChallengeInfoPanel/headerText"));
-            Assert.Equal("Eat 20 food balls in total", Text(UpdateUI + "/panel/content/nextChallengeInfoPanel/detailText"));
+            Assert.Equal("Challenge 1", TextAt(UpdateUI + "/panel/content/lastChallengeInfoPanel/headerText"));
+            Assert.Equal("Play 1 game", TextAt(UpdateUI + "/panel/content/lastChallengeInfoPanel/detailText"));
+            Assert.Equal("New challenge 2", TextAt(UpdateUI + "/panel/content/nextChallengeInfoPanel/headerText"));
+            Assert.Equal("Eat 20 food balls in total", TextAt(UpdateUI + "/panel/content/nextChallengeInfoPanel/detailText"));
             // The reward is drawn between the server's limits and credited by the server.
             WaitForServer(() => game.TotalCoin == 7);
             Assert.Equal(7, Server.FindUser(int.Parse(game.UserID)).Coins);
@@ -42,9 +40,9 @@ namespace Game.Tests
             WaitUntil(() => IsActive("UI_Canvas/GameStartUI"), 5);
             Wait(0.5f);
             Assert.False(IsActive(UpdateUI));
-            Assert.Equal("New challenge 2", Text(StartPanel + "/headerText"));
-            Assert.Equal("Eat 20 food balls in total", Text(StartPanel + "/detailText"));
-            Assert.Equal("7", Text("UI_Canvas/GameStartUI/_txtCoin"));
+            Assert.Equal("New challenge 2", TextAt(StartPanel + "/headerText"));
+            Assert.Equal("Eat 20 food balls in total", TextAt(StartPanel + "/detailText"));
+            Assert.Equal("7", TextAt("UI_Canvas/GameStartUI/_txtCoin"));
             AssertRanClean();
         }
 
@@ -61,8 +59,8 @@ namespace Game.Tests
         public void ServerConfiguredChallengeCompletesByTheEventsOfARound(ChallengeType type, string param1, string param2, string param3, string description)
         {
             GameManager game = LaunchWithChallenge(type, param1 + "," + param2 + "," + param3);
-            Assert.Equal("New challenge 1", Text(StartPanel + "/headerText"));
-            Assert.Equal(description, Text(StartPanel + "/detailText"));
+            Assert.Equal("New challenge 1", TextAt(StartPanel + "/headerText"));
+            Assert.Equal(description, TextAt(StartPanel + "/detailText"));
 
             Click("UI_Canvas/GameStartUI/_btnStart");
             if (type == ChallengeType.GetInvincible || type == ChallengeType.GetScoreInInvincible)
@@ -127,21 +125,21 @@ namespace Game.Tests
         public void ProgressSurvivesARestartAndANewerServerArchiveWins()
         {
             GameManager game = LaunchWithChallenge(ChallengeType.EatFood, "50,,");
-            Click("UI_Canvas/GameStartUI/_btnStart");
-            PlayUntilDeathAndClickAgain();
+            PlayRoundAndClickAgain();
             WaitUntil(() => IsActive("UI_Canvas/GameStartUI"), 5);
             int progress = game.challengeManager.GetCurrentChallenge().progress;
             Assert.True(progress > 0);
             // Saved once the round is over, then uploaded as the account's archive.
-            WaitForServer(() => Archive() != null && (int)Archive()["progress"] == progress);
+            GameServer.UserRecord user = Server.FindUser(int.Parse(game.UserID));
+            WaitForServer(() => user.Archive != null && (int)user.Archive["progress"] == progress);
             Assert.Contains("\"progress\":" + progress, PlayerPrefs.GetString("ChallengeSystemStateInfo"));
 
             game = Restart();
             WaitForServer(() => game.challengeManager.GetCurrentChallenge() != null && !string.IsNullOrEmpty(game.UserID));
             Wait(4);
             Assert.Equal(progress, game.challengeManager.GetCurrentChallenge().progress);
-            Assert.Equal("Challenge 1", Text(StartPanel + "/headerText"));
-            Assert.Equal("Eat 50 food balls in total", Text(StartPanel + "/detailText"));
+            Assert.Equal("Challenge 1", TextAt(StartPanel + "/headerText"));
+            Assert.Equal("Eat 50 food balls in total", TextAt(StartPanel + "/detailText"));
 
             // Another device moved the account on to challenge 4 (order 4): the login reply wins.
             Server.FindUser(int.Parse(game.UserID)).Archive = (JsonObject)JsonNode.Parse(
@@ -150,8 +148,8 @@ namespace Game.Tests
             WaitForServer(() => game.challengeManager.GetCurrentChallenge() != null && game.challengeManager.GetCurrentChallenge().orderId == 4);
             Wait(4);
             Assert.Equal(6, game.challengeManager.GetCurrentChallenge().progress);
-            Assert.Equal("Challenge 4", Text(StartPanel + "/headerText"));
-            Assert.Equal("Grow your snake to 20 balls", Text(StartPanel + "/detailText"));
+            Assert.Equal("Challenge 4", TextAt(StartPanel + "/headerText"));
+            Assert.Equal("Grow your snake to 20 balls", TextAt(StartPanel + "/detailText"));
             AssertRanClean();
         }
 
@@ -204,14 +202,6 @@ namespace Game.Tests
             return game;
         }
 
-        private static void PlayUntilDeathAndClickAgain()
-        {
-            WaitUntil(() => IsActive(Reborn), 60);
-            // The result screen wires its buttons in Start and slides in.
-            Wait(1);
-            Click(Reborn + "/_btnAgain");
-        }
-
         /// <summary>
         /// Puts a star block of the given value in the player's lane just ahead of the head, as the
         /// track generator does for a star row (which it only makes for a snake longer than the star
@@ -224,16 +214,6 @@ namespace Game.Tests
             star.transform.position = new Vector3(head.x, head.y, head.z + 2f);
             star.StartValue = value;
             star.SetBlockColor(value, true, DATATYPE.STARBLOCK);
-        }
-
-        private JsonObject Archive()
-        {
-            return Server.FindUser(int.Parse(GameManager.GetInstance().UserID)).Archive;
-        }
-
-        private static string Text(string path)
-        {
-            return GameObject.Find(path).GetComponent<Text>().text;
         }
     }
 }

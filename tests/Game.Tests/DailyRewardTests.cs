@@ -35,7 +35,7 @@ namespace Game.Tests
             WaitForServer(() => GameManager.GetInstance().TotalCoin == 50 && MessageBoxText() != null);
             Assert.Equal("You have already checked in today!", MessageBoxText());
             Assert.Equal(50, Server.Users.FindByDevice(SystemInfo.deviceUniqueIdentifier).Coins);
-            Assert.Equal("50", GameObject.Find("UI_Canvas/GameStartUI/_txtCoin").GetComponent<Text>().text);
+            Assert.Equal("50", TextAt("UI_Canvas/GameStartUI/_txtCoin"));
             Assert.False(IsActive(Claim));
             Assert.True(IsActive(Window + "/_content/UIDailyRewardCell(Clone)/checkMarkImage"));
             Assert.True(IsActive(Window + "/_btnClose"));
@@ -52,8 +52,7 @@ namespace Game.Tests
             Assert.False(IsActive(Window));
             Restart();
             WaitForServer(() => DailyRewardManager.Instance.dailyInfos.Count == 5);
-            WaitUntil(() => IsActive("UI_Canvas/GameStartUI"), 5);
-            Wait(0.1f);
+            WaitForMenu();
             Assert.False(IsActive(Window));
             AssertRanClean();
         }
@@ -62,7 +61,7 @@ namespace Game.Tests
         public void FifthDayDrawsAFreeSkin()
         {
             StartServer();
-            GameServer.UserRecord user = Server.Users.Visitor(SystemInfo.deviceUniqueIdentifier, false);
+            GameServer.UserRecord user = DeviceUser();
             user.DailyDays = 4;
             user.LastDailyDate = DateTime.Today.AddDays(-1);
             OpenRewardWindow();
@@ -75,10 +74,7 @@ namespace Game.Tests
             Assert.True(user.HasSkin(skin));
             Assert.Equal(0, user.Coins);
             Assert.Equal(0, GameManager.GetInstance().TotalCoin);
-            lock (Server.Received)
-            {
-                Assert.Equal("0", Server.Received.Single(r => r.Path.EndsWith("/account/get_skin")).Form["cost"]);
-            }
+            Assert.Equal("0", Requests("/account/get_skin").Single().Form["cost"]);
             AssertRanClean();
         }
     }

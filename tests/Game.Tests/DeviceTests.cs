@@ -22,9 +22,7 @@ namespace Game.Tests
         [Fact]
         public void BenchmarkRatesTheDeviceAndTheShadowsFollowTheCameraType()
         {
-            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
-            Wait(4);
-            Click("UI_Canvas/PopupUserProtocolUI/_btnAgree");
+            ToMenu();
             Assert.True(Benchmark().testDone);
             // The stand-in draws for nothing: the fastest rating, the largest shadow tier.
             Assert.Equal(PerformanceQuality.High, Benchmark().quality);
@@ -163,9 +161,7 @@ namespace Game.Tests
         [Fact]
         public void InSwipeModeASwipeTurnsTheSnake()
         {
-            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
-            Wait(4);
-            Click("UI_Canvas/PopupUserProtocolUI/_btnAgree");
+            ToMenu();
             Click("UI_Canvas/GameStartUI/_btnStart");
             Wait(1);
             BallSnake snake = SnakeManager.Instance.GetPlayerSnake();

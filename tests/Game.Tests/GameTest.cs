@@ -140,6 +140,86 @@ namespace Game.Tests
             return messageBox._message.gameObject.activeSelf ? messageBox._message.text : messageBox._messageNoTrans.text;
         }
 
+        protected static string TextAt(string path)
+        {
+            return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+        }
+
+        protected static void Key(KeyCode key, int presses = 1)
+        {
+            for (int i = 0; i < presses; i++)
+            {
+                StandIn.PressKey(key);
+                Wait(Commands.FrameTime);
+            }
+        }
+
+        /// <summary>The menu after the splash and the privacy consent, with the guide done.</summary>
+        protected static void ToMenu()
+        {
+            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
+            Wait(4);
+            Click("UI_Canvas/PopupUserProtocolUI/_btnAgree");
+        }
+
+        /// <summary>The start menu switched to multiplayer, with the guide done.</summary>
+        protected static void ToMultiplayerMenu()
+        {
+            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
+            Wait(4);
+            Click("UI_Canvas/GameStartUI/_btnChangeModeRight");
+            Wait(0.1f);
+        }
+
+        protected static void WaitForMenu()
+        {
+            WaitUntil(() => IsActive("UI_Canvas/GameStartUI"));
+            Wait(0.1f);
+        }
+
+        /// <summary>Starts a round from the menu, lets the snake run until it dies and clicks Again.</summary>
+        protected static void PlayRoundAndClickAgain()
+        {
+            Click("UI_Canvas/GameStartUI/_btnStart");
+            WaitUntil(() => IsActive("UI_Canvas/GameRebornUI(Clone)"), 120);
+            // The result screen wires its buttons in Start and slides in.
+            Wait(1);
+            Click("UI_Canvas/GameRebornUI(Clone)/_btnAgain");
+        }
+
+        /// <summary>
+        /// Launches in Chinese and holds the simulated time still until the login (and, with real name
+        /// on, the ad config) replies are in, so the splash ends after them however slow the machine.
+        /// </summary>
+        protected void LaunchLoggedInChinese()
+        {
+            RestartInChinese();
+            DateTime end = DateTime.UtcNow.AddSeconds(10);
+            while (!(GameManager.GetInstance().HasLogin && GameManager.GetInstance().IsRealNameOn == Server.RealNameOn)
+                && DateTime.UtcNow < end)
+            {
+                StandIn.Step(0f);
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(GameManager.GetInstance().HasLogin);
+            WaitForMenu();
+        }
+
+        /// <summary>The server stand-in's account of this device (made now if the game has not logged in yet).</summary>
+        protected GameServer.UserRecord DeviceUser()
+        {
+            return Server.Users.Visitor(SystemInfo.deviceUniqueIdentifier, false);
+        }
+
+        /// <summary>The requests the server stand-in got on a path.</summary>
+        protected List<GameServer.Received> Requests(string pathEnd)
+        {
+            lock (Server.Received)
+            {
+                return Server.Received.Where(r => r.Path.EndsWith(pathEnd)).ToList();
+            }
+        }
+
         public void Dispose()
         {
             if (_launchCulture != null)

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,36 +9,17 @@ namespace Game.Tests
         private const string Menu = "UI_Canvas/GameStartUI";
         private const string Comment = "UI_Canvas/UIComment(Clone)";
         private const string Result = "UI_Canvas/GameRebornUI(Clone)";
-
-        /// <summary>The menu after the splash and the privacy consent, with the guide done.</summary>
-        private static void ToMenu()
-        {
-            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
-            Wait(4);
-            Click("UI_Canvas/PopupUserProtocolUI/_btnAgree");
-        }
+        private const string CommentReport = "/logstores/comment_log/track";
 
         /// <summary>Plays a round until the snake dies and goes back to the menu through the challenge screen.</summary>
         private static void PlayRoundBackToMenu()
         {
-            Click(Menu + "/_btnStart");
-            WaitUntil(() => IsActive(Result), 120);
-            Wait(1);
-            Click(Result + "/_btnAgain");
+            PlayRoundAndClickAgain();
             WaitUntil(() => !IsActive(Result), 2);
             Wait(0.1f);
             WaitUntil(() => IsActive("UI_Canvas/GameChallengeUpdateUI/backgroundButton"), 10);
             Click("UI_Canvas/GameChallengeUpdateUI/backgroundButton");
-            WaitUntil(() => IsActive(Menu), 5);
-            Wait(0.1f);
-        }
-
-        private List<Dictionary<string, string>> CommentReports()
-        {
-            lock (Server.Received)
-            {
-                return Server.Received.Where(r => r.Path.EndsWith("/logstores/comment_log/track")).Select(r => r.Query).ToList();
-            }
+            WaitForMenu();
         }
 
         [Fact]
@@ -49,14 +28,15 @@ namespace Game.Tests
             StartServer();
             PlayerPrefs.SetInt("HighestScore", 500);
             ToMenu();
+            WaitForServer(() => GameManager.GetInstance().HasLogin);
             Assert.False(IsActive(Comment));
 
             PlayRoundBackToMenu();
             Assert.True(IsActive(Comment));
             Click(Comment + "/_btnRefuse");
-            WaitForServer(() => CommentReports().Count == 1);
-            Assert.Equal("3", CommentReports()[0]["comment_status"]);
-            Assert.Equal(GameManager.GetInstance().UserID, CommentReports()[0]["uid"]);
+            WaitForServer(() => Requests(CommentReport).Count == 1);
+            Assert.Equal("3", Requests(CommentReport)[0].Query["comment_status"]);
+            Assert.Equal(GameManager.GetInstance().UserID, Requests(CommentReport)[0].Query["uid"]);
             Wait(0.1f);
             Assert.False(IsActive(Comment));
 
@@ -64,8 +44,7 @@ namespace Game.Tests
             Click(Menu + "/_btnSkin");
             Wait(0.1f);
             Click("UI_Canvas/UISkin(Clone)/_topBar/_btnBack");
-            WaitUntil(() => IsActive(Menu), 5);
-            Wait(0.1f);
+            WaitForMenu();
             Assert.False(IsActive(Comment));
             AssertRanClean();
         }
@@ -117,10 +96,7 @@ namespace Game.Tests
             Wait(0.1f);
             Assert.Equal("You have purchased this product!", MessageBoxText());
             Assert.False(IsActive("UI_Canvas/UILoadProgress(Clone)"));
-            lock (Server.Received)
-            {
-                Assert.DoesNotContain(Server.Received, r => r.Path.EndsWith("/order/create_order"));
-            }
+            Assert.Empty(Requests("/order/create_order"));
 
             RestartInChinese();
             Wait(4);

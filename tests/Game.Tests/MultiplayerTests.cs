@@ -12,32 +12,10 @@ namespace Game.Tests
     {
         private const string Menu = "UI_Canvas/GameStartUI/";
 
-        private static string TextAt(string path)
-        {
-            return GameObject.Find(path).GetComponent<Text>().text;
-        }
-
-        private static string Label(GameObject label)
-        {
-            return label.GetComponentInChildren<TextMesh>().text;
-        }
-
-        private static void StartMultiplayerRound()
-        {
-            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
-            Wait(4);
-            Click(Menu + "_btnChangeModeRight");
-            Wait(0.1f);
-            Click(Menu + "_btnStart");
-        }
-
         [Fact]
         public void MultiplayerRoundSpawnsRankedAISnakesAheadAndBehindAndShowsTheNickname()
         {
-            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
-            Wait(4);
-            Click(Menu + "_btnChangeModeRight");
-            Wait(0.1f);
+            ToMultiplayerMenu();
             Assert.True(IsActive(Menu + "multiModePanel"));
             Assert.False(IsActive(Menu + "singleModePanel"));
             Click(Menu + "multiModePanel/_btnMultiName");
@@ -71,7 +49,7 @@ namespace Game.Tests
                 .Cast<BaseSnake>().Append(player).OrderByDescending(Head).ToArray();
             int[] ranks = field.Select(s => s.GetRank()).ToArray();
             Assert.Equal(Enumerable.Range(ranks[0], field.Length), ranks);
-            Assert.All(field, s => Assert.Equal(s.GetRank() + "th", Label(s.rankTextUI)));
+            Assert.All(field, s => Assert.Equal(s.GetRank() + "th", s.rankTextUI.GetComponentInChildren<TextMesh>().text));
             Assert.Equal(player.GetRank(), GameManager.GetInstance().MultiRank);
             Assert.Contains("world SnakeName(Clone): Ada", Screen());
             AssertRanClean();
@@ -80,7 +58,8 @@ namespace Game.Tests
         [Fact]
         public void HeadOnBodyBitesTheRestOffAndHeadOnHeadKillsTheSnakeInFront()
         {
-            StartMultiplayerRound();
+            ToMultiplayerMenu();
+            Click(Menu + "_btnStart");
             AISnake ai = null;
             WaitUntil(() => (ai = Object.FindObjectsOfType<AISnake>().FirstOrDefault(a => a.MainBall != null)) != null);
             Wait(0.5f);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SnakeBalls;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -13,12 +12,13 @@ namespace Game.Tests
         private const string Result = "UI_Canvas/GameRebornUI(Clone)";
         private const string BestOnMenu = "UI_Canvas/GameStartUI/singleModePanel/_darkHighScore";
 
-        /// <summary>The menu after the splash and the privacy consent, with the guide done.</summary>
-        private static void ToMenu()
+        /// <summary>The menu with the server on; returns the uid of the visitor login.</summary>
+        private int ToMenuLoggedIn()
         {
-            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
-            Wait(4);
-            Click("UI_Canvas/PopupUserProtocolUI/_btnAgree");
+            StartServer();
+            ToMenu();
+            WaitForServer(() => PlayerPrefs.GetString("UserID", "") != "");
+            return int.Parse(PlayerPrefs.GetString("UserID"));
         }
 
         /// <summary>
@@ -32,26 +32,11 @@ namespace Game.Tests
             while (snake.Balls.Count > 0)
             {
                 lastZ = snake.MainBall.transform.position.z;
-                StandIn.PressKey(KeyCode.A);
-                Wait(1f / 60f);
+                Key(KeyCode.A);
             }
             WaitUntil(() => IsActive(Result), 5);
             Wait(1);
             return lastZ;
-        }
-
-        private static string Text(string path)
-        {
-            return GameObject.Find(path).GetComponent<Text>().text;
-        }
-
-        /// <summary>The requests the server stand-in got on a path, as query or form fields.</summary>
-        private List<Dictionary<string, string>> Requests(string path)
-        {
-            lock (Server.Received)
-            {
-                return Server.Received.Where(r => r.Path.EndsWith(path)).Select(r => r.Method == "POST" ? r.Form : r.Query).ToList();
-            }
         }
 
         [Fact]
@@ -64,14 +49,14 @@ namespace Game.Tests
             Wait(0.1f);
             int score = GameManager.score;
             Assert.True(score > 0);
-            Assert.Equal(score.ToString(), Text(Result + "/_panelTop/_singleModePanel/scoreShow"));
-            Assert.Equal("Best score:   " + score, Text(Result + "/_panelTop/_singleModePanel/txtBestScore"));
+            Assert.Equal(score.ToString(), TextAt(Result + "/_panelTop/_singleModePanel/scoreShow"));
+            Assert.Equal("Best score:   " + score, TextAt(Result + "/_panelTop/_singleModePanel/txtBestScore"));
             Assert.Equal(score, PlayerPrefs.GetInt("HighestScore"));
-            WaitForServer(() => Requests("/account/upload_score").Any(q => q["score"] == score.ToString()));
+            WaitForServer(() => Requests("/account/upload_score").Any(r => r.Form["score"] == score.ToString()));
 
             Click(Result + "/_btnAgain");
             WaitForServer(() => Requests("/logstores/checkout_log/track").Count > 0);
-            Dictionary<string, string> report = Requests("/logstores/checkout_log/track")[0];
+            Dictionary<string, string> report = Requests("/logstores/checkout_log/track")[0].Query;
             Assert.Equal(score.ToString(), report["score"]);
             Assert.Equal("0", report["relive"]);
             Assert.False(IsActive(Result));
@@ -84,10 +69,7 @@ namespace Game.Tests
         [Fact]
         public void LoginKeepsALocalBestAboveTheServerMaxAndUploadsIt()
         {
-            StartServer();
-            ToMenu();
-            WaitForServer(() => PlayerPrefs.GetString("UserID", "") != "");
-            int uid = int.Parse(PlayerPrefs.GetString("UserID"));
+            int uid = ToMenuLoggedIn();
             PlayerPrefs.SetInt("HighestScore", 30);
             Server.FindUser(uid).MaxScore = 10;
 
@@ -96,7 +78,7 @@ namespace Game.Tests
             Assert.Equal(30, PlayerPrefs.GetInt("HighestScore"));
             WaitUntil(() => IsActive(BestOnMenu));
             Wait(0.1f);
-            Assert.Equal("30", Text(BestOnMenu));
+            Assert.Equal("30", TextAt(BestOnMenu));
             AssertRanClean();
         }
 
@@ -127,10 +109,7 @@ namespace Game.Tests
         [Fact]
         public void ASkinNeedingTwoVideosIsAddedAfterTheSecondVideo()
         {
-            StartServer();
-            ToMenu();
-            WaitForServer(() => PlayerPrefs.GetString("UserID", "") != "");
-            int uid = int.Parse(PlayerPrefs.GetString("UserID"));
+            int uid = ToMenuLoggedIn();
             Click("UI_Canvas/GameStartUI/_btnSkin");
             Wait(1);
             Assert.Equal("2", Tile(9)._videoTime.text);

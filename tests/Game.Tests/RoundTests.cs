@@ -33,12 +33,6 @@ namespace Game.Tests
             Wait(0.2f);
         }
 
-        private static void Key(KeyCode key)
-        {
-            StandIn.PressKey(key);
-            Wait(Commands.FrameTime);
-        }
-
         /// <summary>Presses (if not yet) and drags sideways a pixel a frame, as a finger does.</summary>
         private static void Drag(float pixels)
         {
@@ -52,17 +46,6 @@ namespace Game.Tests
                 StandIn.MouseMove(new Vector2(StandIn.MousePosition.x + Mathf.Sign(pixels), StandIn.MousePosition.y));
                 Wait(Commands.FrameTime);
             }
-        }
-
-        /// <summary>Drags until the head is in the lane at x (a wall on the way holds it back a while).</summary>
-        private static void SteerTo(float x)
-        {
-            for (int frame = 0; frame < 600 && Mathf.Abs(x - Head.x) > 0.1f; frame++)
-            {
-                Drag(Mathf.Sign(x - Head.x));
-            }
-            StandIn.MouseRelease();
-            Wait(0.3f);
         }
 
         /// <summary>The nearest live item ahead of the head in its lane.</summary>
@@ -192,14 +175,18 @@ namespace Game.Tests
         public void BreakingAStarBlockStartsFuryThatBreaksBlocksAtOnceFasterUntilItEnds()
         {
             StartRound();
-            for (int i = 0; i < 20; i++)
-            {
-                Key(KeyCode.Space);
-            }
+            Key(KeyCode.Space, 20);
             Block star = null;
             WaitUntil(() => (star = GameManager.blocksInSight.Values.FirstOrDefault(b => b.furyBlock)) != null, 20);
             Star starMark = star.flashBlock;
-            SteerTo(star.transform.position.x);
+            // Drags into the star's lane (a wall on the way holds the head back a while).
+            float lane = star.transform.position.x;
+            for (int frame = 0; frame < 600 && Mathf.Abs(lane - Head.x) > 0.1f; frame++)
+            {
+                Drag(Mathf.Sign(lane - Head.x));
+            }
+            StandIn.MouseRelease();
+            Wait(0.3f);
             Assert.Equal(star.transform.position.x, Head.x, 1);
 
             WaitUntil(() => FuryManager.Instance.FuryInProgress);
@@ -228,10 +215,7 @@ namespace Game.Tests
         public void ForwardSpeedRisesEveryFiftyPointsScoredOutsideFury()
         {
             StartRound();
-            for (int i = 0; i < 20; i++)
-            {
-                Key(KeyCode.Space);
-            }
+            Key(KeyCode.Space, 20);
             Assert.Equal(5f, Speed, 3);
             WaitUntil(() => GameManager.score >= 50, 60);
             Assert.False(FuryManager.Instance.FuryInProgress);
@@ -300,10 +284,7 @@ namespace Game.Tests
         public void BombBreaksTheBlocksOfTheRowsAheadAndMagnetPullsFoodForEightSeconds()
         {
             StartRound();
-            for (int i = 0; i < 10; i++)
-            {
-                Key(KeyCode.Space);
-            }
+            Key(KeyCode.Space, 10);
             // The bomb reaches lines 9 to 15 of the track window; wait for a star block there.
             GameManager game = GameManager.GetInstance();
             List<Block> band = null;
@@ -413,10 +394,7 @@ namespace Game.Tests
         [Fact]
         public void AISnakeThatLosesItsHeadToABlockGoesOnFromTheSameX()
         {
-            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 1);
-            Wait(4);
-            Click("UI_Canvas/GameStartUI/_btnChangeModeRight");
-            Wait(0.1f);
+            ToMultiplayerMenu();
             Click("UI_Canvas/GameStartUI/_btnStart");
             // The heads as they were before each frame; a hit hands the lead to the next ball.
             var heads = new Dictionary<AISnake, Ball>();

@@ -51,14 +51,11 @@ namespace Game.Tests
         public void ChinesePanelOpensItsPagesAndLogsOut()
         {
             StartServer();
-            RestartInChinese();
-            WaitForServer(() => GameManager.GetInstance().HasLogin);
-            WaitUntil(() => IsActive("UI_Canvas/GameStartUI"));
-            Wait(0.1f);
+            LaunchLoggedInChinese();
             Click("UI_Canvas/GameStartUI/_btnSetting");
             Wait(0.1f);
             Assert.False(IsActive(Settings));
-            Assert.Equal("V1.0", GameObject.Find(SettingsCH + "/_txtVersion").GetComponent<Text>().text);
+            Assert.Equal("V1.0", TextAt(SettingsCH + "/_txtVersion"));
 
             Click(SettingsCH + "/_btnUserProtocol");
             Wait(0.1f);
@@ -80,7 +77,7 @@ namespace Game.Tests
 
             Click(SettingsCH + "/_btnBindPhone");
             Wait(0.1f);
-            Assert.Equal("绑定手机号", GameObject.Find("UI_Canvas/UIBindPhone(Clone)/_txtTitle").GetComponent<Text>().text);
+            Assert.Equal("绑定手机号", TextAt("UI_Canvas/UIBindPhone(Clone)/_txtTitle"));
             Click("UI_Canvas/UIBindPhone(Clone)/_btnClose");
 
             Click(SettingsCH + "/logoutPanel/logoutButton");
@@ -91,8 +88,8 @@ namespace Game.Tests
             Click("UI_Canvas/UIMessageBox(Clone)/_btnDarkClose");
             Click(SettingsCH + "/loginPanel/_btnLogin");
             Wait(0.1f);
-            Assert.Equal("手机号登录", GameObject.Find("UI_Canvas/UIBindPhone(Clone)/_txtTitle").GetComponent<Text>().text);
-            Assert.Equal("登录", GameObject.Find("UI_Canvas/UIBindPhone(Clone)/_btnConfirm/_txtConfirm").GetComponent<Text>().text);
+            Assert.Equal("手机号登录", TextAt("UI_Canvas/UIBindPhone(Clone)/_txtTitle"));
+            Assert.Equal("登录", TextAt("UI_Canvas/UIBindPhone(Clone)/_btnConfirm/_txtConfirm"));
             AssertRanClean();
         }
     }

@@ -2,7 +2,6 @@ using System.Linq;
 using Scripts.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -17,21 +16,15 @@ namespace Game.Tests
         private GameServer.UserRecord LaunchWithCoins(int coins, params int[] skins)
         {
             StartServer();
-            GameServer.UserRecord user = Server.Users.Visitor(SystemInfo.deviceUniqueIdentifier, false);
+            GameServer.UserRecord user = DeviceUser();
             user.Coins = coins;
             foreach (int skin in skins)
             {
                 user.AddSkin(skin, 0);
             }
             WaitForServer(() => GameManager.GetInstance().TotalCoin == coins);
-            WaitUntil(() => IsActive("UI_Canvas/GameStartUI"), 5);
-            Wait(0.1f);
+            WaitForMenu();
             return user;
-        }
-
-        private static string TextAt(string path)
-        {
-            return GameObject.Find(path).GetComponent<Text>().text;
         }
 
         [Fact]
@@ -90,16 +83,12 @@ namespace Game.Tests
             Click("UI_Canvas/UIConfirmBox(Clone)/_btnConfirm");
             Wait(0.1f);
             Assert.False(IsActive("UI_Canvas/UIConfirmBox(Clone)"));
-            lock (Server.Received)
-            {
-                Assert.Single(Server.Received, r => r.Path.EndsWith("/account/get_skin"));
-            }
+            Assert.Single(Requests("/account/get_skin"));
 
             // The purchase count is the server's, so the price holds on the next launch.
             Restart();
             WaitForServer(() => GameManager.GetInstance().BuySkinTime == 1);
-            WaitUntil(() => IsActive("UI_Canvas/GameStartUI"), 5);
-            Wait(0.1f);
+            WaitForMenu();
             Assert.Equal("250", TextAt("UI_Canvas/GameStartUI/_btnBuySkin/_txtSkinCost"));
             AssertRanClean();
         }

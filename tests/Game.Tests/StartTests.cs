@@ -9,19 +9,6 @@ namespace Game.Tests
     /// <summary>App start and login, privacy consent, reports, localization and names.</summary>
     public class StartTests : GameTest
     {
-        private List<GameServer.Received> Requests(string pathEnd)
-        {
-            lock (Server.Received)
-            {
-                return Server.Received.Where(r => r.Path.EndsWith(pathEnd)).ToList();
-            }
-        }
-
-        private static string TextAt(string path)
-        {
-            return GameObject.Find(path).GetComponent<UnityEngine.UI.Text>().text;
-        }
-
         [Fact]
         public void StartShowsSplashThenMenuLogsInAsVisitorAndLaterFetchesUserInfo()
         {

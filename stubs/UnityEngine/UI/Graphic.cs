@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI.Graphic and MaskableGraphic. Nothing is drawn, but a graphic whose
 // vertices are dirty rebuilds its mesh once a frame (OnPopulateMesh, then the IMeshModifier
-// components of its object), as Unity's canvas update does.
+// components of its object), as Unity's canvas update does; the mesh itself is dropped.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -11,7 +11,6 @@ namespace UnityEngine.UI
     {
         static readonly List<Graphic> s_Dirty = new List<Graphic>();
         static Material s_DefaultUI;
-        static Mesh s_WorkerMesh;
 
         [SerializeField] protected Material m_Material;
         [SerializeField] Color m_Color = Color.white;
@@ -100,18 +99,8 @@ namespace UnityEngine.UI
             base.OnDisable();
         }
 
-        // The plain rect as one quad in the graphic's colour.
         protected virtual void OnPopulateMesh(VertexHelper vh)
         {
-            Rect r = GetPixelAdjustedRect();
-            Color32 color32 = color;
-            vh.Clear();
-            vh.AddVert(new Vector3(r.x, r.y), color32, new Vector2(0f, 0f));
-            vh.AddVert(new Vector3(r.x, r.y + r.height), color32, new Vector2(0f, 1f));
-            vh.AddVert(new Vector3(r.x + r.width, r.y + r.height), color32, new Vector2(1f, 1f));
-            vh.AddVert(new Vector3(r.x + r.width, r.y), color32, new Vector2(1f, 0f));
-            vh.AddTriangle(0, 1, 2);
-            vh.AddTriangle(2, 3, 0);
         }
 
         void UpdateGeometry()
@@ -124,9 +113,6 @@ namespace UnityEngine.UI
                 if (component is IMeshModifier modifier)
                     modifier.ModifyMesh(vh);
             }
-            if (s_WorkerMesh == null)
-                s_WorkerMesh = new Mesh();
-            vh.FillMesh(s_WorkerMesh);
         }
 
         static void RebuildDirtyGraphics()
@@ -157,7 +143,6 @@ namespace UnityEngine.UI
 
     public interface IMeshModifier
     {
-        void ModifyMesh(Mesh mesh);
         void ModifyMesh(VertexHelper verts);
     }
 
@@ -182,13 +167,9 @@ namespace UnityEngine.UI
             base.OnDisable();
         }
 
+        // Unity's older overload, which the canvas no longer calls.
         public virtual void ModifyMesh(Mesh mesh)
         {
-            using (var vh = new VertexHelper(mesh))
-            {
-                ModifyMesh(vh);
-                vh.FillMesh(mesh);
-            }
         }
 
         public abstract void ModifyMesh(VertexHelper vh);

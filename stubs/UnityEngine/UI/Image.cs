@@ -32,18 +32,9 @@ namespace UnityEngine.UI
             }
         }
 
-        // Sizes the rect to the sprite's pixel size (at the canvas's 100 reference pixels per
-        // unit). A blank sprite has no size, so the rect is left as it is.
+        // Sprites are blank and have no size, so the rect is left as it is.
         public void SetNativeSize()
         {
-            if (m_Sprite == null || rectTransform == null)
-                return;
-            Rect spriteRect = m_Sprite.rect;
-            if (spriteRect.width <= 0 || spriteRect.height <= 0)
-                return;
-            float scale = 100f / m_Sprite.pixelsPerUnit;
-            rectTransform.sizeDelta = new Vector2(spriteRect.width * scale, spriteRect.height * scale);
-            SetAllDirty();
         }
     }
 }
