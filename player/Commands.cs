@@ -46,6 +46,9 @@ namespace Player
                 case "release":
                     StandIn.MouseRelease();
                     return string.Empty;
+                case "pause":
+                    StandIn.ApplicationPause(words[1] == "on");
+                    return string.Empty;
                 case "key":
                     StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                     return string.Empty;
@@ -59,20 +62,20 @@ namespace Player
         }
 
         /// <summary>
-        /// Real milliseconds each frame of a wait takes, so that replies of the game server reach
-        /// a typed session within a few frames, as they would on a device. Tests keep 0.
+        /// Whether each frame of a wait first holds for the replies of requests in flight, so that
+        /// in a typed session they arrive on the simulated clock as on a fast network. Tests keep false.
         /// </summary>
-        public static int RealMillisecondsPerFrame;
+        public static bool AwaitReplies;
 
         public static void Wait(float seconds)
         {
             for (float t = 0; t < seconds - FrameTime / 2; t += FrameTime)
             {
-                StandIn.Step(FrameTime);
-                if (RealMillisecondsPerFrame > 0)
+                if (AwaitReplies)
                 {
-                    System.Threading.Thread.Sleep(RealMillisecondsPerFrame);
+                    UnityHTTP.Request.WaitForReplies();
                 }
+                StandIn.Step(FrameTime);
             }
         }
 

@@ -11,7 +11,7 @@ namespace Player
     {
         public static int Main()
         {
-            Commands.RealMillisecondsPerFrame = 2;
+            Commands.AwaitReplies = true;
             SceneBuilder.Build();
             string line;
             while ((line = Console.ReadLine()) != null && !StandIn.QuitRequested)

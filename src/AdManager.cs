@@ -335,7 +335,7 @@ public class AdManager : MonoBehaviour {
 
     #region 聚合ad
     public void HideBanner() {
-        if (!HasRemovedAd && bannerView != null) {
+        if (bannerView != null) {
             bannerView.Hide();
         }
     }

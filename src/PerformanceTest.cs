@@ -14,7 +14,7 @@ public class PerformanceTest : MonoBehaviour {
     public Boolean testDone = false;
 
     private int _totalDrawTimes = 0;  
-    private long _totalDrawMilliseconds = 0;  
+    private double _totalDrawMilliseconds = 0;  
     private int _state = 0;  
     private int _frameCount = 0;
     
@@ -36,7 +36,7 @@ public class PerformanceTest : MonoBehaviour {
             {
                 mat.SetPass(0);
                 int totalTimes = 0;  
-                long totalMs = 0;  
+                double totalMs = 0;  
                 Stopwatch sw = new Stopwatch();  
                 // Runs up to 1000 batches of 100 draws, and stops early once totalMs passes 16,
                 // about one 60 fps frame.
@@ -49,7 +49,7 @@ public class PerformanceTest : MonoBehaviour {
                         totalTimes++;  
                     }  
                     sw.Stop();  
-                    totalMs += sw.ElapsedMilliseconds;  
+                    totalMs += sw.Elapsed.TotalMilliseconds;  
                     if (totalMs > 16)  
                     {  
                         break;  

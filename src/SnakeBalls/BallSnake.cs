@@ -428,6 +428,7 @@ namespace SnakeBalls {
                     } else if (GameManager.GetInstance().GameMode == GameMode.Multiple) {
                         WindowManager.Instance.ShowGameRebornUI(GameRebornType.MULTI_MODE);
                     }
+                    GameManager.PauseGame();
                     GameManager.GetInstance().IsSnakeDead = true;
                 }
                 

@@ -9,7 +9,7 @@ namespace UniButton
     public abstract class ButtonRenderer : MonoBehaviour
     {
         /// <summary>
-        /// The button shown; a Button on the same object when left unset.
+        /// The button shown.
         /// </summary>
         public Button button;
 
@@ -19,10 +19,6 @@ namespace UniButton
 
         void OnEnable()
         {
-            if (button == null)
-            {
-                button = GetComponent<Button>();
-            }
             if (button != null)
             {
                 button.onDown += SetDown;

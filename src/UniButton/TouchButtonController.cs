@@ -6,7 +6,7 @@ namespace UniButton
     /// <summary>
     /// Presses controlledButton when a touch (or, with no touches, the mouse) starts inside one of
     /// the enabled TouchZoneBase components on this object and its active children, and releases
-    /// it when that touch ends. With no zone at all the whole screen counts.
+    /// it when that touch ends.
     /// </summary>
     [AddComponentMenu("UniButton/Input/Touch/TouchButtonController")]
     public class TouchButtonController : MonoBehaviour
@@ -162,10 +162,6 @@ namespace UniButton
         private bool IsInZones(Vector2 a_f2ScreenPoint)
         {
             TouchZoneBase[] rZones = GetComponentsInChildren<TouchZoneBase>();
-            if (rZones.Length == 0)
-            {
-                return true;
-            }
             foreach (TouchZoneBase rZone in rZones)
             {
                 if (rZone.enabled && rZone.ContainsScreenPoint(a_f2ScreenPoint))

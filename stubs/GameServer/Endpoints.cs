@@ -114,7 +114,7 @@ namespace GameServer
             {
                 return Json(500, "Missing device id");
             }
-            return Json(200, "", Info(Users.Visitor(deviceId, Field(form, "is_upgrade") == "1")));
+            return Json(200, "", Info(Users.Visitor(deviceId)));
         }
 
         private static bool ValidPhone(string phone)
@@ -173,7 +173,7 @@ namespace GameServer
                 user = Users.Authenticate(Field(form, "uid"), Field(form, "token"));
                 if (user == null || user.Phone != null)
                 {
-                    user = Users.Create(Field(form, "device_id"));
+                    user = Users.Create();
                 }
                 user.Phone = phone;
             }
@@ -427,7 +427,7 @@ namespace GameServer
 
         /// <summary>
         /// The rows of Challenge/challenge.txt and row 0 of Challenge/challengeSettings.txt under TablesPath
-        /// (three header lines, comma-separated); without them a small config, one challenge per type 1..10.
+        /// (three header lines, comma-separated); without them an empty list.
         /// </summary>
         private Reply AchievementConfig()
         {
@@ -446,19 +446,6 @@ namespace GameServer
                     }
                     achievement.Add(Challenge(id, type, sl[3], sl[4], sl[5]));
                 }
-            }
-            else
-            {
-                achievement.Add(Challenge(1, 1, "3"));             // CompleteGame: rounds
-                achievement.Add(Challenge(2, 2, "1;2", "20;40", "0")); // BreakCube: rounds; blocks; any block
-                achievement.Add(Challenge(3, 3, "30"));            // ReachSnakeLength
-                achievement.Add(Challenge(4, 4, "50"));            // EatFood
-                achievement.Add(Challenge(5, 5, "60"));            // LiveTime (s)
-                achievement.Add(Challenge(6, 6, "200"));           // GetScore
-                achievement.Add(Challenge(7, 7, "50"));            // GetScoreInInvincible
-                achievement.Add(Challenge(8, 8, "1"));             // DieInStarCube
-                achievement.Add(Challenge(9, 9, "100"));           // GetScoreNoStarCubeBroken
-                achievement.Add(Challenge(10, 10, "2"));           // GetInvincible
             }
             string[] settings = ReadTable("challengeSettings.txt");
             if (settings != null && settings.Length > 0)

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
@@ -38,10 +39,10 @@ namespace GameServer
         /// <summary>get_ad_config second_per_minute; default from GAME_SERVER_SECOND_PER_MINUTE, else 60.</summary>
         public int SecondPerMinute { get; set; } = EnvInt("GAME_SERVER_SECOND_PER_MINUTE", 60);
 
-        /// <summary>get_config game.star_min_value.</summary>
-        public int StarMinValue { get; set; } = 25;
+        /// <summary>get_config game.star_min_value; default from GAME_SERVER_STAR_MIN_VALUE, else 25.</summary>
+        public int StarMinValue { get; set; } = EnvInt("GAME_SERVER_STAR_MIN_VALUE", 25);
 
-        /// <summary>Folder holding Challenge/challenge.txt and Challenge/challengeSettings.txt; null = built-in config.</summary>
+        /// <summary>Folder holding Challenge/challenge.txt and Challenge/challengeSettings.txt.</summary>
         public string TablesPath { get; set; } = FindTables();
 
         /// <summary>Local time used for "today" (daily reward, online time, age).</summary>
@@ -168,6 +169,8 @@ namespace GameServer
                 {
                     Received.Add(received);
                 }
+                Console.WriteLine("[GameServer] " + received.Method + " " + received.Path + " -> " + received.Code + " " +
+                                  string.Join(" ", received.Query.Concat(received.Form).Select(f => f.Key + "=" + f.Value)));
 
                 byte[] bytes = Encoding.UTF8.GetBytes(reply.Body);
                 var response = context.Response;

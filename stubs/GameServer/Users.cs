@@ -98,7 +98,7 @@ namespace GameServer
             return user != null && user.Token == token ? user : null;
         }
 
-        public UserRecord Create(string deviceId)
+        public UserRecord Create()
         {
             var user = new UserRecord
             {
@@ -110,14 +110,12 @@ namespace GameServer
         }
 
         /// <summary>Same device id, same visitor account.</summary>
-        public UserRecord Visitor(string deviceId, bool isUpgrade)
+        public UserRecord Visitor(string deviceId)
         {
             var user = FindByDevice(deviceId);
             if (user == null)
             {
-                user = Create(deviceId);
-                // An upgrade comes from a client that has played before, so its guide is behind it.
-                user.GuideState = isUpgrade ? 1 : 0;
+                user = Create();
                 _byDevice[deviceId] = user.Uid;
             }
             return user;

@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.Object: names, instance ids, Unity's "fake null" (a destroyed object
 // equals null), deferred Destroy, Instantiate (a deep copy with Unity-like serialization) and
-// FindObjectOfType(s).
+// FindObjectsOfType.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -104,13 +104,6 @@ namespace UnityEngine
         }
 
         // ---- Find ----
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (Object o in StandIn.FindLive(typeof(T)))
-                return (T)o;
-            return null;
-        }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {

@@ -394,26 +394,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A sphere when its height does not exceed its diameter, else a box around it.</summary>
+    /// <summary>Only named by the game (Bar's unset field); no capsule is ever made.</summary>
     public partial class CapsuleCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
-
-        internal override bool WorldShape(out Vector3 center, out Vector3 half, out float radius)
-        {
-            Vector3 s = AbsScale;
-            center = transform.TransformPoint(this.center);
-            half = new Vector3(this.radius, this.radius, this.radius);
-            half[direction] = Mathf.Max(this.radius, height * 0.5f);
-            half = new Vector3(Mathf.Abs(half.x * s.x), Mathf.Abs(half.y * s.y), Mathf.Abs(half.z * s.z));
-            radius = 0f;
-            if (height > 2f * this.radius) return false;
-            radius = Mathf.Abs(this.radius) * Mathf.Max(s.x, Mathf.Max(s.y, s.z));
-            return true;
-        }
     }
 
     public struct ContactPoint

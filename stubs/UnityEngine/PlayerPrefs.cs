@@ -81,15 +81,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-        public static void DeleteKey(string key)
-        {
-            lock (s_Lock)
-            {
-                Values.Remove(key);
-                Write();
-            }
-        }
-
         public static void Save() { lock (s_Lock) Write(); }
     }
 }

@@ -159,17 +159,10 @@ namespace UnityEngine
 
     public partial class Texture : Object
     {
-        int m_Width;
         int m_Height;
 
         protected Texture()
         {
-        }
-
-        public virtual int width
-        {
-            get { return m_Width; }
-            set { m_Width = value; }
         }
 
         public virtual int height
@@ -190,7 +183,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height)
         {
-            this.width = width;
             this.height = height;
         }
     }
@@ -203,7 +195,6 @@ namespace UnityEngine
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
-            this.width = width;
             this.height = height;
             this.depth = depth;
             this.format = format;

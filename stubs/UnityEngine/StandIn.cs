@@ -191,7 +191,7 @@ namespace UnityEngine
                 if (!go.m_Destroyed) yield return go;
         }
 
-        /// <summary>Active objects (GameObjects or components) of a type, for FindObjectOfType(s).</summary>
+        /// <summary>Active objects (GameObjects or components) of a type, for FindObjectsOfType.</summary>
         internal static IEnumerable<Object> FindLive(Type type)
         {
             foreach (GameObject go in SceneObjects())

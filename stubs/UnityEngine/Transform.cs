@@ -119,7 +119,7 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.normalized; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { set { m_LocalRotation = Quaternion.Euler(value); } }
 
         // ---- World pose ----
 
@@ -134,8 +134,6 @@ namespace UnityEngine
             get { return m_Parent != null ? m_Parent.rotation * m_LocalRotation : m_LocalRotation; }
             set { localRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
         }
-
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
         public Vector3 lossyScale
         {

@@ -16,6 +16,10 @@ namespace UnityHTTP
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         // Bumped by StandIn.Reset: replies to requests sent before a reset are dropped.
         private static int generation;
+        // Requests sent and not yet answered, and until when (a second after the newest was sent)
+        // WaitForReplies holds for them.
+        private static int inFlight;
+        private static long holdUntilTicks;
 
         static Request()
         {
@@ -43,6 +47,8 @@ namespace UnityHTTP
         public void Send(Action<Request> callback)
         {
             int sentIn = Volatile.Read(ref generation);
+            Interlocked.Increment(ref inFlight);
+            Interlocked.Exchange(ref holdUntilTicks, DateTime.UtcNow.AddSeconds(1).Ticks);
             Task.Run(async () =>
             {
                 string text = string.Empty;
@@ -78,7 +84,20 @@ namespace UnityHTTP
                         callback(this);
                     }
                 });
+                Interlocked.Decrement(ref inFlight);
             });
+        }
+
+        /// <summary>
+        /// Not UnityHTTP's API: blocks until every request in flight has its reply posted for the
+        /// next frame, or until a second after the newest was sent.
+        /// </summary>
+        public static void WaitForReplies()
+        {
+            while (Volatile.Read(ref inFlight) > 0 && DateTime.UtcNow.Ticks < Interlocked.Read(ref holdUntilTicks))
+            {
+                Thread.Sleep(1);
+            }
         }
 
         private static Uri TargetUri(string address)

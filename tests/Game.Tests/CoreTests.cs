@@ -32,11 +32,11 @@ namespace Game.Tests
             int received = 0;
             DelegateDef.Handler listener = objs => received = (int)objs[0];
             MessageHandler.Instance.addListener<int>(Messages.AI_SNAKE_DEAD, listener);
-            Assert.True(MessageHandler.Instance.notify2(Messages.AI_SNAKE_DEAD, 7));
+            Assert.True(MessageHandler.Instance.notify(Messages.AI_SNAKE_DEAD, 7));
             Assert.Equal(7, received);
 
             MessageHandler.Instance.removeListener<int>(Messages.AI_SNAKE_DEAD, listener);
-            Assert.False(MessageHandler.Instance.notify2(Messages.AI_SNAKE_DEAD, 8));
+            Assert.False(MessageHandler.Instance.notify(Messages.AI_SNAKE_DEAD, 8));
             Assert.Equal(7, received);
         }
 

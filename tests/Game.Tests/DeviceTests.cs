@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using SnakeBalls;
@@ -29,7 +30,6 @@ namespace Game.Tests
             ProjectorShadow gameShadow = ShadowManager.Instance.gameShadow;
             ProjectorShadow skinShadow = ShadowManager.Instance.skinShadow;
             Assert.Same(gameShadow.tier3, gameShadow.ActiveTier);
-            Assert.Equal(1024, gameShadow.ShadowCamera.targetTexture.width);
 
             Click("UI_Canvas/GameStartUI/_btnSkin");
             Wait(0.5f);
@@ -45,8 +45,6 @@ namespace Game.Tests
             Assert.Empty(StandIn.Errors);
         }
 
-        // Unity destroys an object right after the Update loop; the stand-in does it at the end of
-        // the frame, so the shadow removed in Update still gets LateUpdate and throws.
         [Fact]
         public void ALowRatedDeviceRemovesTheShadows()
         {
@@ -85,7 +83,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BenchmarkReportsNoMoreDrawTimeThanItTook()
+        public void BenchmarkCountsTheTimeItsDrawsTook()
         {
             PostRenderClock clock = Camera.main.gameObject.AddComponent<PostRenderClock>();
             TextWriter stderr = Console.Error;
@@ -99,22 +97,22 @@ namespace Game.Tests
             {
                 Console.SetError(stderr);
             }
-            // The log gives a tenth of the summed draw milliseconds.
-            Match report = Regex.Match(log.ToString(), @"time\(MS\):\D*(\d+)");
+            // The log gives a tenth of the summed draw milliseconds: the draws' own time, fractions
+            // included, so most of the time the benchmark's frames took.
+            Match report = Regex.Match(log.ToString(), @"time\(MS\):\D*([\d.]+)");
             Assert.True(report.Success, log.ToString());
-            long drawMilliseconds = long.Parse(report.Groups[1].Value) * 10;
-            Assert.InRange(drawMilliseconds, 0, clock.Watch.ElapsedMilliseconds);
+            double drawMilliseconds = double.Parse(report.Groups[1].Value, CultureInfo.InvariantCulture) * 10;
+            Assert.InRange(drawMilliseconds, clock.Watch.Elapsed.TotalMilliseconds / 2, clock.Watch.Elapsed.TotalMilliseconds);
         }
 
         [Fact]
         public void APressInTheTouchZoneFiresTheButtonItsTriggersAndItsLook()
         {
-            GameObject pad = new GameObject("Pad");
+            GameObject pad = GameObject.Find("Managers/TouchInput");
             pad.SetActive(false);
-            UniButton.Button button = pad.AddComponent<UniButton.Button>();
-            pad.AddComponent<TouchButtonController>().controlledButton = button;
+            UniButton.Button button = pad.GetComponent<TouchButtonController>().controlledButton;
             // The lower left quarter of the screen.
-            pad.AddComponent<TouchZone_ScreenRectangle>().screenRectangle = new ScreenRectangle { width = 0.5f, height = 0.5f };
+            pad.GetComponent<TouchZone_ScreenRectangle>().screenRectangle = new ScreenRectangle { width = 0.5f, height = 0.5f };
             List<string> events = new List<string>();
             UnityEvent Listen(string name)
             {

@@ -27,7 +27,8 @@ namespace Game.Tests
             DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            // No server: requests go to a closed port on this machine, never to the hosts the code names.
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
             Restart();
         }
 
@@ -208,7 +209,7 @@ namespace Game.Tests
         /// <summary>The server stand-in's account of this device (made now if the game has not logged in yet).</summary>
         protected GameServer.UserRecord DeviceUser()
         {
-            return Server.Users.Visitor(SystemInfo.deviceUniqueIdentifier, false);
+            return Server.Users.Visitor(SystemInfo.deviceUniqueIdentifier);
         }
 
         /// <summary>The requests the server stand-in got on a path.</summary>

@@ -108,7 +108,7 @@ namespace Game.Tests
             WaitForServer(() => ServerGuideState() == 1);
 
             // Done on the server but not on this install: the login marks it done.
-            PlayerPrefs.DeleteKey("BeginnerGuide_HasDone");
+            PlayerPrefs.SetInt("BeginnerGuide_HasDone", 0);
             PlayerPrefs.Save();
             Restart();
             Assert.Equal(0, PlayerPrefs.GetInt("BeginnerGuide_HasDone"));

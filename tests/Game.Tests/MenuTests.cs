@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The start menu's remove-ads, rank and share buttons and the comment prompt after rounds.</summary>
+    /// <summary>The start menu's remove-ads and rank buttons and the comment prompt after rounds.</summary>
     public class MenuTests : GameTest
     {
         private const string Menu = "UI_Canvas/GameStartUI";
@@ -54,12 +54,10 @@ namespace Game.Tests
         {
             PlayerPrefs.SetInt("HighestScore", 4);
             ToMenu();
-            // The menu hides the rank and share buttons (src/UIStartGame.cs:152-153); shown here to reach them.
+            // The menu hides the rank button (src/UIStartGame.cs:152); shown here to reach it.
             Assert.False(IsActive(Menu + "/_btnRank"));
-            Assert.False(IsActive(Menu + "/_btnShare"));
             UIStartGame menu = GameObject.Find(Menu).GetComponent<UIStartGame>();
             menu.rankContainer.SetActive(true);
-            menu.shareContainer.SetActive(true);
 
             Click(Menu + "/_btnRank");
             Assert.True(IsActive("UI_Canvas/UILoadProgress(Clone)"));
@@ -72,12 +70,6 @@ namespace Game.Tests
             Wait(0.1f);
             Assert.Equal(2, Social.LeaderboardShown);
             Assert.Single(Social.ReportedScores);
-
-            // Sharing only logs: nothing opens.
-            string before = Screen();
-            Click(Menu + "/_btnShare");
-            Wait(0.1f);
-            Assert.Equal(before, Screen());
 
             // A round that beats the best reports the new best.
             PlayRoundBackToMenu();

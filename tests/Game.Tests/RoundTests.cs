@@ -271,11 +271,13 @@ namespace Game.Tests
 
             Key(KeyCode.B);
             Assert.True(GameManager.GetInstance().IsSnakeDead);
-            Assert.NotNull(Object.FindObjectOfType<GameRebornUI>());
+            Assert.False(GameManager.isGameStart);
+            Assert.Single(Object.FindObjectsOfType<GameRebornUI>());
             Key(KeyCode.C);
             Wait(0.1f);
-            Assert.Null(Object.FindObjectOfType<GameRebornUI>());
+            Assert.Empty(Object.FindObjectsOfType<GameRebornUI>());
             Assert.False(GameManager.GetInstance().IsSnakeDead);
+            Assert.True(GameManager.isGameStart);
             Assert.Equal(Snake.initBallCount, Snake.BallCount);
             Assert.Empty(StandIn.Errors);
         }
@@ -329,7 +331,7 @@ namespace Game.Tests
             Assert.InRange(camera.position.z - cameraZ, Head.z - headZ - 0.5f, Head.z - headZ + 0.5f);
             Assert.Equal(new Vector3(0, 12, 0), new Vector3(camera.position.x, camera.position.y, 0));
             Assert.InRange(Head.z - camera.position.z, 6f, 8f);
-            Assert.Equal(60f, camera.eulerAngles.x, 3);
+            Assert.Equal(-60f, System.Math.Asin(camera.forward.y) * Mathf.Rad2Deg, 3);
             AssertCurveSeenFrom(camera, road);
 
             // The skin view: the camera stands aside and keeps pace with the swaying snake.
@@ -346,7 +348,7 @@ namespace Game.Tests
             Assert.InRange(camera.position.z - cameraZ, Head.z - headZ - 0.5f, Head.z - headZ + 0.5f);
             Assert.Equal(8f, camera.position.x, 3);
             Assert.Equal(Head.y + 3.31f, camera.position.y, 1);
-            Assert.Equal(-68f, Mathf.DeltaAngle(0, camera.eulerAngles.y), 3);
+            Assert.Equal(-68f, Mathf.Atan2(camera.forward.x, camera.forward.z) * Mathf.Rad2Deg, 3);
             AssertCurveSeenFrom(camera, road);
             Assert.Empty(StandIn.Errors);
         }

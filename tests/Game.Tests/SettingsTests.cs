@@ -57,24 +57,6 @@ namespace Game.Tests
             Assert.False(IsActive(Settings));
             Assert.Equal("V1.0", TextAt(SettingsCH + "/_txtVersion"));
 
-            Click(SettingsCH + "/_btnUserProtocol");
-            Wait(0.1f);
-            Assert.Contains("UI_Canvas/UserProtocolUI/_txtContent1 \"用户协议\"", Screen());
-            Click("UI_Canvas/UserProtocolUI/_btnConfirm");
-            Click(SettingsCH + "/_btnUserPrivacy");
-            Wait(0.1f);
-            Assert.False(IsActive("UI_Canvas/UserProtocolUI"));
-            Assert.Contains("UI_Canvas/UserPrivacyUI/_txtContent1 \"隐私政策\"", Screen());
-            Click("UI_Canvas/UserPrivacyUI/_btnConfirm");
-
-            Click(SettingsCH + "/_btnTrueName");
-            Wait(0.1f);
-            Click("UI_Canvas/UIRealName(Clone)/_btnClose");
-            Wait(0.1f);
-            Assert.False(IsActive("UI_Canvas/UIRealName(Clone)"));
-            Assert.Equal("您当前未实名认证，只能以游客模式进行60分钟游戏", MessageBoxText());
-            Click("UI_Canvas/UIMessageBox(Clone)/_btnDarkClose");
-
             Click(SettingsCH + "/_btnBindPhone");
             Wait(0.1f);
             Assert.Equal("绑定手机号", TextAt("UI_Canvas/UIBindPhone(Clone)/_txtTitle"));

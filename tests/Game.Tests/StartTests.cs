@@ -14,7 +14,11 @@ namespace Game.Tests
         {
             StartServer();
             Server.StarMinValue = 31;
-            Server.TablesPath = null; // the server's built-in challenge config: challenge 1 asks for 3 rounds
+            // The server's own challenge table: challenge 1 asks for 3 rounds, where the game's asks for 1.
+            string tables = Path.Combine(DataPath, "server");
+            Directory.CreateDirectory(Path.Combine(tables, "Challenge"));
+            File.WriteAllLines(Path.Combine(tables, "Challenge", "challenge.txt"), new[] { "h", "h", "h", "1,1,,3,," });
+            Server.TablesPath = tables;
 
             Wait(2.9f);
             Assert.True(IsActive("UI_Canvas/SplashScreenUI"));
