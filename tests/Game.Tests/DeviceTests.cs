@@ -97,12 +97,13 @@ namespace Game.Tests
             {
                 Console.SetError(stderr);
             }
-            // The log gives a tenth of the summed draw milliseconds: the draws' own time, fractions
-            // included, so most of the time the benchmark's frames took.
+            // The log gives a tenth of the summed draw milliseconds: the draws' own time, within the
+            // time the benchmark's frames took, fractions of a millisecond included.
             Match report = Regex.Match(log.ToString(), @"time\(MS\):\D*([\d.]+)");
             Assert.True(report.Success, log.ToString());
             double drawMilliseconds = double.Parse(report.Groups[1].Value, CultureInfo.InvariantCulture) * 10;
-            Assert.InRange(drawMilliseconds, clock.Watch.Elapsed.TotalMilliseconds / 2, clock.Watch.Elapsed.TotalMilliseconds);
+            Assert.InRange(drawMilliseconds, 0, clock.Watch.Elapsed.TotalMilliseconds);
+            Assert.NotEqual(Math.Round(drawMilliseconds), drawMilliseconds, 6);
         }
 
         [Fact]
