@@ -159,16 +159,8 @@ namespace UnityEngine
 
     public partial class Texture : Object
     {
-        int m_Height;
-
         protected Texture()
         {
-        }
-
-        public virtual int height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
         }
 
         public FilterMode filterMode { get; set; }
@@ -183,7 +175,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height)
         {
-            this.height = height;
         }
     }
 
@@ -193,20 +184,11 @@ namespace UnityEngine
         {
         }
 
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
-        {
-            this.height = height;
-            this.depth = depth;
-            this.format = format;
-        }
-
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
         {
-            return new RenderTexture(width, height, depthBuffer, format);
+            return new RenderTexture();
         }
 
         public static void ReleaseTemporary(RenderTexture temp)
