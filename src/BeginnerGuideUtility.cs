@@ -41,8 +41,9 @@ public static class BeginnerGuideUtility
         SoundManager.GetInstance().StopBgmAudio();
         SoundManager.GetInstance().PlayBgmAudio();
 
+        int lostScore = GameManager.score;
         GameManager.score = 0;
-        MessageHandler.Instance.notify(Messages.SCORE_CHANGED, -GameManager.score);
+        MessageHandler.Instance.notify(Messages.SCORE_CHANGED, -lostScore);
         SnakeManager.Instance.GetPlayerSnake().ClearBalls();
     }
 

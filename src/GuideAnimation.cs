@@ -37,7 +37,7 @@ public class GuideAnimation : MonoBehaviour
         instance = this;
 
         // 玩游戏的状态
-        PlayerPrefs.SetInt("FirstStartGame", 1);
+        PlayerPrefs.SetInt("FirstStartGame", PlayerPrefs.GetInt("FirstStartGame", 1));
     }
 
     public static GuideAnimation GetInstance()

@@ -78,7 +78,11 @@ public class NoviceGuideAnimation : MonoBehaviour
                 Destroy(gameObject);
             }
         }
-        
+        else if (!Guide_Mask.activeSelf)
+        {
+            // While no guide is shown, the next one shows when its item comes near the head.
+            checkTouchs();
+        }
     }
 
     /// <summary>

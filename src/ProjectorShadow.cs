@@ -72,6 +72,8 @@ public class ProjectorShadow : MonoBehaviour
             else
             {
                 Destroy(gameObject);
+                // Left uninitialised, so LateUpdate does nothing until the deferred destroy.
+                return;
             }
 
             _init = true;
@@ -129,8 +131,8 @@ public class ProjectorShadow : MonoBehaviour
     }
 
     /// <summary>
-    /// Releases the temporary render texture. This only happens if Setup ran, because _init is set
-    /// only after the tier has been chosen.
+    /// Releases the temporary render texture, the replacement material and the command buffer.
+    /// This only happens if Setup ran, because _init is set only after it.
     /// </summary>
     private void OnDestroy()
     {
@@ -584,6 +586,16 @@ public class ProjectorShadow : MonoBehaviour
         }
 
         _shadowRenderTexture = null;
+
+        if (_replaceMaterial != null)
+        {
+            Destroy(_replaceMaterial);
+        }
+
+        if (_commandBuffer != null)
+        {
+            _commandBuffer.Dispose();
+        }
     }
 
 

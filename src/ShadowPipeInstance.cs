@@ -12,7 +12,7 @@ public class ShadowPipeInstance : RenderPipeline
     {
         base.Render(renderContext, cameras);
 
-        if (ShadowManager.Instance.gameShadow == null)
+        if (ShadowManager.Instance == null || ShadowManager.Instance.gameShadow == null)
         {
             return;
         }
@@ -38,8 +38,7 @@ public class ShadowPipeInstance : RenderPipeline
             renderContext.SetupCameraProperties(camera);
 
             _commandbuffer.Clear();
-            // Clears depth only. The colour is left as it is, even though black is passed in.
-            _commandbuffer.ClearRenderTarget(true, false, Color.black);
+            _commandbuffer.ClearRenderTarget(true, true, Color.black);
             renderContext.ExecuteCommandBuffer(_commandbuffer);
 
             var drawSettings = new DrawRendererSettings(camera, new ShaderPassName(string.Empty));

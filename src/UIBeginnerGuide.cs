@@ -153,7 +153,7 @@ public class UIBeginnerGuide : MonoBehaviour
                         Sequence sequence = DOTween.Sequence();
                         sequence.Append(handRectTransform.DOAnchorPos(new Vector2(-handMoveDistance, handRectTransform.anchoredPosition.y), handMoveDuration * 2));
                         sequence.Append(handRectTransform.DOAnchorPos(new Vector2(handMoveDistance, handRectTransform.anchoredPosition.y), handMoveDuration * 2));
-                        sequence.SetLoops(-1);
+                        sequence.SetLoops(-1).SetTarget(handRectTransform);
                     });
                 }
                 handPanel.SetActive(show);

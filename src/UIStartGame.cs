@@ -418,6 +418,7 @@ public class UIStartGame : MonoBehaviour {
         MessageHandler.Instance.removeListener(Messages.BUY_SKIN_COST_UPDATE, BuySkinCostUpdate);
         MessageHandler.Instance.removeListener(Messages.BEST_SCORE_CHANGED, BestScoreChanged);
         MessageHandler.Instance.removeListener(Messages.MULTI_NICK_NAME, NickNameChanged);
+        _btnStart.transform.DOKill();
     }
 
 	void Update () {

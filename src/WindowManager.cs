@@ -308,9 +308,9 @@ public class WindowManager
 		if (_loadingProgress != null)
 		{
 			_loadingProgress.gameObject.SetActive(false);
-			// This destroys the component, not its GameObject. The static field then compares
-			// equal to null under Unity's overload, so the next Show loads a fresh prefab.
-			UnityEngine.Object.DestroyImmediate(_loadingProgress);
+			// The static field then compares equal to null under Unity's overload, so the next Show
+			// loads a fresh prefab.
+			UnityEngine.Object.DestroyImmediate(_loadingProgress.gameObject);
 		}
 	}
 }

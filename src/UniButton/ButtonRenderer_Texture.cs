@@ -14,9 +14,7 @@ namespace UniButton
             // Get sprite renderer, if not yet done through inspector
             if (spriteRenderer == null)
             {
-                // The fallback looks only for a SpriteRenderer, so a MeshRenderer on this object
-                // is not picked up.
-                spriteRenderer = GetComponent<SpriteRenderer>();
+                spriteRenderer = GetComponent<Renderer>();
             }
         }
 

@@ -69,6 +69,16 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The object DOKill and safe mode go by.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null)
+            {
+                t.target = target;
+            }
+            return t;
+        }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             if (t != null)

@@ -135,6 +135,11 @@ namespace Game.Tests
             look.button = button;
             look.activateOnUp = new[] { upLook };
             look.activateOnDown = new[] { downLook };
+            // A texture look finds the pad's mesh renderer by itself.
+            MeshRenderer mesh = pad.AddComponent<MeshRenderer>();
+            mesh.sharedMaterial = new Material((Shader)null);
+            ButtonRenderer_Texture texture = pad.AddComponent<ButtonRenderer_Texture>();
+            (texture.button, texture.spriteUp, texture.spriteDown) = (button, new Texture2D(1, 1), new Texture2D(1, 1));
             pad.SetActive(true);
 
             StandIn.MousePress(new Vector2(600, 1000));
@@ -148,12 +153,14 @@ namespace Game.Tests
             Assert.Equal(new[] { "down" }, events);
             Assert.True(downLook.activeSelf);
             Assert.False(upLook.activeSelf);
+            Assert.Same(texture.spriteDown, mesh.material.mainTexture);
             Wait(0.5f);
             StandIn.MouseRelease();
             Wait(0.1f);
             Assert.Equal(new[] { "down", "hold", "click", "up" }, events);
             Assert.True(upLook.activeSelf);
             Assert.False(downLook.activeSelf);
+            Assert.Same(texture.spriteUp, mesh.material.mainTexture);
             Assert.Empty(StandIn.Errors);
         }
 

@@ -23,12 +23,23 @@ namespace Game.Tests
             StartServer();
             WaitForServer(() => GameManager.GetInstance().HasLogin);
             Wait(4);
+            List<int> scoreChanges = new List<int>();
+            Scripts.Core.Message.MessageHandler.Instance.addListener(Scripts.Core.Message.Messages.SCORE_CHANGED,
+                args => scoreChanges.Add((int)args[0]));
             Click(Start);
 
             // The player taps through every tip that asks for it and otherwise lets the snake run.
+            // The swiping hand stands still whenever it is hidden after the first steering tip.
             List<string> tips = new List<string>();
+            UIBeginnerGuide guideUI = null;
+            List<float> hiddenHandX = new List<float>();
             WaitUntil(() =>
             {
+                guideUI = guideUI ?? Object.FindObjectsOfType<UIBeginnerGuide>().FirstOrDefault();
+                if (guideUI != null && tips.Contains("Swipe left and right to move your snake") && !guideUI.handPanel.activeSelf)
+                {
+                    hiddenHandX.Add(guideUI.handRectTransform.anchoredPosition.x);
+                }
                 GameObject tip = GameObject.Find(Guide + "tipPanel/tipContent");
                 if (tip != null && tips.LastOrDefault() != tip.GetComponent<Text>().text)
                 {
@@ -48,15 +59,23 @@ namespace Game.Tests
                 "A golden block, surely something good!", "Invincible charge!!!", "Victory!!!"
             }, tips);
 
-            // Done starts a normal round and the guide is remembered here and on the server.
+            // Done starts a normal round and the guide is remembered here and on the server. The
+            // guide's points were taken back by the change that reset the score.
             Wait(0.5f);
+            Assert.True(hiddenHandX.Count > 10);
+            Assert.Single(hiddenHandX.Distinct());
+            Assert.True(scoreChanges.Max() > 0);
+            Assert.Equal(GameManager.score, scoreChanges.Sum());
             Assert.True(GameManager.isGameStart);
             Assert.Equal(5, SnakeManager.Instance.GetPlayerSnake().BallCount);
             Assert.Equal(1, PlayerPrefs.GetInt("BeginnerGuide_HasDone"));
             WaitForServer(() => ServerGuideState() == 1);
             AssertRanClean();
 
+            // A launch keeps the first-play flag that the end of the first-play tour wrote.
+            PlayerPrefs.SetInt("FirstStartGame", 0);
             Restart();
+            Assert.Equal(0, PlayerPrefs.GetInt("FirstStartGame"));
             Wait(4);
             Click(Start);
             Wait(0.5f);

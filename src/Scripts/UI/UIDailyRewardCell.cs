@@ -139,8 +139,8 @@ namespace Scripts.UI
                 GameManager.GetInstance().ChangeCoin(int.Parse(coinRewardText.text));
             }
 
-            // Control points are appended, not replaced, so a second take on the same cell adds
-            // more points while Update only reads the first _animateCoins.Length of them.
+            // A second take on the same cell replaces the control points of the first.
+            _controlPoints.Clear();
             for (int i = 0; i < _animateCoins.Length; i++)
             {
                 // 圆形按照随机方向散开，生成圆上的随机点
@@ -151,9 +151,9 @@ namespace Scripts.UI
                 // the curve bulges well away from the icon.
                 float x = Mathf.Cos((_angle * 3.14f) / 180) * _radius;
                 float y = Mathf.Sin((_angle * 3.14f) / 180) * _radius;
-                // The offset is applied in local space and converted to world space so it matches
-                // the world positions used as curve ends in Update.
-                _controlPoints.Add(coinImage.transform.TransformPoint(new Vector3(coinImage.transform.localPosition.x + x, coinImage.transform.localPosition.y + y, 0)));
+                // The offset is applied in the parent's space and converted to world space so it
+                // matches the world positions used as curve ends in Update.
+                _controlPoints.Add(coinImage.transform.parent.TransformPoint(new Vector3(coinImage.transform.localPosition.x + x, coinImage.transform.localPosition.y + y, 0)));
             }
 
             if (!_isSnakeNode)

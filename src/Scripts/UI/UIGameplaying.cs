@@ -136,6 +136,10 @@ namespace Scripts.UI
             _countDown.gameObject.SetActive(true);
 
             // icon闪烁效果
+            if (_itemSeq != null)
+            {
+                _itemSeq.Kill();
+            }
             _itemSeq = DOTween.Sequence();
             _itemSeq.Append(_item.DOFade(0.5f, 0.3f));
             _itemSeq.Append(_item.DOFade(1.0f, 0.3f));

@@ -134,6 +134,7 @@ namespace Scripts.UI
     void OnDestroy()
     {
       StopAllCoroutines();
+      this.DOKill();
     }
 
     IEnumerator DelayShowSnake()
@@ -170,7 +171,7 @@ namespace Scripts.UI
       {
         return;
       }
-      var sequence = DOTween.Sequence();
+      var sequence = DOTween.Sequence().SetTarget(this);
       float duration = 0;
       if (_lastStage == false)
       {
@@ -269,7 +270,7 @@ namespace Scripts.UI
 
       // Below SLOW_SPEED the speed is held at 6, or at 3 once the last stage begins, so the scroll
       // never fully stops before StopAnimation.
-      if (_scrollSpeed < SLOW_SPEED)
+      if (_scrollSpeed < SLOW_SPEED || _lastStage)
       {
         if (_lastStage == false)
         {

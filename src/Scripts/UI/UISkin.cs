@@ -57,8 +57,8 @@ namespace Scripts.UI
                 _btnTips.gameObject.SetActive(false);
                 AssetRef.SetImage(topBackgroundImage, "Prefab/UI/Localization/en/ui_skin_top_background_en");
             }
-            // Find returns null when the object is missing, so the guard skips the hide.
-            // BackBtnClicked calls SetActive without such a check.
+            // Find returns null when the object is missing, so the guard skips the hide, and
+            // BackBtnClicked the show.
             _playingUI = GameObject.Find("UI_Canvas/GamePlayingUI");
             if (_playingUI)
             {
@@ -144,7 +144,10 @@ namespace Scripts.UI
             GameManager.GetInstance().CurrentCameraType = CameraType.NORMAL;
             GameManager.GetInstance().ResetScene();
             SnakeManager.Instance.GetPlayerSnake().ClearBalls();
-            this._playingUI.SetActive(true);
+            if (_playingUI)
+            {
+                this._playingUI.SetActive(true);
+            }
             MessageHandler.Instance.notify<bool>(Messages.TOGGLE_SNAKE_SWIPE, true);
         }
 
