@@ -138,6 +138,10 @@ public static class ChallengeHelper
     public static int[] GenerateChallengeSequence(int groupId)
     {
         var groupConfig = ChallengeGroupConfigHelper.GetConfigById(groupId);
+        if (groupConfig == null)
+        {
+            return null;
+        }
         var array = ArrayUtils.GetCopy(groupConfig.challengeSequence);
         if (groupConfig.isRandom)
         {

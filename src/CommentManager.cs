@@ -14,7 +14,7 @@ public class CommentManager : MonoBehaviour
     {
         get
         {
-            if (CommentManager._instance == null)
+            if (ReferenceEquals(CommentManager._instance, null))
             {
                 CommentManager._instance = new CommentManager();
             }

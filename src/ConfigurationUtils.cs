@@ -31,6 +31,7 @@ public static class ConfigurationUtils {
         var fileInfo = new FileInfo ( file_path );
         fileInfo.Directory.Create (); // If given path exits, nothing will happen.
         File.WriteAllBytes(file_path, www.bytes);
+        www.Dispose();
         // The marker is written after the data, so an interrupted copy is repeated on the next
         // call.
         File.WriteAllText(check_file, string.Empty);

@@ -39,7 +39,7 @@ public class DeviceManager : MonoBehaviour
 
     public static DeviceManager Instance {
         get {
-            if (_instance == null) {
+            if (ReferenceEquals(_instance, null)) {
                 _instance = new DeviceManager();
             }
             return _instance;

@@ -59,7 +59,7 @@ public class GameCenterManager : MonoBehaviour {
 
     public static GameCenterManager Instance {
         get {
-            if (_instance == null) {
+            if (ReferenceEquals(_instance, null)) {
                 _instance = new GameCenterManager();
             }
 

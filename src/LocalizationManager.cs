@@ -55,7 +55,7 @@ public class LocalizationManager : MonoBehaviour {
 
     public static LocalizationManager Instance {
         get {
-            if (_instance == null) {
+            if (ReferenceEquals(_instance, null)) {
                 _instance = new LocalizationManager();
             }
 

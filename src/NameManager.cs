@@ -27,7 +27,7 @@ public class NameManager : MonoBehaviour {
 
     public static NameManager Instance {
         get {
-            if (_instance == null) {
+            if (ReferenceEquals(_instance, null)) {
                 _instance = new NameManager();
             }
 
@@ -55,7 +55,7 @@ public class NameManager : MonoBehaviour {
         _names.Clear();
 
         #region  读取文本
-        string[] lines = null;
+        string[] lines = new string[0];
         try
         {
             string jsonString = FileReader.ReadFile("/Tables/name.txt");
@@ -68,14 +68,14 @@ public class NameManager : MonoBehaviour {
         }
         #endregion
 
-        // When the read fails, lines is null and this throws before English names are loaded.
+        // When the read fails, lines stays empty and the English names still load.
         for (int i = 0; i < lines.Length; i++) {
             _names.Add(lines[i]);
         }
 
         _englishNames.Clear();
 
-        string[] lines1 = null;
+        string[] lines1 = new string[0];
         try
         {
             string jsonString = FileReader.ReadFile("/Tables/name_en.txt");

@@ -1441,7 +1441,7 @@ public class Network
 
         string reportUrl = NetworkConfig.REPORT_ACTION_LOG_URL + "&platform=" + platform + "&market=" + market +
                            "&version=" + version_code + "&device_id=" + device_id + "&event=" + eventName +
-                           "&extra=" + extra + "&uid=" + GameManager.GetInstance().UserID;
+                           "&extra=" + WWW.EscapeURL(extra) + "&uid=" + GameManager.GetInstance().UserID;
 
         Request theRequest = new Request("get", reportUrl);
         RequestNoCallback(theRequest);
@@ -1515,6 +1515,7 @@ public class Network
             IPAddress[] ips =
                 System.Net.Dns.GetHostAddresses(http);
 
+            IsIpv6Network = false;
             if (ips[0].AddressFamily == AddressFamily.InterNetworkV6)
             {
                 IsIpv6Network = true;
@@ -1523,8 +1524,6 @@ public class Network
             {
                 IsIpv6Network = false;
             }
-
-            IsIpv6Network = false;
         }
         catch (Exception ex)
         {

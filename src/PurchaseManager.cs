@@ -42,7 +42,7 @@ public class PurchaseManager : MonoBehaviour {
 
     public static PurchaseManager Instance {
         get {
-            if (_instance == null) {
+            if (ReferenceEquals(_instance, null)) {
                 _instance = new PurchaseManager();
             }
 

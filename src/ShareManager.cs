@@ -12,7 +12,7 @@ public class ShareManager : MonoBehaviour
     {
         get
         {
-            if (_instance == null)
+            if (ReferenceEquals(_instance, null))
             {
                 _instance = new ShareManager();
             }

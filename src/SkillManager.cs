@@ -9,7 +9,7 @@ public class SkillManager : MonoBehaviour
     {
         get
         {
-            if (_instance == null)
+            if (ReferenceEquals(_instance, null))
             {
                 _instance = new SkillManager();
             }

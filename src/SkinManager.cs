@@ -122,7 +122,7 @@ public class SkinManager : MonoBehaviour
     {
         get
         {
-            if (_instance == null)
+            if (ReferenceEquals(_instance, null))
             {
                 _instance = new SkinManager();
             }
@@ -217,7 +217,11 @@ public class SkinManager : MonoBehaviour
         for (int i = 0; i < idsStringArray.Length; i++)
         {
             Skin skin = GetSkinById(int.Parse(idsStringArray[i]));
-            _currentSkins.Add(skin);
+            // An id that is no longer in the skin table is dropped.
+            if (skin != null)
+            {
+                _currentSkins.Add(skin);
+            }
         }
 
         _selectedSkinId = PlayerPrefs.GetInt("SelectedSkin", 1);

@@ -280,7 +280,7 @@ namespace GameServer
             return Json(200, "", new JsonObject
             {
                 ["reward_list"] = list,
-                ["days"] = u.DailyDays % DailyRewards.GetLength(0),
+                ["days"] = u.DailyDays,
                 ["state"] = SignedToday(u) ? 1 : 0
             });
         }

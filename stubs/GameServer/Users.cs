@@ -23,7 +23,7 @@ namespace GameServer
         public List<SkinRecord> Skins = new List<SkinRecord>();
         /// <summary>0 not done, 1 done.</summary>
         public int GuideState;
-        /// <summary>Daily rewards taken so far (the client is sent this modulo the cycle length).</summary>
+        /// <summary>Daily rewards taken so far (the client takes it modulo the cycle length).</summary>
         public int DailyDays;
         public DateTime? LastDailyDate;
         /// <summary>The decoded achievement archive object, null until uploaded.</summary>

@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Object: names, instance ids, Unity's "fake null" (a destroyed object
-// equals null), deferred Destroy, Instantiate (a deep copy with Unity-like serialization) and
+// Stands in for UnityEngine.Object: names, instance ids, Unity's "fake null" (a destroyed object,
+// or a component made with new and on no GameObject, equals null), deferred Destroy, Instantiate (a deep copy with Unity-like serialization) and
 // FindObjectsOfType.
 using System;
 using System.Collections;
@@ -61,8 +61,8 @@ namespace UnityEngine
 
         static bool CompareBaseObjects(Object a, Object b)
         {
-            bool aNull = a is null || a.m_Destroyed;
-            bool bNull = b is null || b.m_Destroyed;
+            bool aNull = a is null || a.m_Destroyed || a is Component ac && ac.m_GameObject is null;
+            bool bNull = b is null || b.m_Destroyed || b is Component bc && bc.m_GameObject is null;
             if (aNull || bNull) return aNull && bNull;
             return ReferenceEquals(a, b);
         }

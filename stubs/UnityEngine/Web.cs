@@ -73,6 +73,11 @@ namespace UnityEngine
             get { return m_Bytes; }
         }
 
+        // Holds no native buffers here.
+        public void Dispose()
+        {
+        }
+
         // Percent-encodes all but the unreserved characters (UTF-8).
         public static string EscapeURL(string s)
         {

@@ -38,6 +38,10 @@ namespace Game.Tests
             MessageHandler.Instance.removeListener<int>(Messages.AI_SNAKE_DEAD, listener);
             Assert.False(MessageHandler.Instance.notify(Messages.AI_SNAKE_DEAD, 8));
             Assert.Equal(7, received);
+
+            // A second removal, with no listener left, changes nothing.
+            MessageHandler.Instance.removeListener<int>(Messages.AI_SNAKE_DEAD, listener);
+            Assert.False(MessageHandler.Instance.notify(Messages.AI_SNAKE_DEAD, 9));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Scripts.GameLogic.Managers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,7 +17,13 @@ namespace Game.Tests
         /// <summary>Launches until the start menu has opened the reward window.</summary>
         private void OpenRewardWindow()
         {
-            WaitForServer(() => DailyRewardManager.Instance.dailyInfos.Count == 5);
+            // Simulated time stands still until the reward state is in, so the menu opens with it.
+            DateTime end = DateTime.UtcNow.AddSeconds(10);
+            while (DailyRewardManager.Instance.dailyInfos.Count != 5 && DateTime.UtcNow < end)
+            {
+                StandIn.Step(0f);
+                System.Threading.Thread.Sleep(5);
+            }
             WaitUntil(() => IsActive(Window), 5);
             Wait(0.1f);
         }
@@ -75,6 +82,22 @@ namespace Game.Tests
             Assert.Equal(0, user.Coins);
             Assert.Equal(0, GameManager.GetInstance().TotalCoin);
             Assert.Equal("0", Requests("/account/get_skin").Single().Form["cost"]);
+            AssertRanClean();
+        }
+
+        [Fact]
+        public void ASecondCycleOffersItsNextDay()
+        {
+            StartServer();
+            GameServer.UserRecord user = DeviceUser();
+            user.DailyDays = 7;
+            user.LastDailyDate = DateTime.Today.AddDays(-1);
+            OpenRewardWindow();
+            // Two taken this cycle: only the third day can be claimed.
+            Assert.Single(Regex.Matches(Screen(), "/getRewardButton"));
+            Click(Claim);
+            WaitForServer(() => GameManager.GetInstance().TotalCoin == 150);
+            Assert.Equal(8, user.DailyDays);
             AssertRanClean();
         }
     }

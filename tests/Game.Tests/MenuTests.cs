@@ -64,6 +64,8 @@ namespace Game.Tests
             Wait(0.1f);
             Assert.False(IsActive("UI_Canvas/UILoadProgress(Clone)"));
             Assert.True(Social.localUser.authenticated);
+            // The manager is on no GameObject; it is still the one that signed in.
+            Assert.True(GameCenterManager.Instance.GameCenterState);
             Assert.Equal(1, Social.LeaderboardShown);
             Assert.Equal(new[] { (4L, "snake_rank") }, Social.ReportedScores);
             Click(Menu + "/_btnRank");

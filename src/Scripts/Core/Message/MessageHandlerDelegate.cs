@@ -41,9 +41,13 @@ namespace Scripts.Core.Message
         //移除监听
         void beginRemoveListener(ETYPE type, Delegate listener)
         {
-            // A missing key passes this check, but the caller's indexer then throws
-            // KeyNotFoundException, so only remove what was added.
-            if (m_eventTable.ContainsKey(type))
+            // A missing key gets a null slot, as in beginAddListener, which the removal leaves
+            // null and endRemoveListener drops again.
+            if (!m_eventTable.ContainsKey(type))
+            {
+                m_eventTable.Add(type, null);
+            }
+            else
             {
                 Delegate d = m_eventTable[type];
                 if (d == null)

@@ -51,8 +51,8 @@ namespace Scripts.GameLogic.Managers {
             //不要蛇皮的总数
             _takenProgress = _takenProgress % DAILY_REWARD_COUNT;
 
-            // Uses the unwrapped argument, so 7 taken gives a target of 8 while taken is 2.
-            _targetProgress = takenProgress + 1;
+            // The next day of the cycle, so 7 taken gives taken 2 and target 3.
+            _targetProgress = _takenProgress + 1;
         }
 
         public void Init() {
