@@ -49,7 +49,7 @@ public class SnakeManager : MonoBehaviour
     {
         get
         {
-            if (_instance == null)
+            if (ReferenceEquals(_instance, null))
             {
                 _instance = new SnakeManager();
             }
@@ -348,7 +348,7 @@ public class SnakeManager : MonoBehaviour
                 CreateAISnake(AISnakePos.BACKWARD, 5);   
             }
             SortSnakes();
+            GameManager.GetInstance().MultiRank = _ballSnake.GetRank();
         }
-        GameManager.GetInstance().MultiRank = _ballSnake.GetRank();
     }
 }

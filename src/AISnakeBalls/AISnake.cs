@@ -53,8 +53,8 @@ namespace AISnakeBalls
 			balls = new List<Ball>();
 
 		    // The skin index starts at 1, and Random.Range with int arguments excludes the top
-		    // value, so the last skin count is never chosen.
-		    _skinId = Random.Range(1, SkinManager.Instance.GetAllSkins().Count);
+		    // value, so the top is one past the skin count.
+		    _skinId = Random.Range(1, SkinManager.Instance.GetAllSkins().Count + 1);
 
 			MessageHandler.Instance.addListener(Messages.GAME_RESULT, OnResult);
             // Spawns at x in [-2,2] and z DeltaZ, with 20 to 29 balls, because the int upper bound

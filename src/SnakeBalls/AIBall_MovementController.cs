@@ -107,11 +107,6 @@ namespace SnakeBalls
 		
 		void Update () 
 		{
-            // Movement runs in Update only when physics is stepped by hand, and in FixedUpdate
-            // otherwise, so it never runs twice in one frame.
-            if (Physics.autoSimulation)
-                return;
-
 			// Counts time in which the head moved less than 0.05 in z in one frame; past 0.1 s the
 			// horizontal direction is flipped to get the head unstuck.
 			if(Math.Abs(_prePos - aiSnake.MainBall.transform.position.z) < 0.05f)
@@ -120,6 +115,11 @@ namespace SnakeBalls
 				_stuckTime = 0;
 
 			_prePos = aiSnake.MainBall.transform.position.z;
+
+            // Movement runs in Update only when physics is stepped by hand, and in FixedUpdate
+            // otherwise, so it never runs twice in one frame.
+            if (Physics.autoSimulation)
+                return;
 
 			if (active) 
 			{

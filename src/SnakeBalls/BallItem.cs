@@ -143,7 +143,7 @@ namespace SnakeBalls
             if (this.PoolInstanceIsDestroyed)
                 return;
 
-            if (SnakeManager.Instance.GetPlayerSnake() != null && SnakeManager.Instance.GetPlayerSnake().IsMagnetic)
+            if (SnakeManager.Instance.GetPlayerSnake() != null && SnakeManager.Instance.GetPlayerSnake().IsMagnetic && SnakeManager.Instance.GetPlayerSnake().MainBall != null)
             {
                 var dir = SnakeManager.Instance.GetPlayerSnake().MainBall.transform.position - transform.position;
 

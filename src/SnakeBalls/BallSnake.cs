@@ -419,7 +419,7 @@ namespace SnakeBalls {
                 Destroy(rankTextUI);
                 Destroy(textUI);
                 Destroy(nameTextUI);
-                Destroy(eye.gameObject);
+                if (eye != null) Destroy(eye.gameObject);
                 SoundManager.GetInstance().StopBgmAudio();
                 SoundManager.GetInstance().PlayDeathAudio();
                 if (!GameManager.GetInstance().IsSnakeDead) {

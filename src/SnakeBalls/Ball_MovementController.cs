@@ -162,6 +162,7 @@ namespace SnakeBalls
             if (this.ball.BaseSnake.BallMovementManager.useSwipe)
             {
                 velocity = GameSwipe.Instance.CurrentDirection * this.ball.BaseSnake.BallMovementManager.swipeVelocityMax;
+                this.currentVerticalVelocity = velocity.z;
             }
             #endregion
 

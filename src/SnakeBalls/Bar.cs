@@ -90,12 +90,12 @@ namespace SnakeBalls {
     	#region Methods private
 
         /// <summary>
-        /// Reapplies the texture block on enable; propertyBlock is created in Awake, so Awake has
-        /// to run first.
+        /// Applies the current mode's texture on enable; propertyBlock is created in Awake, so Awake
+        /// has to run first.
         /// </summary>
         public void OnEnable() {
             if (wallMat != null) {
-                wallMat.SetPropertyBlock(propertyBlock);
+                SceneModeChanged();
             }
         }
 

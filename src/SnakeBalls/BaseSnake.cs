@@ -414,9 +414,9 @@ namespace SnakeBalls
             {
                 this.rankTextUI.gameObject.SetActive(false);
             }
-            // The label is reset to the starting rank text, but _rank keeps its old value, so
-            // SetRank with an equal rank will not rewrite it.
+            // The label and _rank go back to the starting rank together.
             rankText.text = "20th";
+            _rank = 20;
         }
 
         private void InitSnakeName()

@@ -27,6 +27,7 @@ namespace SnakeBalls
         private float curTime;
         
         private Light light;
+        private float lightIntensity;
         
         private ParticleSystem.MinMaxGradient[] originalColors;
         /// <summary>
@@ -36,6 +37,10 @@ namespace SnakeBalls
         void Awake()
         {
             light = gameObject.GetComponent<Light>();
+            if (light != null)
+            {
+                lightIntensity = light.intensity;
+            }
             originalColors = new ParticleSystem.MinMaxGradient[coloredParticles.Length];
             for (int i = 0; i < originalColors.Length; i++)
             {
@@ -47,6 +52,10 @@ namespace SnakeBalls
         {
             // Runs each time the pooled instance is re-enabled.
             curTime = 0f;
+            if (light != null)
+            {
+                light.intensity = lightIntensity;
+            }
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace SnakeBalls
             }
 
             // remove all listeners
-            if ( touchButtonController != null && touchButtonController.controlledButton != null )
+            if ( myTouchController != null )
             {
                 myTouchController.onDown -= OnDown;
             }

@@ -109,6 +109,13 @@ namespace SnakeBalls
 					// Avoid self collisions if both balls belong to the same snake.
 					return;
 				}
+
+				// Both balls' scripts get the contact: the first eats the ball, the second finds it
+				// gone.
+				if (otherBall.PoolInstanceIsDestroyed || bodyBall.PoolInstanceIsDestroyed)
+				{
+					return;
+				}
                 
 				// A head (Id 0) touching another snake's body ball eats it. The eaten snake loses
 				// that ball, the eater gains one and gets a short speed-up. Head/head and

@@ -30,12 +30,12 @@ namespace UniUtilities
 	}
     }
 
-    public static void SetAxisValue (Vector3 a_f3Vector, int a_iAxisIndex, float a_fValue)
+    public static void SetAxisValue (ref Vector3 a_f3Vector, int a_iAxisIndex, float a_fValue)
     {
-      SetAxisValue (a_f3Vector, (E3DSpaceAxis)a_iAxisIndex, a_fValue);
+      SetAxisValue (ref a_f3Vector, (E3DSpaceAxis)a_iAxisIndex, a_fValue);
     }
 
-    public static void SetAxisValue (Vector3 a_f3Vector, E3DSpaceAxis a_eAxis, float a_fValue)
+    public static void SetAxisValue (ref Vector3 a_f3Vector, E3DSpaceAxis a_eAxis, float a_fValue)
     {
       switch (a_eAxis)
 	{

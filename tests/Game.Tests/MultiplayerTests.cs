@@ -67,12 +67,12 @@ namespace Game.Tests
             int playerBalls = player.BallCount;
             int score = GameManager.score;
 
-            // The head beside the AI's second ball touches that ball only: the AI keeps its head,
-            // the player grows and scores by the same count.
+            // The head beside the AI's second ball touches that ball only: the AI keeps its head, and
+            // the player grows by one ball and scores one point (both balls' scripts get the contact).
             player.MainBall.transform.position = ai.Balls[1].transform.position + new Vector3(0.5f, 0, 0);
             WaitUntil(() => ai.BallCount == 1, 0.1f);
-            Assert.True(player.BallCount > playerBalls);
-            Assert.Equal(player.BallCount - playerBalls, GameManager.score - score);
+            Assert.Equal(playerBalls + 1, player.BallCount);
+            Assert.Equal(score + 1, GameManager.score);
             Assert.False(player.BallMovementManager.Invincible);
 
             // Heads meeting: the snake behind wins, the AI in front dies and the player speeds up.

@@ -58,7 +58,7 @@ public class Math {
     public static Vector3 RotateAngle(Vector3 point, float angle)
     {
         // Mathf.Cos and Mathf.Sin take radians.
-        return new Vector3(point.x * Mathf.Cos(angle) + point.y * Mathf.Sin(angle), point.y * Mathf.Cos(angle) + point.x * Mathf.Sin(angle), point.z);
+        return new Vector3(point.x * Mathf.Cos(angle) - point.y * Mathf.Sin(angle), point.y * Mathf.Cos(angle) + point.x * Mathf.Sin(angle), point.z);
     }
 
     public static float Distance(Vector3 point1, Vector3 point2)
