@@ -1,6 +1,6 @@
 // Stands in for UnityEngine.Object: names, instance ids, Unity's "fake null" (a destroyed object,
-// or a component made with new and on no GameObject, equals null), deferred Destroy, Instantiate (a deep copy with Unity-like serialization) and
-// FindObjectsOfType.
+// or a component made with new and on no GameObject, equals null), deferred Destroy, Instantiate
+// (a deep copy with Unity-like serialization) and FindObjectsOfType.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -17,13 +17,8 @@ namespace Game.Tests
         /// <summary>Launches until the start menu has opened the reward window.</summary>
         private void OpenRewardWindow()
         {
-            // Simulated time stands still until the reward state is in, so the menu opens with it.
-            DateTime end = DateTime.UtcNow.AddSeconds(10);
-            while (DailyRewardManager.Instance.dailyInfos.Count != 5 && DateTime.UtcNow < end)
-            {
-                StandIn.Step(0f);
-                System.Threading.Thread.Sleep(5);
-            }
+            // The menu opens with the reward state however slow the machine.
+            HoldTimeUntil(() => DailyRewardManager.Instance.dailyInfos.Count == 5);
             WaitUntil(() => IsActive(Window), 5);
             Wait(0.1f);
         }

@@ -72,6 +72,21 @@ namespace Game.Tests
             Assert.True(condition(), "condition not reached in " + seconds + " s");
         }
 
+        /// <summary>
+        /// Holds the simulated time still until the condition holds; replies of the server stand-in
+        /// arrive meanwhile.
+        /// </summary>
+        protected static void HoldTimeUntil(Func<bool> condition, float seconds = 10f)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition() && DateTime.UtcNow < end)
+            {
+                StandIn.Step(0f);
+                System.Threading.Thread.Sleep(5);
+            }
+            Assert.True(condition(), "server reply not seen in " + seconds + " s");
+        }
+
         /// <summary>Like WaitUntil, but lets real time pass for replies of the server stand-in.</summary>
         protected static void WaitForServer(Func<bool> condition, float seconds = 10f)
         {
@@ -195,14 +210,7 @@ namespace Game.Tests
         protected void LaunchLoggedInChinese()
         {
             RestartInChinese();
-            DateTime end = DateTime.UtcNow.AddSeconds(10);
-            while (!(GameManager.GetInstance().HasLogin && GameManager.GetInstance().IsRealNameOn == Server.RealNameOn)
-                && DateTime.UtcNow < end)
-            {
-                StandIn.Step(0f);
-                System.Threading.Thread.Sleep(5);
-            }
-            Assert.True(GameManager.GetInstance().HasLogin);
+            HoldTimeUntil(() => GameManager.GetInstance().HasLogin && GameManager.GetInstance().IsRealNameOn == Server.RealNameOn);
             WaitForMenu();
         }
 
