@@ -59,14 +59,21 @@ namespace Game.Tests
             AssertRanClean();
         }
 
-        [Fact]
-        public void FifthDayDrawsAFreeSkin()
+        /// <summary>Opens the window for a player with daysTaken rewards, the last yesterday.</summary>
+        private GameServer.UserRecord OpenRewardWindowAfter(int daysTaken)
         {
             StartServer();
             GameServer.UserRecord user = DeviceUser();
-            user.DailyDays = 4;
+            user.DailyDays = daysTaken;
             user.LastDailyDate = DateTime.Today.AddDays(-1);
             OpenRewardWindow();
+            return user;
+        }
+
+        [Fact]
+        public void FifthDayDrawsAFreeSkin()
+        {
+            GameServer.UserRecord user = OpenRewardWindowAfter(4);
             Assert.Contains(Window + "/_content/UIDailyRewardCell(Clone)/skinRewardNode/Label \"Mystery Skin\"", Unindexed(Screen()));
 
             Click(Claim);
@@ -83,11 +90,7 @@ namespace Game.Tests
         [Fact]
         public void ASecondCycleOffersItsNextDay()
         {
-            StartServer();
-            GameServer.UserRecord user = DeviceUser();
-            user.DailyDays = 7;
-            user.LastDailyDate = DateTime.Today.AddDays(-1);
-            OpenRewardWindow();
+            GameServer.UserRecord user = OpenRewardWindowAfter(7);
             // Two taken this cycle: only the third day can be claimed.
             Assert.Single(Regex.Matches(Screen(), "/getRewardButton"));
             Click(Claim);
