@@ -119,7 +119,7 @@ public class BlockPhase : BeginnerGuidePhase
         // frame right after it arrives; one received in an earlier state is never carried into a
         // later one.
         _hasCollideBlock = _hasContinue = false;
-        return _isDone ? PhaseState.Done : PhaseState.Ongoing;
+        return _isDone ? PhaseState.Done : PhaseState.Running;
     }
 
     protected override void OnEnd()

@@ -121,13 +121,6 @@ public enum PhaseState
     Unknown,
     Running,
     Done,
-    // The guide phases name the same two states in different words; only Done is tested.
-    PhaseEnd = Done,
-    Stop = Done,
-    PhaseProcessing = Running,
-    Operate = Running,
-    Ongoing = Running,
-    Start = Running
 }
 
 public enum BeginnerGuideUIMode

@@ -153,7 +153,7 @@ public class FoodPhase : BeginnerGuidePhase
         // cannot skip a later step.
         _hasContinue = false;
         _hasEatFood = false;
-        return _isDone ? PhaseState.Stop : PhaseState.Start;
+        return _isDone ? PhaseState.Done : PhaseState.Running;
     }
 
     protected override void OnEnd()

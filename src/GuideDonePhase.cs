@@ -95,7 +95,7 @@ public class GuideDonePhase : BeginnerGuidePhase
         // The flag lasts for one update only, so a tap before this step is ready never carries
         // over.
         _hasContinue = false;
-        return _isDone ? PhaseState.Stop : PhaseState.Start;
+        return _isDone ? PhaseState.Done : PhaseState.Running;
     }
 
     protected override void OnEnd()

@@ -204,7 +204,7 @@ public class MovePhase : BeginnerGuidePhase
         // follows it; one that arrives during a purely timed step is dropped.
         _hasContinue = false;
         _hasEatFood = false;
-        return _isDone ? PhaseState.Done : PhaseState.Operate;
+        return _isDone ? PhaseState.Done : PhaseState.Running;
     }
 
     protected override void OnEnd()

@@ -46,7 +46,7 @@ public class SnakeLengthPhase : BeginnerGuidePhase
             _isDone = true;
         }
         _hasContinue = false;
-        return _isDone ? PhaseState.Done : PhaseState.Operate;
+        return _isDone ? PhaseState.Done : PhaseState.Running;
     }
 
     protected override void OnEnd()

@@ -135,7 +135,7 @@ public class StarBlockPhase : BeginnerGuidePhase
         _hasCollideBlock = false;
         _hasContinue = false;
 
-        return _isDone ? PhaseState.PhaseEnd : PhaseState.PhaseProcessing;
+        return _isDone ? PhaseState.Done : PhaseState.Running;
     }
 
     protected override void OnEnd()

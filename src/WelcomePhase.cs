@@ -48,7 +48,7 @@ public class WelcomePhase : BeginnerGuidePhase
 
         _hasContinue = false;
 
-        return _isDone ? PhaseState.PhaseEnd : PhaseState.PhaseProcessing;
+        return _isDone ? PhaseState.Done : PhaseState.Running;
     }
 
     protected override void OnEnd()
