@@ -68,13 +68,13 @@ public abstract class BeginnerGuidePhase
     //virtual
     public virtual List<GameManager.RowData> LoadRowData()
     {
-        // Default row: one EMPTY cell with value 0 for each column.
+        // Default row: one empty (NONE) cell with value 0 for each column.
         List<GameManager.RowData> pp = GameManager.GetInstance().CreateRowData();
 
         //默认都是空
         for (int j = 0; j < GameManager.GetInstance().columns; j++)
         {
-            pp.Add(new GameManager.RowData(DATATYPE.EMPTY, 0));
+            pp.Add(new GameManager.RowData(DATATYPE.NONE, 0));
         }
 
         return pp;

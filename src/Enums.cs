@@ -5,7 +5,6 @@ public enum DATATYPE
 {
     // (DATATYPE)0 is an empty map cell.
     NONE = 0,
-    EMPTY = NONE,
     BLOCK,
     WALL,
     FOOD,

@@ -170,7 +170,7 @@ public class StarBlockPhase : BeginnerGuidePhase
                 }
                 else
                 {
-                    rowDataList.Add(new GameManager.RowData((DATATYPE)0, 0));
+                    rowDataList.Add(new GameManager.RowData(DATATYPE.NONE, 0));
                 }
             }
             if (_currentLine % 2 == 0)

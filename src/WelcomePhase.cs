@@ -73,7 +73,7 @@ public class WelcomePhase : BeginnerGuidePhase
                 }
                 else
                 {
-                    rowDataList.Add(new GameManager.RowData((DATATYPE)0, 0));
+                    rowDataList.Add(new GameManager.RowData(DATATYPE.NONE, 0));
                 }
             }
             return rowDataList;
