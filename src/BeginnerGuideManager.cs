@@ -194,7 +194,7 @@ public class BeginnerGuideManager
         MessageHandler.Instance.notify(Messages.HIDE_ITEM, true);
         MessageHandler.Instance.notify(Messages.RECYCLE_ITEM);
 
-        GameManager.GetInstance().countForAddCube = 18;
+        GameManager.GetInstance().countForAddCube = targetCountForAdd;
 
         GameManager.GetInstance().InitEmptyMap();
 

@@ -17,7 +17,7 @@ public class MovePhase : BeginnerGuidePhase
     private const float longInterval = 2f;
     private const float shortInterval = 1f;
     /// <summary>
-    /// Never read; the food value bounce in LoadRowData tests against the literal 1 instead.
+    /// LoadRowData bounces the food value between this and maxFoodValue.
     /// </summary>
     private const int minFoodValue = 1;
     private const int maxFoodValue = 3;
@@ -245,7 +245,7 @@ public class MovePhase : BeginnerGuidePhase
 
         // The value bounces the same way between 1 and maxFoodValue, so every food is worth 1 to
         // 3.
-        if(_currentFoodValue == 1)
+        if(_currentFoodValue == minFoodValue)
         {
             _foodValueDirection = 1;
         }

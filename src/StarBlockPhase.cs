@@ -268,7 +268,7 @@ public class StarBlockPhase : BeginnerGuidePhase
         }
         GameManager.GetInstance().CreateMapWithOneRow(_startStarBlockRow, rowDataList);
 
-        SnakeManager.Instance.CreatePlayerSnake(new Vector3(0, -0.2f, _startStarBlockRow - snakeRebornDistance), _startBallCount, true);
+        SnakeManager.Instance.CreatePlayerSnake(new Vector3(0, BeginnerGuideUtility.snakeInitY, _startStarBlockRow - snakeRebornDistance), _startBallCount, true);
         GameManager.GetInstance().SetFloorAndPlanePos(_startStarBlockRow - snakeRebornDistance);
     }
 
