@@ -47,7 +47,7 @@ public class BeginnerGuideArrow : MonoBehaviour {
     void LateUpdate()
     {
         if (_target != null)
-            UpdateHighLightCircle();
+            UpdateArrowPosition();
     }
 
     /// <summary>
@@ -74,7 +74,7 @@ public class BeginnerGuideArrow : MonoBehaviour {
         _target = null;
     }
 
-    void UpdateHighLightCircle()
+    void UpdateArrowPosition()
     {
         Vector3 pos = _target.position + _offset;
         //适配弯道

@@ -131,14 +131,14 @@ public class NoviceGuideAnimation : MonoBehaviour
     
     void checkTouchs()
     {
-        var aiBall = SnakeManager.Instance.GetPlayerSnake().MainBall.transform;
+        var playerHead = SnakeManager.Instance.GetPlayerSnake().MainBall.transform;
         // Thresholds are z distances from the player head: 3 for blocks, 6 for food and 7 for star
         // blocks. A star block must also be a fury block.
         for (int i = 0; i < GameManager.allBlocks.Count; i++)
         {
             if (GameManager.allBlocks[i].gameObject.activeSelf)
             {
-                if (Mathf.Abs(GameManager.allBlocks[i].position.z - aiBall.position.z) <= 3)
+                if (Mathf.Abs(GameManager.allBlocks[i].position.z - playerHead.position.z) <= 3)
                 {
                     showGuidePanel(GUIDETYPE.TOUCHBLOCK);
                 }
@@ -150,7 +150,7 @@ public class NoviceGuideAnimation : MonoBehaviour
         {
             if (GameManager.allFoods[i].gameObject.activeSelf)
             {
-                if (Mathf.Abs(GameManager.allFoods[i].position.z - aiBall.position.z) <= 6)
+                if (Mathf.Abs(GameManager.allFoods[i].position.z - playerHead.position.z) <= 6)
                 {
                     showGuidePanel(GUIDETYPE.TOUCHFOOD);
                 }   
@@ -162,7 +162,7 @@ public class NoviceGuideAnimation : MonoBehaviour
         {
             if (GameManager.allStarBlocks[i].gameObject.activeSelf)
             {
-                if (Mathf.Abs(GameManager.allStarBlocks[i].position.z - aiBall.position.z) <= 7 &&
+                if (Mathf.Abs(GameManager.allStarBlocks[i].position.z - playerHead.position.z) <= 7 &&
                 GameManager.allStarBlocks[i].GetComponent<Block>().furyBlock)
                 {
                     showGuidePanel(GUIDETYPE.TOUCHSTARBLOCK);

@@ -126,11 +126,11 @@ public class UIBeginnerGuide : MonoBehaviour
                 guideArrow.gameObject.SetActive(show);
                 if (show)
                 {
-                    // args[2..4] are Transform, Vector3 and float rotation about z.
+                    // args[2..4] are Transform, Vector3 and float radius.
                     Transform target = (Transform)args[2];
                     Vector3 offset = (Vector3)args[3];
-                    float rotateZ = (float)args[4];
-                    guideArrow.SetTarget(target, offset, rotateZ);
+                    float radius = (float)args[4];
+                    guideArrow.SetTarget(target, offset, radius);
                 }
                 else
                 {

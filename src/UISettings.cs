@@ -38,18 +38,18 @@ public class UISettings : MonoBehaviour
     /// The toggle value is passed straight to MuteEffect and saved as 1 when true, the same value
     /// Start reads to turn the toggle on.
     /// </summary>
-    public void ChangeSoundState(bool isMute)
+    public void ChangeSoundState(bool isOn)
     {
-        SoundManager.GetInstance().MuteEffect(isMute);
-        PlayerPrefs.SetInt("SoundOn", isMute ? 1 : 0);
+        SoundManager.GetInstance().MuteEffect(isOn);
+        PlayerPrefs.SetInt("SoundOn", isOn ? 1 : 0);
     }
 
     /// <summary>
     /// Music follows the same rule: the toggle value goes to MuteBgm and is saved under "MusicOn".
     /// </summary>
-    public void ChangeMusicState(bool isMute)
+    public void ChangeMusicState(bool isOn)
     {
-        SoundManager.GetInstance().MuteBgm(isMute);
-        PlayerPrefs.SetInt("MusicOn", isMute ? 1 : 0);
+        SoundManager.GetInstance().MuteBgm(isOn);
+        PlayerPrefs.SetInt("MusicOn", isOn ? 1 : 0);
     }
 }

@@ -46,16 +46,14 @@ public class UISettingsCH : MonoBehaviour
         // The logout button also calls Login, which logs out when HasLogin is already true.
         this.logoutButton.onClick.AddListener(new UnityEngine.Events.UnityAction(Login));
 
-        // The local names are swapped: musicState holds "SoundOn" and feeds the sound toggle,
-        // soundState holds "MusicOn" and feeds the music toggle. A missing key reads as 1, so the
-        // toggle starts on.
-        int musicState = PlayerPrefs.GetInt("SoundOn", 1);
-        int soundState = PlayerPrefs.GetInt("MusicOn", 1);
+        // A missing key reads as 1, so the toggle starts on.
+        int soundState = PlayerPrefs.GetInt("SoundOn", 1);
+        int musicState = PlayerPrefs.GetInt("MusicOn", 1);
 
         // Setting isOn after the listeners are added fires ChangeSoundState and ChangeMusicState
         // when the stored value differs from the toggle's current state.
-        this._toggleSound.isOn = musicState == 1 ? true : false;
-        this._toggleMusic.isOn = soundState == 1 ? true : false;
+        this._toggleSound.isOn = soundState == 1 ? true : false;
+        this._toggleMusic.isOn = musicState == 1 ? true : false;
 
 
         // Every listener added here is removed in OnDestroy with the same handler. Keep the two
@@ -168,16 +166,16 @@ public class UISettingsCH : MonoBehaviour
     /// The argument is the toggle's isOn value. It is passed to MuteEffect and stored as "SoundOn":
     /// on is stored as 1, off as 0.
     /// </summary>
-    public void ChangeSoundState(bool isMute)
+    public void ChangeSoundState(bool isOn)
     {
-        SoundManager.GetInstance().MuteEffect(isMute);
-        PlayerPrefs.SetInt("SoundOn", isMute ? 1 : 0);
+        SoundManager.GetInstance().MuteEffect(isOn);
+        PlayerPrefs.SetInt("SoundOn", isOn ? 1 : 0);
     }
 
-    public void ChangeMusicState(bool isMute)
+    public void ChangeMusicState(bool isOn)
     {
-        SoundManager.GetInstance().MuteBgm(isMute);
-        PlayerPrefs.SetInt("MusicOn", isMute ? 1 : 0);
+        SoundManager.GetInstance().MuteBgm(isOn);
+        PlayerPrefs.SetInt("MusicOn", isOn ? 1 : 0);
     }
 
     /// <summary>
