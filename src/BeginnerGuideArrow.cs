@@ -87,28 +87,28 @@ public class BeginnerGuideArrow : MonoBehaviour {
         // p2 lies radius above the target along the camera's up, so its screen distance from p1 is
         // the radius as seen on screen.
         Vector2 p2 = RectTransformUtility.WorldToScreenPoint(_targetCamera, pos + (_targetCamera != null ? _targetCamera.transform.TransformDirection(Vector3.up) * _radius : Vector3.up * _radius));
-        Vector2 temp1 = Vector2.zero;
-        Vector2 temp2 = Vector2.zero;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, p1, _uiCamera, out temp1);
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, p2, _uiCamera, out temp2);
+        Vector2 localCenter = Vector2.zero;
+        Vector2 localEdge = Vector2.zero;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, p1, _uiCamera, out localCenter);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, p2, _uiCamera, out localEdge);
         // Example: a radius that maps to 80 local units with space 20 places the arrow 100 units
         // from the target.
-        float length = (temp2 - temp1).magnitude + space;
+        float length = (localEdge - localCenter).magnitude + space;
         // Targets above the rect's pivot get the up arrow placed below them; others get the down
         // arrow placed above them.
-        if (temp1.y > 0)
+        if (localCenter.y > 0)
         {
             arrowUp.gameObject.SetActive(true);
             arrowDown.gameObject.SetActive(false);
-            temp1.y -= length;
-            arrowUp.anchoredPosition = temp1;
+            localCenter.y -= length;
+            arrowUp.anchoredPosition = localCenter;
         }
         else
         {
             arrowUp.gameObject.SetActive(false);
             arrowDown.gameObject.SetActive(true);
-            temp1.y += length;
-            arrowDown.anchoredPosition = temp1;
+            localCenter.y += length;
+            arrowDown.anchoredPosition = localCenter;
         }
     }
 }

@@ -69,15 +69,15 @@ public abstract class BeginnerGuidePhase
     public virtual List<GameManager.RowData> LoadRowData()
     {
         // Default row: one empty (NONE) cell with value 0 for each column.
-        List<GameManager.RowData> pp = GameManager.GetInstance().CreateRowData();
+        List<GameManager.RowData> rowDataList = GameManager.GetInstance().CreateRowData();
 
         //默认都是空
         for (int j = 0; j < GameManager.GetInstance().columns; j++)
         {
-            pp.Add(new GameManager.RowData(DATATYPE.NONE, 0));
+            rowDataList.Add(new GameManager.RowData(DATATYPE.NONE, 0));
         }
 
-        return pp;
+        return rowDataList;
     }
 
     //脚本中断

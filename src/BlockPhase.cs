@@ -135,12 +135,12 @@ public class BlockPhase : BeginnerGuidePhase
         if (_internalPhase == InternalPhase.CheckBlock && _generatedBlockCount < totalGenerateBlockCount)
         {
             _generatedBlockCount++;
-            List<GameManager.RowData> temp = GameManager.GetInstance().CreateRowData();
+            List<GameManager.RowData> rowDataList = GameManager.GetInstance().CreateRowData();
             for (int i = 0; i < GameManager.GetInstance().columns; i++)
             {
-                temp.Add(new GameManager.RowData(DATATYPE.BLOCK, blockValue));
+                rowDataList.Add(new GameManager.RowData(DATATYPE.BLOCK, blockValue));
             }
-            return temp;
+            return rowDataList;
         }
         return base.LoadRowData();
     }

@@ -89,15 +89,15 @@ public class HighLightCircleMask : MonoBehaviour
         Vector2 center = RectTransformUtility.WorldToScreenPoint(_targetCamera, targetPosition);
         // The radius is measured by projecting a point _radius world units along the camera's up
         // and taking the screen distance. With no camera, world up is used.
-        Vector2 tempPoint = RectTransformUtility.WorldToScreenPoint(_targetCamera, targetPosition + (_targetCamera != null ? _targetCamera.transform.TransformDirection(Vector3.up) * _radius : Vector3.up * _radius));
+        Vector2 edgePoint = RectTransformUtility.WorldToScreenPoint(_targetCamera, targetPosition + (_targetCamera != null ? _targetCamera.transform.TransformDirection(Vector3.up) * _radius : Vector3.up * _radius));
         Vector2 onScreenCenter = Vector2.zero;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, center, _uiCamera, out onScreenCenter);
-        Vector2 onScreenTempPoint = Vector2.zero;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, tempPoint, _uiCamera, out onScreenTempPoint);
+        Vector2 onScreenEdgePoint = Vector2.zero;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, edgePoint, _uiCamera, out onScreenEdgePoint);
 
         highLightCircleMaterial.SetVector("_Center", onScreenCenter);
         // For example, a local center of (0,0) and an edge point of (0,120) give a radius of 120.
-        highLightCircleMaterial.SetFloat("_Radius", (onScreenTempPoint - onScreenCenter).magnitude);
+        highLightCircleMaterial.SetFloat("_Radius", (onScreenEdgePoint - onScreenCenter).magnitude);
         highLightCircleMaterial.SetFloat("_Smooth", smooth);
     }
 }

@@ -101,27 +101,27 @@ public class NoviceGuideAnimation : MonoBehaviour
     /// <summary>
     /// 显示某一个引导
     /// </summary>
-    /// <param name="num"></param>
-    bool showGuide(GUIDETYPE num)
+    /// <param name="guideType"></param>
+    bool showGuide(GUIDETYPE guideType)
     {
         // Each guide is shown at most once; returns false if it has already been shown.
-        if(showGuideState[(int)num])
+        if(showGuideState[(int)guideType])
         {
             return false;
         }
 
-        showGuideState[(int) num] = true;
-        var tempArray = new bool[Guides.Length + 1];
-        tempArray[(int) num] = true;
-        tempArray[Guides.Length] = true;
-        setActiveState(tempArray);
+        showGuideState[(int) guideType] = true;
+        var activeStates = new bool[Guides.Length + 1];
+        activeStates[(int) guideType] = true;
+        activeStates[Guides.Length] = true;
+        setActiveState(activeStates);
         return true;
     }
 
-    private void showGuidePanel(GUIDETYPE num)
+    private void showGuidePanel(GUIDETYPE guideType)
     {
-        var issucess = showGuide(num);
-        if (issucess)
+        var isShown = showGuide(guideType);
+        if (isShown)
         {
             GameManager.PauseGame();
             canHideGuide = false;

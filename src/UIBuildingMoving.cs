@@ -63,19 +63,19 @@ public class UIBuildingMoving : MonoBehaviour
         {
             return;
         }
-        bool tempFlag = (bool)objs[0];
+        bool visible = (bool)objs[0];
 
         for (int i = 0; i < buildings1.Length; i++)
         {
-            buildings1[i].gameObject.SetActive(tempFlag);
+            buildings1[i].gameObject.SetActive(visible);
         }
         for (int i = 0; i < buildings2.Length; i++)
         {
-            buildings2[i].gameObject.SetActive(tempFlag);
+            buildings2[i].gameObject.SetActive(visible);
         }
         for (int i = 0; i < buildings3.Length; i++)
         {
-            buildings3[i].gameObject.SetActive(tempFlag);
+            buildings3[i].gameObject.SetActive(visible);
         }
     }
 }

@@ -106,7 +106,7 @@ public class UIChallengeUpdate : MonoBehaviour
     private void OnChallengeReward(object[] args)
     {
         // ADD COIN
-        int tempReward = (int)args[1];
+        int reward = (int)args[1];
 
         // 显示动作
         // 获取数据
@@ -127,7 +127,7 @@ public class UIChallengeUpdate : MonoBehaviour
         coinText.text = _originalCoin.ToString();
 
         //播放动画
-        StartCoroutine(ShowChallengeAnimation(tempReward));
+        StartCoroutine(ShowChallengeAnimation(reward));
     }
 
     private IEnumerator ShowChallengeAnimation(float reward)

@@ -88,9 +88,9 @@ namespace Scripts.UI
                 // assumes DAILY_REWARD_COUNT does not change.
                 for (int i = 0; i < DailyRewardManager.DAILY_REWARD_COUNT; i++)
                 {
-                    UIDailyRewardCell tempUIDailyRewardCell = Instantiate(Resources.Load("Prefab/UI/UIDailyRewardCell", typeof(UIDailyRewardCell))) as UIDailyRewardCell;
-                    _rewardCells.Add(tempUIDailyRewardCell);
-                    tempUIDailyRewardCell.transform.SetParent(_content.transform, false);
+                    UIDailyRewardCell rewardCell = Instantiate(Resources.Load("Prefab/UI/UIDailyRewardCell", typeof(UIDailyRewardCell))) as UIDailyRewardCell;
+                    _rewardCells.Add(rewardCell);
+                    rewardCell.transform.SetParent(_content.transform, false);
                 }
             }
             // 不保存状态，可领状态-->已领状态-->不可领状态

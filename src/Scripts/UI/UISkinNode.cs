@@ -70,9 +70,9 @@ namespace Scripts.UI
             {
                 // A count above 0 means the skin can still be earned by videos. A count of 0 or
                 // less sends the player to the buy screen.
-                int ret = SkinManager.Instance.GetNeedWatchVideoTime(_skinId);
+                int needWatchVideoTime = SkinManager.Instance.GetNeedWatchVideoTime(_skinId);
                 
-                if(ret > 0 )
+                if(needWatchVideoTime > 0 )
                 {
                     if(AdManager.GetInstance().IsRewardVideoAdsAvaliable() )
                     {
@@ -125,12 +125,12 @@ namespace Scripts.UI
 
             AssetRef.SetImage(_snakeImage, string.Format("Prefab/SkinSmall/skin_s_{0}", this._skinId));
             
-            int ret  = SkinManager.Instance.GetNeedWatchVideoTime(this._skinId);
+            int needWatchVideoTime  = SkinManager.Instance.GetNeedWatchVideoTime(this._skinId);
             // The video counter only appears on skins not yet owned that still need views.
-            if(ret > 0 && !SkinManager.Instance.HasThisSkin(this._skinId))
+            if(needWatchVideoTime > 0 && !SkinManager.Instance.HasThisSkin(this._skinId))
             {
                 this._videoTime.gameObject.SetActive(true);
-                this._videoTime.text = ret.ToString();
+                this._videoTime.text = needWatchVideoTime.ToString();
                 this._imgVideo.gameObject.SetActive(true);
             }
             else
