@@ -159,8 +159,7 @@ namespace Scripts.UI
             {
                 _leftTime -= Time.deltaTime;
                 // Fill equals remaining over total, e.g. 2 s left of 8 gives 0.25.
-                float fillamount = 1.0f - (_itemDuration - _leftTime) / (_itemDuration);
-                _countDown.fillAmount = fillamount;
+                _countDown.fillAmount = 1.0f - (_itemDuration - _leftTime) / (_itemDuration);
                 if (_leftTime <= 0)
                 {
                     if (_itemSeq != null)

@@ -100,8 +100,7 @@ namespace Scripts.UI
             for (int k = 0; k < types.Count; ++k)
             {
                 UISkinCell cell = GameObject.Instantiate(Resources.Load("Prefab/UI/UISkinCell", typeof(UISkinCell))) as UISkinCell;
-                List<Skin> skinsTmp = SkinManager.Instance.GetSkinsByType(types[k].id);
-                cell.SetSkinInfos(skinsTmp);
+                cell.SetSkinInfos(SkinManager.Instance.GetSkinsByType(types[k].id));
                 cell.transform.SetParent(this._content.transform, false);
                 cell._title.text = types[k].name;
                 cell._title.color = types[k].nameColor;
