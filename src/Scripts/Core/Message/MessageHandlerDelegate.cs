@@ -165,7 +165,6 @@ namespace Scripts.Core.Message
             // {obj1, obj2}.
             this.beginNotify(type);
             Delegate @delegate;
-            bool result;
             if (this.m_eventTable.TryGetValue(type, out @delegate))
             {
 
@@ -186,12 +185,10 @@ namespace Scripts.Core.Message
                     {
                         Debug.LogError(e.StackTrace);
                     }
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
 
         //派发2个参数
@@ -200,7 +197,6 @@ namespace Scripts.Core.Message
             // Handlers receive a one-element array {obj1}.
             this.beginNotify(type);
             Delegate @delegate;
-            bool result;
             if (this.m_eventTable.TryGetValue(type, out @delegate))
             {
 
@@ -217,12 +213,10 @@ namespace Scripts.Core.Message
                     {
                         Debug.LogError(e.StackTrace);
                     }
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
 
         //派发
@@ -231,7 +225,6 @@ namespace Scripts.Core.Message
             // An empty array, not null, is passed, so handlers can rely on objs.Length.
             this.beginNotify(type);
             Delegate @delegate;
-            bool result;
             if (this.m_eventTable.TryGetValue(type, out @delegate))
             {
 
@@ -248,12 +241,10 @@ namespace Scripts.Core.Message
                     {
                         Debug.LogError(e.StackTrace);
                     }
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
 
         //派发
@@ -263,7 +254,6 @@ namespace Scripts.Core.Message
             // The type parameters do not affect which listeners run.
             this.beginNotify(type);
             Delegate @delegate;
-            bool result;
             if (this.m_eventTable.TryGetValue(type, out @delegate))
             {
 
@@ -280,19 +270,16 @@ namespace Scripts.Core.Message
                     {
                         Debug.LogError(e.StackTrace);
                     }
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
         //派发
         public bool notify<T, U>(ETYPE type, T arg1, U arg2)
         {
             this.beginNotify(type);
             Delegate @delegate;
-            bool result;
             if (this.m_eventTable.TryGetValue(type, out @delegate))
             {
 
@@ -309,19 +296,16 @@ namespace Scripts.Core.Message
                     {
                         Debug.LogError(e.StackTrace);
                     }
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
         //派发
         public bool notify<T, U, V>(ETYPE type, T arg1, U arg2, V arg3)
         {
             this.beginNotify(type);
             Delegate @delegate;
-            bool result;
             if (this.m_eventTable.TryGetValue(type, out @delegate))
             {
 
@@ -338,19 +322,16 @@ namespace Scripts.Core.Message
                     {
                         Debug.LogError(e.StackTrace);
                     }
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
         //派发
         public bool notify<T, U, V, K>(ETYPE type, T arg1, U arg2, V arg3, K arg4)
         {
             this.beginNotify(type);
             Delegate @delegate;
-            bool result;
             if (this.m_eventTable.TryGetValue(type, out @delegate))
             {
 
@@ -367,19 +348,16 @@ namespace Scripts.Core.Message
                     {
                         Debug.LogError(e.StackTrace);
                     }
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
         //派发
         public bool notify<T, U, V, K, M>(ETYPE type, T arg1, U arg2, V arg3, K arg4, M arg5)
         {
             this.beginNotify(type);
             Delegate @delegate;
-            bool result;
             if (this.m_eventTable.TryGetValue(type, out @delegate))
             {
 
@@ -396,12 +374,10 @@ namespace Scripts.Core.Message
                     {
                         Debug.LogError(e.StackTrace);
                     }
-                    result = true;
-                    return result;
+                    return true;
                 }
             }
-            result = false;
-            return result;
+            return false;
         }
     }
 }
