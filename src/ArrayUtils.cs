@@ -3,8 +3,7 @@ public static class ArrayUtils
     public static T[] GetCopy<T>(T[] array)
     {
         // Shallow copy: reference-type elements are shared with the source.
-        var result = (T[])array.Clone();
-        return result;
+        return (T[])array.Clone();
     }
 
     public static void Shuffle<T>(T[] array)

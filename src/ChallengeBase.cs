@@ -74,8 +74,7 @@ public abstract class ChallengeBase
     {
         var hashTable = new Hashtable();
         FillPersistentCustomInfo(hashTable);
-        var str = JSON.JsonEncode(hashTable);
-        return str;
+        return JSON.JsonEncode(hashTable);
     }
 
     protected abstract void OnInit(ChallengeConfigProto challengeConfig, Hashtable customInfoHashTable);

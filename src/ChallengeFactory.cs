@@ -28,8 +28,7 @@ public static class ChallengeFactory
             if (challengeCreatorDictionary.ContainsKey(type))
             {
                 var factoryFunc = challengeCreatorDictionary[type];
-                var challenge = factoryFunc(orderId, config, challengePersistentInfo);
-                return challenge;
+                return factoryFunc(orderId, config, challengePersistentInfo);
             }
             return null;
         }

@@ -12,8 +12,7 @@ public static class ChallengeHelper
 {
     public static string LoadChallengeSystemStateInfoString()
     {
-        var stateInfoString = PlayerPrefs.GetString("ChallengeSystemStateInfo", string.Empty);
-        return stateInfoString;
+        return PlayerPrefs.GetString("ChallengeSystemStateInfo", string.Empty);
     }
 
     public static void SaveChallengeSystemStateInfoString(string challengeSystemStateInfoString)
@@ -30,8 +29,7 @@ public static class ChallengeHelper
     public static string SerializeChallengeSystemPersistentInfo(ChallengeSystemPersistentInfo challengeSystemPersistentInfo)
     {
         var hashtable = PackChallengeSystemPersistentInfo(challengeSystemPersistentInfo);
-        var res = JSON.JsonEncode(hashtable);
-        return res;
+        return JSON.JsonEncode(hashtable);
     }
 
     public static Hashtable PackChallengeSystemPersistentInfo(ChallengeSystemPersistentInfo challengeSystemPersistentInfo)
@@ -68,8 +66,7 @@ public static class ChallengeHelper
             Debug.LogError("解析json出错");
             Debug.LogException(e);
         }
-        var challengeSystemPersistentInfo = UnpackChallengeSystemPersistentInfo(hashtable);
-        return challengeSystemPersistentInfo;
+        return UnpackChallengeSystemPersistentInfo(hashtable);
     }
 
     public static ChallengeSystemPersistentInfo UnpackChallengeSystemPersistentInfo(Hashtable challengeStateHashTable)

@@ -228,7 +228,7 @@ public class ChallengeManager
     /// </summary>
 	private ChallengeSystemPersistentInfo CollectChallengeSystemStateInfo()
     {
-        ChallengeSystemPersistentInfo challengeSystemPersistentInfo = new ChallengeSystemPersistentInfo {
+        return new ChallengeSystemPersistentInfo {
             currentGroupId = currentGroupId,
             currentChallengeSequence = currentChallengeSequence,
             currentChallengeIndex = currentChallengeIndex,
@@ -241,7 +241,6 @@ public class ChallengeManager
                                                  customInfo = currentChallenge.GetPersistentCustomInfo()
                                              }
         };
-        return challengeSystemPersistentInfo;
     }
 
     /// <summary>

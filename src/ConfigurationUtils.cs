@@ -7,13 +7,11 @@ using UnityEngine;
 public static class ConfigurationUtils {
     // Final paths: "$streamingAssetsPath$relativePath" | "$persistentDataPath$relativePath"
     public static string GetInitPath (string relativePath) {
-        var path = Application.streamingAssetsPath + relativePath;
-        return path;
+        return Application.streamingAssetsPath + relativePath;
     }
 
     public static string GetFilePath (string relativePath) {
-        var path = Application.persistentDataPath + relativePath;
-        return path;
+        return Application.persistentDataPath + relativePath;
     }
 
     public static void InitFile (string relativePath) {
@@ -40,8 +38,7 @@ public static class ConfigurationUtils {
     /// Read local files from "Application.persistentDataPath$relativePath"
     public static string[] ReadFile (string relativePath) {
         var file_path = GetFilePath(relativePath);
-        var lines = File.ReadAllLines(file_path);
-        return lines;
+        return File.ReadAllLines(file_path);
     }
 
     /// Write local files "Application.persistentDataPath$relativePath"

@@ -619,7 +619,6 @@ public class SkinManager : MonoBehaviour
         int totalAvaliableSkinCount = GetAvaliableSkinCountByType(randomTypeIndex);
         // The int overload excludes the max, giving 0 to count - 1.
         int randomSkinIndex = Random.Range(0, totalAvaliableSkinCount);
-        int skinId = GetSkinIdByRandomIndex(randomTypeIndex, randomSkinIndex);
-        return skinId;
+        return GetSkinIdByRandomIndex(randomTypeIndex, randomSkinIndex);
     }
 }
