@@ -20,7 +20,7 @@ public abstract class ChallengeBase
         this.challengeConfig = challengeConfig;
         this.orderId = orderId;
         this.progress = (challengePersistentInfo == null) ? 0 : challengePersistentInfo.progress;
-        this.challengeState = (ChallengeState)((challengePersistentInfo == null) ? 0: (int)challengePersistentInfo.challengeState);
+        this.challengeState = (challengePersistentInfo == null) ? ChallengeState.Init : challengePersistentInfo.challengeState;
         var customInfoHashTable = challengePersistentInfo == null ? null : JSON.JsonDecode(challengePersistentInfo.customInfo) as Hashtable;
         try
         {

@@ -56,7 +56,7 @@ public static class ChallengeHelper
     /// <returns></returns>
     public static ChallengeSystemPersistentInfo DeserializeChallengeSystemPersistentInfo(string json)
     {
-        var hashtable = (Hashtable)null;
+        Hashtable hashtable = null;
         try
         {
             hashtable = JSON.JsonDecode(json) as Hashtable;
