@@ -94,17 +94,17 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// 设置开音效
     /// </summary>
-    public void MuteEffect(bool isMute)
+    public void MuteEffect(bool isOn)
     {
-        isEffectMute = !isMute;
+        isEffectMute = !isOn;
     }
 
     /// <summary>
     /// Unlike effects, the music is started or stopped right away.
     /// </summary>
-    public void MuteBgm(bool isMute)
+    public void MuteBgm(bool isOn)
     {
-        isBgmMute = !isMute;
+        isBgmMute = !isOn;
         if (isBgmMute)
         {
             StopBgmAudio();
