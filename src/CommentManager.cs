@@ -70,11 +70,11 @@ public class CommentManager : MonoBehaviour
     {
         UnityEngine.Debug.Log("torlatia debug:NeedToShowCommentDialog");
 
-        int RecordScore1 = PlayerPrefs.GetInt("HighestScore", 0);
+        int highestScore = PlayerPrefs.GetInt("HighestScore", 0);
         int needToShowComment = PlayerPrefs.GetInt("NeedToShowComment", 1);
         // All four checks must pass. A missing NeedToShowComment key reads as 1, so the prompt
         // stays allowed until that key is stored as 0.
-        if (TimeUtil.DaysToLogin() >= 1 && RecordScore1 > 400
+        if (TimeUtil.DaysToLogin() >= 1 && highestScore > 400
             && needToShowComment != 0 && NeedShowCommentSecondTime())
         {
             return true;

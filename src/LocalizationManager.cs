@@ -82,10 +82,10 @@ public class LocalizationManager : MonoBehaviour {
         for (int i = 0; i < lines.Length; i++) {
             // Each line is split on "--" into key/Chinese/other text; an entry lacking the chosen
             // column throws in LocalizationString.
-            string[] ret = lines[i].Split(new string[] { "--" }, System.StringSplitOptions.None);
+            string[] columns = lines[i].Split(new string[] { "--" }, System.StringSplitOptions.None);
             List<string> lineLangs = new List<string>();
-            for (int j = 0; j < ret.Length; j ++) {
-                lineLangs.Add(ret[j]);
+            for (int j = 0; j < columns.Length; j ++) {
+                lineLangs.Add(columns[j]);
             }
             langs.Add(lineLangs);
         }

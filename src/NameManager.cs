@@ -75,11 +75,11 @@ public class NameManager : MonoBehaviour {
 
         _englishNames.Clear();
 
-        string[] lines1 = new string[0];
+        string[] englishLines = new string[0];
         try
         {
             string jsonString = FileReader.ReadFile("/Tables/name_en.txt");
-            lines1 = jsonString.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            englishLines = jsonString.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         catch (System.Exception e)
         {
@@ -87,8 +87,8 @@ public class NameManager : MonoBehaviour {
             Debug.LogWarning("Read file fail" + "/Tables/name_en.txt");
         }
 
-        for (int i = 0; i < lines1.Length; i++) {
-            _englishNames.Add(lines1[i]);
+        for (int i = 0; i < englishLines.Length; i++) {
+            _englishNames.Add(englishLines[i]);
         }
     }
 }

@@ -71,8 +71,8 @@ using UnityEngine.SceneManagement;
             {
                 PlayerPrefs.SetInt("TenginEventType_" + (int)type, 1);
 
-                BaseTenjin instance1 = Tenjin.getInstance(Configs.Instance.TENJIN_APP_ID);
-                instance1.SendEvent("score", "50");
+                BaseTenjin tenjin = Tenjin.getInstance(Configs.Instance.TENJIN_APP_ID);
+                tenjin.SendEvent("score", "50");
             }
         }
     }

@@ -93,12 +93,12 @@ namespace Scripts.Core.Scene
 
         public virtual void AddDialog(GameObject dialog, String name = "default")
         {
-            GameObject temp;
+            GameObject oldDialog;
             // Reusing a name destroys the previous dialog at once, so only one dialog per name is
             // ever tracked.
-            if (_dialogs.TryGetValue(name, out temp))
+            if (_dialogs.TryGetValue(name, out oldDialog))
             {
-                GameObject.DestroyImmediate(temp);
+                GameObject.DestroyImmediate(oldDialog);
             }
             // Removing first keeps Add from throwing on a duplicate key.
             _dialogs.Remove(name);
@@ -109,12 +109,12 @@ namespace Scripts.Core.Scene
 
         public virtual void AddShareDialog(GameObject dialog, String name = "default")
         {
-            GameObject temp;
+            GameObject oldDialog;
             // Share dialogs use the same dictionary as AddDialog, so one name refers to a single
             // dialog across both canvases.
-            if (_dialogs.TryGetValue(name, out temp))
+            if (_dialogs.TryGetValue(name, out oldDialog))
             {
-                GameObject.DestroyImmediate(temp);
+                GameObject.DestroyImmediate(oldDialog);
             }
             _dialogs.Remove(name);
             dialog.transform.SetParent(ShareCanvas.transform, false);
@@ -124,27 +124,27 @@ namespace Scripts.Core.Scene
 
         public virtual GameObject GetDialog(String name = "default")
         {
-            GameObject temp;
-            if (_dialogs.TryGetValue(name, out temp))
-                return temp;
+            GameObject dialog;
+            if (_dialogs.TryGetValue(name, out dialog))
+                return dialog;
             return null;
         }
 
         public virtual void RemoveDialog(String name = "default", bool delay = false)
         {
-            GameObject temp;
-            if (_dialogs.TryGetValue(name, out temp))
+            GameObject dialog;
+            if (_dialogs.TryGetValue(name, out dialog))
             {
                 // Only dialogs under UIRoot are destroyed; ones parented to ShareCanvas are just
                 // untracked and stay in the scene.
-                if (temp != null && temp.transform.IsChildOf(UIRoot.transform))
+                if (dialog != null && dialog.transform.IsChildOf(UIRoot.transform))
                 {
                     // Destroy waits until the end of the frame; DestroyImmediate removes the
                     // object now.
                     if (delay)
-                        GameObject.Destroy(temp);
+                        GameObject.Destroy(dialog);
                     else
-                        GameObject.DestroyImmediate(temp);
+                        GameObject.DestroyImmediate(dialog);
                 }
             }
             _dialogs.Remove(name);
