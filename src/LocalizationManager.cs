@@ -68,8 +68,8 @@ public class LocalizationManager : MonoBehaviour {
         string[] lines = null;
         try
         {
-            string jsonString = FileReader.ReadFile("/Tables/localization.txt");
-            lines = jsonString.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            string fileText = FileReader.ReadFile("/Tables/localization.txt");
+            lines = fileText.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         catch (System.Exception e)
         {

@@ -58,8 +58,8 @@ public class NameManager : MonoBehaviour {
         string[] lines = new string[0];
         try
         {
-            string jsonString = FileReader.ReadFile("/Tables/name.txt");
-            lines = jsonString.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            string fileText = FileReader.ReadFile("/Tables/name.txt");
+            lines = fileText.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         catch (System.Exception e)
         {
@@ -78,8 +78,8 @@ public class NameManager : MonoBehaviour {
         string[] englishLines = new string[0];
         try
         {
-            string jsonString = FileReader.ReadFile("/Tables/name_en.txt");
-            englishLines = jsonString.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
+            string fileText = FileReader.ReadFile("/Tables/name_en.txt");
+            englishLines = fileText.Split(new string[] { "\n" }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         catch (System.Exception e)
         {

@@ -1508,12 +1508,12 @@ public class Network
     {
         try
         {
-            string http = "www.baidu.com";
+            string host = "www.baidu.com";
 
             // GetHostAddresses resolves synchronously and blocks the calling thread; a failed
             // lookup lands in the catch below.
             IPAddress[] ips =
-                System.Net.Dns.GetHostAddresses(http);
+                System.Net.Dns.GetHostAddresses(host);
 
             IsIpv6Network = false;
             if (ips[0].AddressFamily == AddressFamily.InterNetworkV6)

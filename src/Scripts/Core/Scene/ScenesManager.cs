@@ -276,17 +276,17 @@ namespace Scripts.Core.Scene
             }
         }
 
-        int _popAllSceneCount = -1;
+        int _popAllScenesFrame = -1;
         public void PopAllScenes()
         {
             // Further calls in the same frame are ignored. The null check covers a call made
             // before Intialize.
-            if (_popAllSceneCount == Time.frameCount)
+            if (_popAllScenesFrame == Time.frameCount)
             {
                 return;
             }
 
-            _popAllSceneCount = Time.frameCount;
+            _popAllScenesFrame = Time.frameCount;
 
             while (_sceneStack != null && _sceneStack.Count > 0)
             {
