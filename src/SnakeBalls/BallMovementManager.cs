@@ -353,7 +353,7 @@ namespace SnakeBalls {
             int stepValue =  this.verticalSpeedAccelerationStepValue;
             // Integer division: with a step value of 50, a score of 120 gives 2 steps. A step
             // value of 0 throws.
-            int stepCount = (int)(actualScore /stepValue);
+            int stepCount = actualScore /stepValue;
 
             // The result is not clamped, so once stepCount passes the step count, Lerp caps it at
             // 1 and the speed stays at verticalSpeedMax.
@@ -372,7 +372,7 @@ namespace SnakeBalls {
         private float ComputeSpeed_ByBallCount() {
             int ballCount = SnakeManager.Instance.GetPlayerSnake().BallCount;
 
-            float t = Mathf.Clamp01 (Mathf.InverseLerp ((float)speedByBallCountInfos.minSpeedBallCount, (float)speedByBallCountInfos.maxSpeedBallCount, (float)ballCount));
+            float t = Mathf.Clamp01 (Mathf.InverseLerp (speedByBallCountInfos.minSpeedBallCount, speedByBallCountInfos.maxSpeedBallCount, ballCount));
             return Mathf.Lerp (this.verticalSpeed, this.verticalSpeedMax, t);
         }
         #endregion

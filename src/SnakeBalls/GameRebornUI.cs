@@ -313,7 +313,7 @@ namespace SnakeBalls
             string mScore = GameManager.score + "";
             SetStarPosition(GameManager.score);
             string mHighestScore = PlayerPrefs.GetInt("HighestScore", 0).ToString();
-            scoreShow.text = mScore.ToString();
+            scoreShow.text = mScore;
             txtBestScore.text = string.Format(LocalizationManager.Instance.LocalizationString("最高得分:   {0}"), mHighestScore);
         }
 
@@ -412,7 +412,7 @@ namespace SnakeBalls
         public void ShowGameTips()
         {
             //true：小提示，false：有趣消息
-            bool type = UnityEngine.Random.Range(0f, 1f) > 0.5f ? true : false;
+            bool type = UnityEngine.Random.Range(0f, 1f) > 0.5f;
             int index = 0;
             string strHead = string.Empty;
             string msg = string.Empty;
