@@ -1473,8 +1473,7 @@ public class GameManager : MonoBehaviour
                 // The left sway room is half a lane plus the empty lanes before the first block,
                 // minus one. For example, a first block in lane 0 gives -0.5, and one in lane 2
                 // gives 1.5.
-                float tempResult = (0.5f + (i - 1));
-                return tempResult;
+                return 0.5f + (i - 1);
             }
         }
         return 0;
@@ -1499,8 +1498,7 @@ public class GameManager : MonoBehaviour
             {
                 // This mirrors the left side. For 5 lanes, a last block in lane 4 gives -0.5, and
                 // one in lane 2 gives 1.5.
-                float tempResult = (0.5f + ((targetV.Count - 2) - i));
-                return tempResult;
+                return 0.5f + ((targetV.Count - 2) - i);
             }
         }
         return 0;

@@ -239,8 +239,7 @@ namespace SnakeBalls
             {
                 if (((AISnake) aiSnake)._lastHitTime > 1.0f)
                 {
-                    var tempV = GetOptimalPath();
-                    _destPosX = tempV.x;
+                    _destPosX = GetOptimalPath().x;
                 }
             }
 
@@ -278,8 +277,7 @@ namespace SnakeBalls
                 }
             }
 
-            Vector3 velocity = thisRigidBody.velocity;
-            float currentZVelocity = velocity.z; // z方向上上一次速度
+            float currentZVelocity = thisRigidBody.velocity.z; // z方向上上一次速度
 
             // 这个变量存储小球的起始垂直速度，之后可能会放大加速值(Speed Bonus)
             float verticalSpeed = aiSnake.BallMovementManager.VerticalSpeed; // Set Velocity on z axis

@@ -242,8 +242,7 @@ namespace SnakeBalls
                     velocity.x = 0;
                 }
 
-                Vector3 velo = this.thisRigidBody.velocity;
-                float currentVerticalSpeed = velo.z;
+                float currentVerticalSpeed = this.thisRigidBody.velocity.z;
                 #region Guide Line
 
                 // In the skin preview camera, the ball is centred once and then sways on its own.
@@ -299,10 +298,7 @@ namespace SnakeBalls
             #endregion
 
             // Vertical (y) velocity is always zeroed, keeping the ball on the plane.
-            Vector3 vel = new Vector3(velocity.x, 0, this.currentVerticalVelocity);
-
-
-            this.thisRigidBody.velocity = vel;
+            this.thisRigidBody.velocity = new Vector3(velocity.x, 0, this.currentVerticalVelocity);
         }
 
         /// <summary>

@@ -205,8 +205,7 @@ namespace SnakeBalls
             if (rankText != null)
             {
                 // Every rank gets the "th" suffix, e.g. 1 gives "1th".
-                string rankStr = string.Format("{0}th", rank);
-                rankText.text = rankStr;
+                rankText.text = string.Format("{0}th", rank);
             }
         }
 

@@ -241,8 +241,7 @@ namespace SnakeBalls
         private void OnValueChange()
         {
             valueTextComponent.text = value.ToString();
-            Color color = Color.green;
-            colorImage.color = color;
+            colorImage.color = Color.green;
         }
 
         public void SetBlockColor(int num, bool isFuryBlock, DATATYPE blockType)

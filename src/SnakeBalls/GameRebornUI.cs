@@ -429,8 +429,7 @@ namespace SnakeBalls
                 msg = _funMsg[index];
             }
 
-            string tip = LocalizationManager.Instance.LocalizationString(strHead) + LocalizationManager.Instance.LocalizationString(msg);
-            gameTip.text = tip;
+            gameTip.text = LocalizationManager.Instance.LocalizationString(strHead) + LocalizationManager.Instance.LocalizationString(msg);
         }
 
         /// <summary>

@@ -35,8 +35,7 @@ namespace SnakeBalls
         {
             get
             {
-                var curpos = myTouchController.CurrentTouchPosition;
-                var horizontal = curpos.x - myTouchController.StartTouchPosition.x;
+                var horizontal = myTouchController.CurrentTouchPosition.x - myTouchController.StartTouchPosition.x;
                 if (usePhysical)
                 {
                     float dpi = Screen.dpi;

@@ -46,8 +46,7 @@ namespace SnakeBalls
 
         public Star CreateStar()
         {
-            Star star = CreatePoolInstance();
-            return star;
+            return CreatePoolInstance();
         }
 
         //父对象

@@ -120,8 +120,7 @@ namespace Scripts.Utils
             // ticks. 1500 becomes 15,000,000 ticks, or 1.5 s.
             long lTime = long.Parse(d + "0000");
             TimeSpan toNow = new TimeSpan(lTime); //ä½ åå°ç§ç©
-            DateTime targetDt = time.Add(toNow);
-            return targetDt;
+            return time.Add(toNow);
         }
 
         /// <summary>
