@@ -265,8 +265,8 @@ public class GameManager : MonoBehaviour
     public int lastChallengeProgress = -1;
 
     private Stack<List<RowData>> _rowDataPool = new Stack<List<RowData>>();
-    private HashSet<int> hashSet = new HashSet<int>();
-    private List<int> list = new List<int>();
+    private HashSet<int> blockLanes = new HashSet<int>();
+    private List<int> freeLanes = new List<int>();
 
     private string _market = string.Empty;
     private string _platform = string.Empty;
@@ -724,8 +724,8 @@ public class GameManager : MonoBehaviour
         WindowManager.Instance.ShowSplash();
         if (!IsMainLandUser())
         {
-            BaseTenjin instance = Tenjin.getInstance(Configs.Instance.TENJIN_APP_ID);
-            instance.Connect();
+            BaseTenjin tenjin = Tenjin.getInstance(Configs.Instance.TENJIN_APP_ID);
+            tenjin.Connect();
         }
         TimeUtil.SaveDateTime();
         _beginTime = TimeUtil.GetTimeStamp().ToString();
@@ -1001,11 +1001,11 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    private bool ReturnObjectNum(GameObject target)
+    private bool HasBlockOrWallChild(GameObject target)
     {
-        for (int m_childNum = 0; m_childNum < target.transform.childCount; m_childNum++)
+        for (int i = 0; i < target.transform.childCount; i++)
         {
-            if (target.transform.GetChild(m_childNum).name == "Block" || target.transform.GetChild(m_childNum).name == "Wall")
+            if (target.transform.GetChild(i).name == "Block" || target.transform.GetChild(i).name == "Wall")
             {
                 return true;
             }
@@ -1043,9 +1043,9 @@ public class GameManager : MonoBehaviour
         return new MapNode(code);
     }
 
-    private void RestoreMapNodeLine(Stack<MapNode> m)
+    private void RestoreMapNodeLine(Stack<MapNode> nodeLine)
     {
-        _MapNodeLinePool.Push(m);
+        _MapNodeLinePool.Push(nodeLine);
     }
     //InitFloors与SetFloorPosition中的lastFloorIndex的方向是顺时针/逆时针，尽量保持一致
     private List<GameObject> floorTotals;
@@ -1218,17 +1218,17 @@ public class GameManager : MonoBehaviour
     public void ResetItemsInRow()
     {
         int row = 0;
-        Stack<MapNode> m = _ToBeRestoreList.Dequeue();
-        while (m.Count > 0)
+        Stack<MapNode> nodeLine = _ToBeRestoreList.Dequeue();
+        while (nodeLine.Count > 0)
         {
-            MapNode node = m.Pop();
+            MapNode node = nodeLine.Pop();
             // Every node in a line shares one _mapRow, so the last value popped gives the row
             // whose MapInfo entries must be dropped. An empty line leaves row at 0.
             row = node._mapRow;
             node.DestroyNode();
             _MapNodePool.Push(node);
         }
-        RestoreMapNodeLine(m);
+        RestoreMapNodeLine(nodeLine);
         // The loop walks backward because entries are removed during iteration.
         for (int i = mapInfos.Count - 1; i >= 0; i--)
         {
@@ -1258,7 +1258,7 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < columns; i++)
         {
-            RowData tempData = loadOutData[i];
+            RowData cellData = loadOutData[i];
             // Because of integer division, with 5 columns lanes run from -2 to 2 and are centred
             // on x = 0.
             formVector.x = -1 * columns / 2 + i;
@@ -1269,7 +1269,7 @@ public class GameManager : MonoBehaviour
             MapNode mapNode = CreateMapNode(code);
             mapNode._mapRow = currentMapRow;
             // 0 空闲
-            switch (tempData.flag)
+            switch (cellData.flag)
             {
                 case DATATYPE.NONE:
                     {
@@ -1296,9 +1296,9 @@ public class GameManager : MonoBehaviour
                     // blocks would pass over it. Its slot is recorded as empty instead.
                     if (canProduceFood)
                     {
-                        MapInfo blockInfo = new MapInfo(DATATYPE.FOOD, tempData.value, formVector, currentMapRow);
+                        MapInfo blockInfo = new MapInfo(DATATYPE.FOOD, cellData.value, formVector, currentMapRow);
                         mapInfos.Add(blockInfo);
-                        mapNode._food = CreateFood(code, formVector, tempData);
+                        mapNode._food = CreateFood(code, formVector, cellData);
                     }
                     else
                     {
@@ -1309,9 +1309,9 @@ public class GameManager : MonoBehaviour
                 case DATATYPE.WALLFOOD:
                     if (canProduceFood)
                     {
-                        MapInfo blockInfo = new MapInfo(DATATYPE.FOOD, tempData.value, formVector, currentMapRow);
+                        MapInfo blockInfo = new MapInfo(DATATYPE.FOOD, cellData.value, formVector, currentMapRow);
                         mapInfos.Add(blockInfo);
-                        mapNode._food = CreateFood(code, formVector, tempData);
+                        mapNode._food = CreateFood(code, formVector, cellData);
                         mapNode._wall = CreateWall(code, formVector);
                     }
                     else
@@ -1367,11 +1367,11 @@ public class GameManager : MonoBehaviour
         DestroyRowData(loadOutData);
     }
 
-    Block CreateBlock(int code, Vector3 pos, List<RowData> targetV, int index)
+    Block CreateBlock(int code, Vector3 pos, List<RowData> rowData, int index)
     {
         Block item = null;
-        int value = targetV[index].value;
-        if (targetV[index].flag == DATATYPE.STARBLOCK)
+        int value = rowData[index].value;
+        if (rowData[index].flag == DATATYPE.STARBLOCK)
         {
             item = StarBlockFactory.Instance.CreateBlock();
         }
@@ -1417,15 +1417,15 @@ public class GameManager : MonoBehaviour
 
         Transform itemTransform = item.transform;
         itemTransform.position = pos + blockPosition;
-        item.StartValue = targetV[index].value;
-        item.SetBlockColor(targetV[index].value, targetV[index].flag == DATATYPE.STARBLOCK, targetV[index].flag);
+        item.StartValue = rowData[index].value;
+        item.SetBlockColor(rowData[index].value, rowData[index].flag == DATATYPE.STARBLOCK, rowData[index].flag);
         item.Code = code;
         // In review mode, a row that is not walled at both edges makes each block sway left and
         // right at 1.5 units per second.
-        if (GetInstance().InReview && !GetInstance().beginnerGuideManager.IsGuiding && CanMove(targetV))
+        if (GetInstance().InReview && !GetInstance().beginnerGuideManager.IsGuiding && CanMove(rowData))
         {
-            float leftOffset = GetLeftOffset(targetV);
-            float rightOffset = GetRightOffset(targetV);
+            float leftOffset = GetLeftOffset(rowData);
+            float rightOffset = GetRightOffset(rowData);
             // A negative offset means a block sits in the edge lane. The block is pushed inward by
             // that amount and the other side absorbs it, so the sway never leaves the track.
             if (leftOffset < 0)
@@ -1452,23 +1452,23 @@ public class GameManager : MonoBehaviour
         return item;
     }
 
-    bool IsFullRow(List<RowData> targetV)//一行有无空行
+    bool IsFullRow(List<RowData> rowData)//一行有无空行
     {
-        for (int i = 0; i < targetV.Count; i++)
+        for (int i = 0; i < rowData.Count; i++)
         {
-            if (targetV[i].flag == DATATYPE.NONE)
+            if (rowData[i].flag == DATATYPE.NONE)
             {
                 return false;
             }
         }
         return true;
     }
-    float GetLeftOffset(List<RowData> targetV)
+    float GetLeftOffset(List<RowData> rowData)
     {
 
-        for (int i = 0; i < targetV.Count; i++)
+        for (int i = 0; i < rowData.Count; i++)
         {
-            if (IsBlock(targetV[i].flag))
+            if (IsBlock(rowData[i].flag))
             {
                 // The left sway room is half a lane plus the empty lanes before the first block,
                 // minus one. For example, a first block in lane 0 gives -0.5, and one in lane 2
@@ -1490,49 +1490,49 @@ public class GameManager : MonoBehaviour
             return false;
         }
     }
-    float GetRightOffset(List<RowData> targetV)
+    float GetRightOffset(List<RowData> rowData)
     {
-        for (int i = targetV.Count - 1; i >= 0; i--)
+        for (int i = rowData.Count - 1; i >= 0; i--)
         {
-            if (IsBlock(targetV[i].flag))
+            if (IsBlock(rowData[i].flag))
             {
                 // This mirrors the left side. For 5 lanes, a last block in lane 4 gives -0.5, and
                 // one in lane 2 gives 1.5.
-                return 0.5f + ((targetV.Count - 2) - i);
+                return 0.5f + ((rowData.Count - 2) - i);
             }
         }
         return 0;
     }
-    bool CanMoveLeft(List<RowData> targetV)
+    bool CanMoveLeft(List<RowData> rowData)
     {
-        if (IsBlock(targetV[0].flag))
+        if (IsBlock(rowData[0].flag))
         {
             return true;
         }
         return false;
     }
-    bool CanMoveRight(List<RowData> targetV)
+    bool CanMoveRight(List<RowData> rowData)
     {
-        if (IsBlock(targetV[targetV.Count - 1].flag))
+        if (IsBlock(rowData[rowData.Count - 1].flag))
         {
             return true;
         }
         return false;
     }
 
-    bool CanProduceFood(List<RowData> targetV)//食物的生成条件
+    bool CanProduceFood(List<RowData> rowData)//食物的生成条件
     {
         bool hasBlock = false;
-        for (int i = 0; i < targetV.Count; i++)
+        for (int i = 0; i < rowData.Count; i++)
         {
-            if (targetV[i].flag != DATATYPE.BLOCK && targetV[i].flag != DATATYPE.BLOCKWALL && targetV[i].flag != DATATYPE.STARBLOCK)
+            if (rowData[i].flag != DATATYPE.BLOCK && rowData[i].flag != DATATYPE.BLOCKWALL && rowData[i].flag != DATATYPE.STARBLOCK)
             {
                 continue;
             }
             hasBlock = true;
         }
         // This is true when the row has no blocks, or when its blocks cannot move.
-        if ((hasBlock && !CanMove(targetV)) || !hasBlock)
+        if ((hasBlock && !CanMove(rowData)) || !hasBlock)
         {
             return true;
         }
@@ -1542,11 +1542,11 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// A row can move unless both edge lanes hold blocks. A full-width row therefore stays still.
     /// </summary>
-    bool CanMove(List<RowData> targetV)
+    bool CanMove(List<RowData> rowData)
     {
-        if (IsBlock(targetV[0].flag))
+        if (IsBlock(rowData[0].flag))
         {
-            if (IsBlock(targetV[targetV.Count - 1].flag))
+            if (IsBlock(rowData[rowData.Count - 1].flag))
             {
                 return false;
             }
@@ -1568,13 +1568,13 @@ public class GameManager : MonoBehaviour
         return item;
     }
 
-    BallItem CreateFood(int code, Vector3 pos, RowData targetV)
+    BallItem CreateFood(int code, Vector3 pos, RowData cellData)
     {
         BallItem item = BallItemFactory.Instance.CreateBallItem();
         item.transform.localScale = foodScale;
         item.transform.position = pos + foodLocation;
         // 食物数量
-        item.Value = targetV.value;
+        item.Value = cellData.value;
         item.Code = code;
         return item;
     }
@@ -1719,27 +1719,27 @@ public class GameManager : MonoBehaviour
                     }
                 }
 
-                hashSet.Clear();
+                blockLanes.Clear();
                 if (isBlockLine && !isBarrageLine)
                 {
                     int blockLineCount = UnityEngine.Random.Range(blockLineCountMin, blockLineCountMax + 1);
-                    list.Clear();
+                    freeLanes.Clear();
                     for (int j = 0; j < column; ++j)
                     {
-                        list.Add(j);
+                        freeLanes.Add(j);
                     }
                     // Block lanes are chosen so that no two are adjacent. Each pick also removes
                     // its neighbours from the list, and the loop ends early when no lanes are
                     // left.
                     for (int j = 0; j < blockLineCount; ++j)
                     {
-                        int index = UnityEngine.Random.Range(0, list.Count);
-                        int position = list[index];
-                        hashSet.Add(position);
-                        list.RemoveAt(index);
-                        list.Remove(position - 1);
-                        list.Remove(position + 1);
-                        if (list.Count <= 0)
+                        int index = UnityEngine.Random.Range(0, freeLanes.Count);
+                        int position = freeLanes[index];
+                        blockLanes.Add(position);
+                        freeLanes.RemoveAt(index);
+                        freeLanes.Remove(position - 1);
+                        freeLanes.Remove(position + 1);
+                        if (freeLanes.Count <= 0)
                         {
                             break;
                         }
@@ -1796,7 +1796,7 @@ public class GameManager : MonoBehaviour
                     {
                         if (isBlockLine)
                         {
-                            if (hashSet.Contains(blockIndex))
+                            if (blockLanes.Contains(blockIndex))
                             {
                                 blockRiver = true;
                             }
@@ -1970,9 +1970,9 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        List<GameManager.RowData> m_loadRow = m_data[0];
+        List<GameManager.RowData> oldestRow = m_data[0];
         m_data.RemoveAt(0);
-        return m_loadRow;
+        return oldestRow;
     }
 
     private void SetupPlatform()
@@ -2049,17 +2049,17 @@ public class GameManager : MonoBehaviour
     {
         // Only the queued lines at positions 9 to 15 from the oldest are cleared. That band is the
         // window of rows the bomb reaches.
-        Stack<MapNode>[] m_nodeStacks = _ToBeRestoreList.ToArray();
-        for (var i = 0; i < m_nodeStacks.Length; i++)
+        Stack<MapNode>[] nodeLines = _ToBeRestoreList.ToArray();
+        for (var i = 0; i < nodeLines.Length; i++)
         {
             if (i > 8 && i <= 15)
             {
-                var m_myNodes = m_nodeStacks[i].ToArray();
-                for (int j = 0; j < m_myNodes.Length; j++)
+                var nodes = nodeLines[i].ToArray();
+                for (int j = 0; j < nodes.Length; j++)
                 {
-                    if (m_myNodes[j]._block)
+                    if (nodes[j]._block)
                     {
-                        m_myNodes[j]._block.CubeBroken();
+                        nodes[j]._block.CubeBroken();
                     }
                 }
             }
@@ -2082,35 +2082,35 @@ public class GameManager : MonoBehaviour
     public void RecycleAllItems(params object[] objs)
     {
         Debug.LogWarning("torlatia debug:RecycleAllItems");
-        Stack<MapNode>[] m_nodeStacks = _ToBeRestoreList.ToArray();
-        for (var i = 0; i < m_nodeStacks.Length; i++)
+        Stack<MapNode>[] nodeLines = _ToBeRestoreList.ToArray();
+        for (var i = 0; i < nodeLines.Length; i++)
         {
-            var m_myNodes = m_nodeStacks[i].ToArray();
-            for (int j = 0; j < m_myNodes.Length; j++)
+            var nodes = nodeLines[i].ToArray();
+            for (int j = 0; j < nodes.Length; j++)
             {
                 // 将节点回收
-                if (m_myNodes[j]._block)
+                if (nodes[j]._block)
                 {
-                    m_myNodes[j]._block.DestroyPoolInstance();
+                    nodes[j]._block.DestroyPoolInstance();
                     // 同时将map信息也回收
-                    GetInstance().RecycleCurrentBlock(m_myNodes[j]._block.BlockId);
-                    if (m_myNodes[j]._block.furyBlock)
+                    GetInstance().RecycleCurrentBlock(nodes[j]._block.BlockId);
+                    if (nodes[j]._block.furyBlock)
                     {
-                        if (m_myNodes[j]._block.flashBlock != null)
+                        if (nodes[j]._block.flashBlock != null)
                         {
-                            m_myNodes[j]._block.flashBlock.DestroyPoolInstance();
-                            m_myNodes[j]._block.flashBlock = null;
+                            nodes[j]._block.flashBlock.DestroyPoolInstance();
+                            nodes[j]._block.flashBlock = null;
                         }
                         Block.furyExist = false;
                     }
                 }
-                if (m_myNodes[j]._wall)
+                if (nodes[j]._wall)
                 {
-                    m_myNodes[j]._wall.DestroyPoolInstance();
+                    nodes[j]._wall.DestroyPoolInstance();
                 }
-                if (m_myNodes[j]._food)
+                if (nodes[j]._food)
                 {
-                    m_myNodes[j]._food.DestroyPoolInstance();
+                    nodes[j]._food.DestroyPoolInstance();
                 }
             }
         }
@@ -2190,8 +2190,8 @@ public class GameManager : MonoBehaviour
             _beginTime = TimeUtil.GetTimeStamp().ToString();
             if (!IsMainLandUser())
             {
-                BaseTenjin instance = Tenjin.getInstance(Configs.Instance.TENJIN_APP_ID);
-                instance.Connect();
+                BaseTenjin tenjin = Tenjin.getInstance(Configs.Instance.TENJIN_APP_ID);
+                tenjin.Connect();
             }
         }
     }
