@@ -153,15 +153,15 @@ namespace SnakeBalls
 			int row = 0;
 			foreach (var v in GameManager.mapInfos)
 			{
-				float tempZ = Math.Abs(v.pos.z - 0.5f - aiSnake.MainBall.transform.position.z);
-				if (tempZ < minZ)
+				float dz = Math.Abs(v.pos.z - 0.5f - aiSnake.MainBall.transform.position.z);
+				if (dz < minZ)
 				{
 					row = v.row;
-					minZ = tempZ;
+					minZ = dz;
 				}
 			}
 			minZ += 3;
-			int max_number = -100;
+			int maxScore = -100;
 			float minDeltaX = 10;
 			Vector3 pos = Vector3.zero;
 			foreach (var v in GameManager.mapInfos)
@@ -171,31 +171,31 @@ namespace SnakeBalls
 					// Each cell is scored: empty 0, a block minus its number, food plus its
 					// number, and 100 for a star block the snake outnumbers. The highest score
 					// wins, and a tie goes to the cell with the smaller x distance.
-					int num = 0;
+					int score = 0;
 					if (v.type == DATATYPE.NONE)
 					{
-						num = 0;
+						score = 0;
 					}
 					else if (v.type == DATATYPE.BLOCK)
 					{
-						num = -v.number;
+						score = -v.number;
 					}
 					else if (v.type == DATATYPE.FOOD)
 					{
-						num = v.number;
+						score = v.number;
 					}
 
 					// A star block with a number equal to or above BallCount keeps score 0.
 					if (v.type == DATATYPE.STARBLOCK && aiSnake.BallCount > v.number)
 					{
-						num = 100;
+						score = 100;
 					}
 
 					float dx = Math.Abs(v.pos.x - aiSnake.MainBall.transform.position.x);
-					if (num > max_number || (num == max_number && dx < minDeltaX))
+					if (score > maxScore || (score == maxScore && dx < minDeltaX))
 					{
 						minDeltaX = dx;
-						max_number = num;
+						maxScore = score;
 						pos = v.pos;
 					}
 				}
@@ -222,14 +222,14 @@ namespace SnakeBalls
                 Camera camera = Camera.main;
 
                 // 计算map最小的x值
-                float temp = newHorizontalRaw / Screen.width;
+                float xPercent = newHorizontalRaw / Screen.width;
                 float height = Mathf.Tan(camera.fieldOfView / 2 * Mathf.Deg2Rad) * camera.nearClipPlane * 2;
                 float width = (float)Screen.width / Screen.height * height;
-                float map_leftX = width * temp;
+                float map_leftX = width * xPercent;
 
-                float distanct = Vector3.Dot(SnakeManager.Instance.GetPlayerSnake().MainBall.transform.position - camera.transform.position, camera.transform.forward);
+                float distance = Vector3.Dot(SnakeManager.Instance.GetPlayerSnake().MainBall.transform.position - camera.transform.position, camera.transform.forward);
                 
-                newHorizontalRaw = map_leftX * distanct / camera.nearClipPlane;
+                newHorizontalRaw = map_leftX * distance / camera.nearClipPlane;
             }
             
             Vector3 currentVelocity = thisRigidBody.velocity; // 上一次的速度

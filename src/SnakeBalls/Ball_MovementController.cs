@@ -203,22 +203,22 @@ namespace SnakeBalls
                     // use x as max amplitude if necessary
                     float rightX = this.ball.BaseSnake.BallMovementManager.horizontalRightAmplitudeMax;
                     float leftX = this.ball.BaseSnake.BallMovementManager.horizontalLeftAmplitudeMax;
-                    float xxx = this.ball.BaseSnake.BallMovementManager.HorizontalAmplitudeMax;
+                    float amplitudeMax = this.ball.BaseSnake.BallMovementManager.HorizontalAmplitudeMax;
 
                     // The side limit is chosen by the drag direction. With zero input, the shared
                     // HorizontalAmplitudeMax is used.
                     if (horizontal > 0)
-                        xxx = rightX;
+                        amplitudeMax = rightX;
                     else if (horizontal < 0)
-                        xxx = leftX;
+                        amplitudeMax = leftX;
 
                     float absNextHorizontalPosition = Mathf.Abs(nextHorizontalPosition);
                     // Overshoot past the limit is pulled back, and the drag origin moves too, so
                     // further dragging the same way starts at the edge. For example, with a target
                     // of 3.5 and a limit of 3, diff is -0.5.
-                    if (absNextHorizontalPosition > xxx)
+                    if (absNextHorizontalPosition > amplitudeMax)
                     {
-                        float diff = (xxx - absNextHorizontalPosition) * Mathf.Sign(nextHorizontalPosition);
+                        float diff = (amplitudeMax - absNextHorizontalPosition) * Mathf.Sign(nextHorizontalPosition);
 
                         nextHorizontalPosition += diff;
                         dragStartHorizontalPosition += diff;
