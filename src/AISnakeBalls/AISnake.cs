@@ -106,13 +106,13 @@ namespace AISnakeBalls
 			UpdateSnake();
 			
 			//Store main ball position
-			Vector3 tempPos = Vector3.zero;
+			Vector3 oldHeadPos = Vector3.zero;
 
 			if(balls.Count > 0)
 			{
 					// Takes the head ball out of the chain. The passed-in ball is replaced by the
 					// head, and that head is what gets returned to the pool.
-					tempPos = balls[0].aiMovementController.Position_Visual;
+					oldHeadPos = balls[0].aiMovementController.Position_Visual;
 					ball = balls[0];
 					balls.RemoveAt(0);
 			}
@@ -133,7 +133,7 @@ namespace AISnakeBalls
 			{
 				Vector3 mainBallPos = balls[0].aiMovementController.Position_Visual;
 
-				Vector3 slideDir = (tempPos - mainBallPos).normalized;
+				Vector3 slideDir = (oldHeadPos - mainBallPos).normalized;
 
 				int removeIndex = 0;
 				// Trail points ahead of the new head, along the direction from the new head toward
@@ -148,7 +148,7 @@ namespace AISnakeBalls
 				points.RemoveRange (0, removeIndex);       
 				
 				// Keeps the old head's x, so the chain shortens only in z.
-				mainBallPos.x = tempPos.x;
+				mainBallPos.x = oldHeadPos.x;
 				
 				
 				balls[0].aiMovementController.Position_Physical = mainBallPos;

@@ -19,17 +19,17 @@ namespace SnakeBalls
         /// </summary>
         public Ball CreateBall()
         {
-            var pos = CreatePoolInstance();
-            foreach (Transform child in pos.gameObject.transform)
+            var ball = CreatePoolInstance();
+            foreach (Transform child in ball.gameObject.transform)
             {
                 if (child.gameObject.name == "New Game Object")
                 {
                     Destroy(child.gameObject);
                 }
             }
-            pos.IsAISnake = false;
-            pos.transform.SetParent(ballsRoot, false);
-            return pos;
+            ball.IsAISnake = false;
+            ball.transform.SetParent(ballsRoot, false);
+            return ball;
         }
 
 

@@ -23,18 +23,18 @@ namespace SnakeBalls
         #endregion
 
         #region Factory Method
-        public BallItem CreateBallItem(int skinId = -1, int snakeId = 0,int total = 0)
+        public BallItem CreateBallItem(int skinId = -1, int id = 0,int total = 0)
         {
             // As in BallItem, -1 maps to skin 1.
             int skin = skinId == -1 ? 1 : skinId;
-            var pos = CreatePoolInstance();
-            pos.foodId = FOOD_ID++;
+            var ballItem = CreatePoolInstance();
+            ballItem.foodId = FOOD_ID++;
             // The skin is applied before reparenting. The fixed name is set so every food object
             // carries the same name.
-            pos.ResetProperty(skin, snakeId, total);
-            pos.name = "Food(Clone)";
-            pos.transform.SetParent(ballItemsRoot, false);
-            return pos;
+            ballItem.ResetProperty(skin, id, total);
+            ballItem.name = "Food(Clone)";
+            ballItem.transform.SetParent(ballItemsRoot, false);
+            return ballItem;
         }
         #endregion
 

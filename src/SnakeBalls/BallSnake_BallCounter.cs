@@ -33,12 +33,12 @@ namespace SnakeBalls {
             }
             // Shows the count minus one.
             valueTextComponent.text = (Value - 1).ToString ();
-            Ball tmp = ballSnake.MainBall;
-            if(tmp == null || !place)
+            Ball mainBall = ballSnake.MainBall;
+            if(mainBall == null || !place)
             {
                 return;
             }
-            transform.position = tmp.transform.position;
+            transform.position = mainBall.transform.position;
         }
         #endregion
     }

@@ -23,11 +23,11 @@ namespace SnakeBalls {
         #endregion
         #region Methods public
         public Bar CreateBar () {
-            Bar instance = CreatePoolInstance ();
+            Bar bar = CreatePoolInstance ();
             // worldPositionStays false keeps the pooled bar's local transform when it is
             // reparented.
-            instance.transform.SetParent (barsRoot, false);
-            return instance;
+            bar.transform.SetParent (barsRoot, false);
+            return bar;
         }
         #endregion
         #region Methods private

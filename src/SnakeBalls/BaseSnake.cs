@@ -235,23 +235,24 @@ namespace SnakeBalls
             {
                 return;
             }
-            // num is the index of the first ball removed; removing 3 from 10 balls gives num 7, so
-            // indices 7 to 9 go.
-            int num = balls.Count - ballCount;
+            // firstRemoved is the index of the first ball removed; removing 3 from 10 balls gives
+            // firstRemoved 7, so indices 7 to 9 go.
+            int firstRemoved = balls.Count - ballCount;
             // When AI snakes eat each other no food is spawned; RemoveSnake also takes this path,
             // so a destroyed snake leaves no food.
             if (!isAISnakeEatEachOther)
             {
-                // Food starts at num + 1, so the first removed ball drops none; removing 3 from 10
-                // spawns food only at indices 8 and 9.
-                for (int i = num + 1; i < balls.Count; i++)
+                // Food starts at firstRemoved + 1, so the first removed ball drops none; removing 3
+                // from 10 spawns food only at indices 8 and 9.
+                for (int i = firstRemoved + 1; i < balls.Count; i++)
                 {
                     GameManager.GetInstance().CreateFood(1, balls[i].transform.position, 1, _skinId, false, i, balls.Count);
                 }
             }
             // Walking from the back keeps lower indices valid while entries are removed; if
-            // ballCount exceeds the count, num goes negative and the loop simply stops at index 0.
-            for (int i = balls.Count - 1; i >= num; i--)
+            // ballCount exceeds the count, firstRemoved goes negative and the loop simply stops at
+            // index 0.
+            for (int i = balls.Count - 1; i >= firstRemoved; i--)
             {
                 balls[i].DestroyPoolInstance();
                 balls.Remove(balls[i]);
@@ -694,11 +695,11 @@ namespace SnakeBalls
             StopCoroutine("Fire");
         }
 
-        public void SnakeEaten(int snakeId, bool isAISnakeEatEachOther = false)
+        public void SnakeEaten(int ballId, bool isAISnakeEatEachOther = false)
         {
-            // snakeId is used as the index of the first ball that survives; a count of 12 with
-            // snakeId 4 removes 8 balls, leaving indices 0 to 3.
-            int ballCount = BallCount - snakeId;
+            // ballId is used as the index of the first ball removed; a count of 12 with
+            // ballId 4 removes 8 balls, leaving indices 0 to 3.
+            int ballCount = BallCount - ballId;
             RemoveBalls(ballCount, isAISnakeEatEachOther);
         }
 

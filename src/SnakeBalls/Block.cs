@@ -244,18 +244,18 @@ namespace SnakeBalls
             colorImage.color = Color.green;
         }
 
-        public void SetBlockColor(int num, bool isFuryBlock, DATATYPE blockType)
+        public void SetBlockColor(int value, bool isFuryBlock, DATATYPE blockType)
         {
             // Every 8 points moves to the next texture, capped at 8: value 20 uses 2, value 100
             // uses 8.
-            int index = Mathf.Min(Mathf.Max(0, num / 8), 8);
+            int index = Mathf.Min(Mathf.Max(0, value / 8), 8);
             _blockType = blockType;
             furyBlock = isFuryBlock;
             Model.transform.localScale = GameManager.GetInstance().blockScale;
             if (_blockType == DATATYPE.BLOCK || _blockType == DATATYPE.BLOCKWALL)
             {
                 this.blockValue.gameObject.SetActive(true);
-                blockValue.text = num.ToString();
+                blockValue.text = value.ToString();
                 if (blockMat != null)
                 {
                     if (GameManager.GetInstance().SceneMode == SceneMode.DARK)
@@ -272,7 +272,7 @@ namespace SnakeBalls
             else if(_blockType == DATATYPE.STARBLOCK)
             {
                 this.blockValue.gameObject.SetActive(true);
-                blockValue.text = num.ToString();
+                blockValue.text = value.ToString();
                 if (blockMat != null)
                 {
                     if (GameManager.GetInstance().SceneMode == SceneMode.DARK)

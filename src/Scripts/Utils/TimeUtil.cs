@@ -42,13 +42,13 @@ namespace Scripts.Utils
         }
 
         // è·åæ¶é´æ³ Unixç§ä¸ºåä½
-        public static long GetTimeStamp(bool bflag = true)
+        public static long GetTimeStamp(bool inSeconds = true)
         {
-            // Convert.ToInt64 rounds to the nearest value instead of truncating. bflag false gives
-            // milliseconds.
+            // Convert.ToInt64 rounds to the nearest value instead of truncating. inSeconds false
+            // gives milliseconds.
             TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
             long ret;
-            if (bflag)
+            if (inSeconds)
                 ret = Convert.ToInt64(ts.TotalSeconds);
             else
                 ret = Convert.ToInt64(ts.TotalMilliseconds);
