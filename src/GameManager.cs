@@ -1057,10 +1057,10 @@ public class GameManager : MonoBehaviour
             floorTotals = new List<GameObject>();
             for (int i = 0; i < InitFloorCount; i++)
             {
-                GameObject tempFloor = Instantiate(Resources.Load(FLOOR_PREFAB_PATH) as GameObject, new Vector3(0f, -0.5f, 0f), Quaternion.identity);
-                tempFloor.transform.localScale = new Vector3(columns * FloorScale, columns * FloorScale, columns * FloorScale);
-                tempFloor.transform.position = new Vector3(0f, FloorYOffset, FloorLength * columns * FloorScale * i);
-                floorTotals.Add(tempFloor);
+                GameObject floor = Instantiate(Resources.Load(FLOOR_PREFAB_PATH) as GameObject, new Vector3(0f, -0.5f, 0f), Quaternion.identity);
+                floor.transform.localScale = new Vector3(columns * FloorScale, columns * FloorScale, columns * FloorScale);
+                floor.transform.position = new Vector3(0f, FloorYOffset, FloorLength * columns * FloorScale * i);
+                floorTotals.Add(floor);
             }
         }
         else

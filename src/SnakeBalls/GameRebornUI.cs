@@ -412,11 +412,11 @@ namespace SnakeBalls
         public void ShowGameTips()
         {
             //true：小提示，false：有趣消息
-            bool type = UnityEngine.Random.Range(0f, 1f) > 0.5f;
+            bool isTip = UnityEngine.Random.Range(0f, 1f) > 0.5f;
             int index = 0;
             string strHead = string.Empty;
             string msg = string.Empty;
-            if (type)
+            if (isTip)
             {
                 index = UnityEngine.Random.Range(0, _tips.Length);
                 msg = _tips[index];
