@@ -94,7 +94,7 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// 设置开音效
     /// </summary>
-    public void MuteEffect(bool isOn)
+    public void SetEffectOn(bool isOn)
     {
         isEffectMute = !isOn;
     }
@@ -102,7 +102,7 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// Unlike effects, the music is started or stopped right away.
     /// </summary>
-    public void MuteBgm(bool isOn)
+    public void SetBgmOn(bool isOn)
     {
         isBgmMute = !isOn;
         if (isBgmMute)

@@ -35,21 +35,21 @@ public class UISettings : MonoBehaviour
     }
 
     /// <summary>
-    /// The toggle value is passed straight to MuteEffect and saved as 1 when true, the same value
+    /// The toggle value is passed straight to SetEffectOn and saved as 1 when true, the same value
     /// Start reads to turn the toggle on.
     /// </summary>
     public void ChangeSoundState(bool isOn)
     {
-        SoundManager.GetInstance().MuteEffect(isOn);
+        SoundManager.GetInstance().SetEffectOn(isOn);
         PlayerPrefs.SetInt("SoundOn", isOn ? 1 : 0);
     }
 
     /// <summary>
-    /// Music follows the same rule: the toggle value goes to MuteBgm and is saved under "MusicOn".
+    /// Music follows the same rule: the toggle value goes to SetBgmOn and is saved under "MusicOn".
     /// </summary>
     public void ChangeMusicState(bool isOn)
     {
-        SoundManager.GetInstance().MuteBgm(isOn);
+        SoundManager.GetInstance().SetBgmOn(isOn);
         PlayerPrefs.SetInt("MusicOn", isOn ? 1 : 0);
     }
 }

@@ -163,18 +163,18 @@ public class UISettingsCH : MonoBehaviour
     }
 
     /// <summary>
-    /// The argument is the toggle's isOn value. It is passed to MuteEffect and stored as "SoundOn":
+    /// The argument is the toggle's isOn value. It is passed to SetEffectOn and stored as "SoundOn":
     /// on is stored as 1, off as 0.
     /// </summary>
     public void ChangeSoundState(bool isOn)
     {
-        SoundManager.GetInstance().MuteEffect(isOn);
+        SoundManager.GetInstance().SetEffectOn(isOn);
         PlayerPrefs.SetInt("SoundOn", isOn ? 1 : 0);
     }
 
     public void ChangeMusicState(bool isOn)
     {
-        SoundManager.GetInstance().MuteBgm(isOn);
+        SoundManager.GetInstance().SetBgmOn(isOn);
         PlayerPrefs.SetInt("MusicOn", isOn ? 1 : 0);
     }
 
