@@ -15,7 +15,7 @@ using UnityEngine.SceneManagement;
             SCORE_500,
         }
 
-        public enum TenginEventType
+        public enum TenjinEventType
         {
             SCORE_50 = 1,
         }
@@ -58,7 +58,7 @@ using UnityEngine.SceneManagement;
             }
         }
 
-        public void TenginEvent(TenginEventType type)
+        public void TenjinEvent(TenjinEventType type)
         {
             // Tenjin events go only to users who are not mainland, the reverse of
             // RecordEventOneTime.

@@ -229,7 +229,7 @@ namespace SnakeBalls
                 // The check is strict, so a score of exactly 50 sends no event.
                 if (GameManager.score > 50)
                 {
-                    TrackingManager.Instance.TenginEvent(TrackingManager.TenginEventType.SCORE_50);
+                    TrackingManager.Instance.TenjinEvent(TrackingManager.TenjinEventType.SCORE_50);
                 }
             }
             else if (GameManager.GetInstance().GameMode == GameMode.Multiple)
