@@ -7,7 +7,7 @@ namespace Scripts.Scenes
     public class SceneGame : SceneBase
     {
         /// <summary>
-        /// Never assigned in the code shown here.
+        /// Never assigned.
         /// </summary>
         private Camera _camera;
 
