@@ -241,7 +241,9 @@ namespace Game.Tests
             CloseMessageBox();
             Assert.False(IsActive(RealName));
 
-            WaitForServer(() => IsActive(RealName));
+            // The time stands still once both uploads are sent, so a slow reply brings no third.
+            WaitForServer(() => Requests("account/upload_online_time").Count == 2);
+            HoldTimeUntil(() => IsActive(RealName));
             Assert.True(Time.time - shown >= 1.9f);
             Assert.Equal(2, Requests("account/upload_online_time").Count);
             Assert.Equal(60, GameManager.GetInstance().OnlineTime);
